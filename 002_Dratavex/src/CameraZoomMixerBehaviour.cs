@@ -1,0 +1,87 @@
+using UnityEngine;
+using UnityEngine.Playables;
+
+
+/// <summary>
+/// Evaluates zoom clips and snaps the size to the start or end scale when the playhead leaves a
+/// clip.
+/// </summary>
+public class CameraZoomMixerBehaviour : ClipAwareMixerBehaviour
+{
+    protected override bool shouldRoundTime()
+    {
+        return true;
+    }
+
+    public override void ProcessFrame(Playable playable, FrameData info, object playerData)
+    {
+        double tP = getPlayheadTime(playable);
+
+        int inputCount = playable.GetInputCount();
+
+        foreach (inputInfo<CameraZoomBehaviour> xx in getClipBehavioursList<CameraZoomBehaviour>(playable))
+        {
+            // The entry frame only marks the clip played; the zoom starts on the next frame.
+            if (xx.weight > 0 && !xx.behaviour.played)
+            {
+                xx.behaviour.played = true;
+            }
+            else if (xx.weight > 0 && xx.behaviour.played)
+            {
+                EvaluateCameraZoom(xx.behaviour, tP);
+            }
+            else if (xx.weight == 0 && xx.behaviour.played)
+            {
+                xx.behaviour.played = false;
+                // The final or initial size is kept after a jump past the clip.
+                if (tP > xx.behaviour.endTime)
+                {
+                    SetToEnd(xx.behaviour);
+                }
+                else if (tP < xx.behaviour.startTime)
+                {
+                    SetToStart(xx.behaviour);
+                }
+            }
+        }
+    }
+
+    private void EvaluateCameraZoom(CameraZoomBehaviour input, double evalTime)
+    {
+        Camera cam = ViewController.CurrentShotCam;
+        input.target = cam;
+
+        float fullDuration = (float)input.duration;
+        // With startTime 4 and duration 2, time 5 gives frac 0.5, so scales 1 and 2 lerp to 1.5,
+        // giving size 200.
+        float frac = Mathf.Clamp(((float)(evalTime - input.startTime)) / fullDuration, 0, 1);
+
+        if (input.curve != null)
+        {
+            frac = input.curve.Evaluate(frac);
+        }
+
+        float size = 0;
+
+        size = Mathf.Lerp(input.startScale, input.endScale, frac);
+
+        // A larger scale gives a smaller orthographic size, which shows a closer view.
+        cam.orthographicSize = 300 / size;
+    }
+
+    private void SetToEnd(CameraZoomBehaviour input)
+    {
+        if (input.target != null)
+        {
+            input.target.orthographicSize = 300 / input.endScale;
+        }
+    }
+
+    private void SetToStart(CameraZoomBehaviour input)
+    {
+        if (input.target != null)
+        {
+            input.target.orthographicSize = 300 / input.startScale;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Inspector-only marker; its drawer reads text, and it changes no runtime data.
+/// </summary>
+public class DividerAttribute : PropertyAttribute
+{
+    public string text;
+}

@@ -1,0 +1,48 @@
+using System.Collections;
+using Rewired;
+using Slate.ActionClips;
+using TMPro;
+using UnityEngine;
+using UnityEngine.Localization;
+using UnityEngine.Rendering.Universal;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public class E307Songwriting : Scr_MinigameControl
+{
+    public LyricsWriting LyricsWriting;
+
+    /// <summary>
+    /// Prefix for the Ink variable names this minigame reads or writes.
+    /// </summary>
+    public string _inkVariablePrefix;
+
+    /// <summary>
+    /// This minigame reports zero endings.
+    /// </summary>
+    public override int NumEndings => 0;
+
+    public override void ChooseRandomEnding()
+    {
+    }
+
+    public override void BeginGameplay()
+    {
+    }
+
+    public void SetupLyricsWriting()
+    {
+    }
+
+    /// <summary>
+    /// Coroutine, so it must be started with StartCoroutine to run.
+    /// </summary>
+    public IEnumerator ShowLyricsWriting()
+    {
+        return default(IEnumerator);
+    }
+
+    public void HandleLyricsConfirmed()
+    {
+    }
+}

@@ -1,0 +1,37 @@
+using FMODUnity;
+using Rewired;
+using Slate.ActionClips;
+using TMPro;
+using UnityEngine;
+using UnityEngine.Localization;
+using UnityEngine.Rendering.Universal;
+using UnityEngine.SceneManagement;
+
+public class E815Music : Scr_MinigameControl
+{
+    public bool _finished;
+
+    public string _inkVariablePrefix;
+
+    [Header("Scene references")]
+    public Performance Performance;
+
+    public LyricsManager LyricsManager;
+
+    /// <summary>
+    /// This minigame reports zero endings.
+    /// </summary>
+    public override int NumEndings => 0;
+
+    public override void ChooseRandomEnding()
+    {
+    }
+
+    public override void BeginGameplay()
+    {
+    }
+
+    public override void MinigameUpdate()
+    {
+    }
+}

@@ -1,0 +1,118 @@
+using UnityEngine;
+using UnityEngine.UIElements;
+using DG.Tweening;
+using TMPro;
+using Anagram.Storytelling;
+using System.Runtime.CompilerServices;
+
+/// <summary>
+/// Holds which option is chosen for each lyric line, syncs those choices with Ink variables, and
+/// schedules their audio when a performance starts.
+/// </summary>
+public class LyricsManager : MonoBehaviour
+{
+    public LyricsData LyricsData;
+    public LyricsAudioPlayer LyricsAudioPlayer;
+    public Performance Performance;
+    public AudioClock AudioClock;
+    public int[] SelectedLyricsIndices;
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void Awake()
+    {
+        // Choices are loaded from Ink only when a story is running; otherwise the existing indices
+        // are kept.
+        if (Storyteller.Instance != null)
+        {
+            ApplyChoicesFromInk("");
+        }
+
+        LyricsData.InitializeLyricData();
+        LyricsData.GenerateListOfValidChoices();
+        // One audio source is created per lyric line.
+        LyricsAudioPlayer.Setup(LyricsData.LyricsLength);
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void ApplyChoicesFromInk(string inkVariablePrefix)
+    {
+        for (int i = 0; i < LyricsData.LyricsLength; i++)
+        {
+            LyricsData.SetChoice(
+                i,
+                (int)Storyteller.Instance.VariablesState[inkVariablePrefix + $"lyricdata_{i}"]
+            );
+        }
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void SaveChoicesToInk(string inkVariablePrefix, int offset = 0)
+    {
+        for (int i = 0; i < LyricsData.LyricsLength; i++)
+        {
+            Storyteller.Instance.VariablesState[inkVariablePrefix + $"lyricdata_{i}"] =
+                SelectedLyricsIndices[i + offset];
+        }
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void Start()
+    {
+        LyricsData.GenerateRandomOrder();
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void OnEnable()
+    {
+        Performance.OnStartPushplay += HandlePerformanceStartAudioGameplay;
+        Performance.OnStartPlayFrom += HandlePerformancePlayFrom;
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void OnDisable()
+    {
+        Performance.OnStartPushplay -= HandlePerformanceStartAudioGameplay;
+        Performance.OnStartPlayFrom -= HandlePerformancePlayFrom;
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void HandlePerformanceStartAudioGameplay()
+    {
+        // Lyrics are scheduled before the choices are saved, so the audio uses the same choices
+        // that get written back.
+        QuantizeLyrics();
+        SaveChoicesToInk("");
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void HandlePerformancePlayFrom()
+    {
+        // Playing from a point reschedules the audio but does not save the choices.
+        QuantizeLyrics();
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void QuantizeLyrics()
+    {
+        // Playback times are set from the current DSP time before the lyrics are read, so
+        // scheduling uses fresh times.
+        LyricsData.SetAudioPlaybackDspTimes(AudioClock.NowDSP);
+        Lyric[] selectedLyrics = GetSelectedLyrics();
+        LyricsAudioPlayer.ScheduleAudioPlayback(
+            selectedLyrics,
+            AudioClock
+        );
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public Lyric[] GetSelectedLyrics()
+    {
+        Lyric[] selectedLyrics = new Lyric[LyricsData.LyricsLength];
+        for (int i = 0; i < LyricsData.LyricsLength; i++)
+        {
+            // Each index must be inside that line's option list, or this throws.
+            selectedLyrics[i] = LyricsData.ListOfLyrics[i][SelectedLyricsIndices[i]];
+        }
+        return selectedLyrics;
+    }
+}

@@ -1,0 +1,44 @@
+using System.Collections.Generic;
+using Lockstep.Util;
+using UnityEngine;
+using TMPro;
+
+public class PlatformDependantStringLocaliser : MonoBehaviour
+{
+    public TextMeshProUGUI textBox;
+    public string Dictionary;
+    public string PS5LocKey;
+    public string PS4LocKey;
+    public string StandaloneLocKey;
+
+    /// <summary>
+    /// Subscribes only while enabled, so disabled objects are not refreshed on language change.
+    /// </summary>
+    public void OnEnable() {
+        Lockstep.Util.GlobalEvents.OnLanguageChanged += OnLanguagedChanged;
+    }
+    public void OnDisable() {
+        Lockstep.Util.GlobalEvents.OnLanguageChanged -= OnLanguagedChanged;
+    }
+
+    public void Start() {
+        // Sets the text once at start, since no language-change event may arrive before it is
+        // first shown.
+        OnLanguagedChanged();
+    }
+
+    public void OnLanguagedChanged() {
+        switch (ThisGame.client.Platform) {
+            case ThisGame.Platform.PS5:
+                textBox.text = LocalisationManager.Instance.GetString(Dictionary, PS5LocKey);
+                break;
+            case ThisGame.Platform.PS4:
+                textBox.text = LocalisationManager.Instance.GetString(Dictionary, PS4LocKey);
+                break;
+            // Any platform other than PS5 or PS4 uses the standalone key.
+            default:
+                textBox.text = LocalisationManager.Instance.GetString(Dictionary, StandaloneLocKey);
+                break;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+[System.Serializable]
+public class SettingsOption<T>
+{
+    public string name;
+    public string key;
+    /// <summary>
+    /// value is saved only if Unity can serialize type T.
+    /// </summary>
+    public T value;
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Component with no members; it only marks the object it sits on.
+/// </summary>
+public class SonyPS4SaveDataMain : MonoBehaviour
+{
+}

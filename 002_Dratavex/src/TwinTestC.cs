@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no fields or methods, so it stores and runs nothing itself.
+/// </summary>
+public class TwinTestC : MonoBehaviour
+{
+}
