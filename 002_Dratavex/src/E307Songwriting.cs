@@ -1,6 +1,5 @@
 using System.Collections;
 using Rewired;
-using Slate.ActionClips;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Localization;

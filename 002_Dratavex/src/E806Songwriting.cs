@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using Rewired;
-using Slate.ActionClips;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Localization;

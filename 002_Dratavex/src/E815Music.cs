@@ -1,6 +1,4 @@
-using FMODUnity;
 using Rewired;
-using Slate.ActionClips;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Localization;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using EasyTransition;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 

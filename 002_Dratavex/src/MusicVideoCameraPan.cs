@@ -1,4 +1,3 @@
-using MonKey.Extensions;
 using UnityEngine;
 using System.Runtime.CompilerServices;
 

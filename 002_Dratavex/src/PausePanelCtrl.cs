@@ -7,11 +7,8 @@ using Rewired;
 using Rewired.ControllerExtensions;
 using Helper_Ink;
 using InkHelpers;
-using CielaSpike;
 using TMPro;
 using Dratavex;
-using Glitch = Kino.Glitch;
-using deVoid.UIFramework;
 
 
 /// <summary>

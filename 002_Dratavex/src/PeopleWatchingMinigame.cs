@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Rewired;
-using Slate.ActionClips;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Localization.Settings;
