@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Playables;
 using TMPro;
-using UnityEngine.Sprites;
 using Spine.Unity;
 
 public class ANIM_CharacterMixerBehaviour : PlayableBehaviour

@@ -3,7 +3,6 @@ using UnityEngine.Timeline;
 using UnityEngine.Playables;
 using TMPro;
 using UnityEngine.UI;
-using UnityEngine.Sprites;
 
 [TrackColor(0.6342102f, 0.5580277f, 0.8962264f)]
 [TrackClipType(typeof(ANIM_CharacterClip))]

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.UIElements;
 using DG.Tweening;
 using System.Linq;
 using Random = UnityEngine.Random;

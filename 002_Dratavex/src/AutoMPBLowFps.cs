@@ -6,7 +6,7 @@ public class AutoMPBLowFps : AutoMPB
     public int lastFrame;
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    public override void LateUpdate()
+    protected override void LateUpdate()
     {
         if (MicroProfiler.ApplicationIsQuitting) return;
         // Records every third frame, plus any frame that directly follows the previous call, so

@@ -36,7 +36,7 @@ public class Autopilot
         System.IO.StreamWriter logfile = new System.IO.StreamWriter(OutputFile);
         logfile.WriteLine(msg);
         logfile.Close();
-        PrettyPrint.pprint(msg, title: LOG_TITLE, palette: LOG_PALETTE);
+        PrettyPrint.pprint(msg, label: LOG_TITLE, color: LOG_PALETTE);
     }
     
     public static void RunAgent(AutopilotAgentBase agent)

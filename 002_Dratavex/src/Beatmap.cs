@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Rewired.Utils;
-using Spine.Unity.Examples;
-using Twin.Reflection;
 using UnityEngine;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using Lockstep.Localization;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -13,13 +12,13 @@ public class BoolSetting : Setting<bool>
     public override bool TryParseFromString(string stringValue)
     {
         // Parses straight into _value without validation, pending update or notification.
-        return stringValue.TryParseLocalized(out _value);
+        return bool.TryParse(stringValue, out _value);
     }
 
     public override string ValueToPrettyString(bool useDefaultValue)
     {
         // Reads the applied value, not the pending one, unless the default is asked for.
         bool resultStringToBool = useDefaultValue ? defaultValue : value;
-        return resultStringToBool ? Localisation.Instance.GetString("Tooltips_Settings", "On") : Localisation.Instance.GetString("Tooltips_Settings", "Off");
+        return resultStringToBool ? LocalisationManager.Instance.GetString("Tooltips_Settings", "On") : LocalisationManager.Instance.GetString("Tooltips_Settings", "Off");
     }
 }

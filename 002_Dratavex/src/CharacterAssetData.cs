@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Spine.Unity;
 using Spine;
-using Rewired.UI.ControlMapper;
 using Dratavex;
 using UnityEngine.Assertions;
 using System;

@@ -1,4 +1,3 @@
-using TwineGUI;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;

@@ -11,20 +11,20 @@ public class DesignElementData : ScriptableObject
     public class DesignElement
     {
         [SerializeField] public string fallbackText;
-        public SpriteResource sprite;
-        public string name { get { return sprite.GetResource(); } }
+        public ResourceReference<Sprite> sprite;
+        public string name { get { return sprite.resourceLocation; } }
     }
 
     public Sprite LoadSavedElement()
     {
         // inkSaveString must hold an integer index into elements; otherwise int.Parse throws.
         int index = int.Parse(inkSaveString);
-        return elements[index].sprite.Load<Sprite>();
+        return elements[index].sprite.Load();
     }
 
     public Sprite LoadElement(int index)
     {
-        return elements[index].sprite.Load<Sprite>();
+        return elements[index].sprite.Load();
     }
 
 
@@ -42,6 +42,6 @@ public class DesignElementData : ScriptableObject
     public void UnloadSavedElement()
     {
         int index = int.Parse(inkSaveString);
-        elements[index].sprite.Unload<Sprite>();
+        elements[index].sprite.Unload();
     }
 }

@@ -6,4 +6,9 @@ using UnityEngine;
 public class DividerAttribute : PropertyAttribute
 {
     public string text;
+
+    public DividerAttribute(string text)
+    {
+        this.text = text;
+    }
 }

@@ -3,7 +3,6 @@ using Rewired;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Localization;
-using UnityEngine.Rendering.Universal;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -25,7 +24,7 @@ public class E307Songwriting : Scr_MinigameControl
     {
     }
 
-    public override void BeginGameplay()
+    protected override void BeginGameplay()
     {
     }
 

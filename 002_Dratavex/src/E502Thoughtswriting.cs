@@ -4,7 +4,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.Localization;
 using UnityEngine.Localization.Settings;
-using UnityEngine.Rendering.Universal;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -71,7 +70,7 @@ public class E502Thoughtswriting : Scr_MinigameControl
     {
     }
 
-    public override void BeginGameplay()
+    protected override void BeginGameplay()
     {
     }
 

@@ -1,5 +1,4 @@
 using Rewired;
-using Rewired.UI.ControlMapper;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -51,7 +50,7 @@ public class E601EntryExitTest : Scr_MinigameControl
     {
     }
 
-    public override void BeginGameplay()
+    protected override void BeginGameplay()
     {
     }
 

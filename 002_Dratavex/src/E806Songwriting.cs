@@ -4,7 +4,6 @@ using Rewired;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Localization;
-using UnityEngine.Rendering.Universal;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -46,7 +45,7 @@ public class E806Songwriting : Scr_MinigameControl
     {
     }
 
-    public override void BeginGameplay()
+    protected override void BeginGameplay()
     {
     }
 

@@ -1,4 +1,3 @@
-using Lockstep.Localization;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -30,6 +29,6 @@ public class FloatSetting : Setting<float>
 
     public override bool TryParseFromString(string stringValue)
     {
-        return stringValue.TryParseLocalized(out _value);
+        return float.TryParse(stringValue, out _value);
     }
 }

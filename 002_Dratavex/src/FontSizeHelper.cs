@@ -13,18 +13,18 @@ public class FontSizeHelper : MonoBehaviour
 
     public void OnEnable()
     {
-        Lockstep.Util.GlobalEvents.OnResolutionChanged += UpdateFontSize;
+        Mgr_Settings.onUIScaleChanged += UpdateFontSize;
     }
 
     public void OnDisable()
     {
-        Lockstep.Util.GlobalEvents.OnResolutionChanged -= UpdateFontSize;
+        Mgr_Settings.onUIScaleChanged -= UpdateFontSize;
     }
 
     public void OnDestroy()
     {
         // Unsubscribes again on destroy, as a safeguard in case OnDisable did not run.
-        Lockstep.Util.GlobalEvents.OnResolutionChanged -= UpdateFontSize;
+        Mgr_Settings.onUIScaleChanged -= UpdateFontSize;
     }
 
     public void UpdateFontSize()

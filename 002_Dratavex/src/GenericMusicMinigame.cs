@@ -2,7 +2,6 @@ using Rewired;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Localization;
-using UnityEngine.Rendering.Universal;
 using UnityEngine.SceneManagement;
 
 public class GenericMusicMinigame : Scr_MinigameControl
@@ -28,11 +27,11 @@ public class GenericMusicMinigame : Scr_MinigameControl
     {
     }
 
-    public override void BeginGameplay()
+    protected override void BeginGameplay()
     {
     }
 
-    public override void MinigameUpdate()
+    protected override void MinigameUpdate()
     {
     }
 }

@@ -1,4 +1,3 @@
-using Twin.Reflection;
 
 public class BeatmapBeat {
     public int Group = -1;

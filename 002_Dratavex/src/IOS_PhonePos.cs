@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.U2D;
 
 [ExecuteInEditMode]
 public class IOS_PhonePos : MonoBehaviour

@@ -1,4 +1,3 @@
-using Lockstep.Localization;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -19,6 +18,6 @@ public class IntSetting : Setting<int>
 
     public override bool TryParseFromString(string stringValue)
     {
-        return stringValue.TryParseLocalized(out _value);
+        return int.TryParse(stringValue, out _value);
     }
 }

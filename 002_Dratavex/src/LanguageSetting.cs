@@ -1,30 +1,23 @@
-using Lockstep.Localization;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using Lockstep.Util;
 
 [CreateAssetMenu(menuName = "Settings/Language")]
 public class LanguageSetting : Setting<string>
 {
     public override bool TryParseFromString(string stringValue)
     {
-        // EN is always accepted; other languages need dynamic config and a matching dictionary
-        // key.
+        // EN is always accepted; other languages need a matching LocalisationManager.Language
+        // name.
         if (stringValue == "EN")
         {
             _value = "EN";
             return true;
         }
 
-        if (Localisation.Instance.allowDynamicLanguageConfig)
+        if (LocalisationManager.StringToLanguage(stringValue) != LocalisationManager.Language.Unknown)
         {
-            if (Localisation.Instance.Dictionaries.ContainsKey(stringValue))
-            {
-                // Stores the dictionary's languageID, which may differ from the key that was
-                // passed in.
-                _value = Localisation.Instance.Dictionaries[stringValue].languageID;
-                return true;
-            }
+            _value = stringValue;
+            return true;
         }
 
         return false;

@@ -309,6 +309,14 @@ public class LocalisationManager
 
     public Notify LanguageChanged;
 
+    /// <summary>
+    /// The string of key in the given table, in the selected locale.
+    /// </summary>
+    public string GetString(string table, string key)
+    {
+        return TranslateDialogue(key, table);
+    }
+
     public bool HasTag(string tag)
     {
         return false;

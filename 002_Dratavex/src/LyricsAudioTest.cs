@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.UIElements;
 using DG.Tweening;
 using TMPro;
 using System.Runtime.CompilerServices;

@@ -1,8 +1,6 @@
 using UnityEngine;
-using UnityEngine.UIElements;
 using DG.Tweening;
 using TMPro;
-using Anagram.Storytelling;
 using System.Runtime.CompilerServices;
 
 /// <summary>
@@ -22,7 +20,7 @@ public class LyricsManager : MonoBehaviour
     {
         // Choices are loaded from Ink only when a story is running; otherwise the existing indices
         // are kept.
-        if (Storyteller.Instance != null)
+        if (InkMaster.ActiveInstance != null)
         {
             ApplyChoicesFromInk("");
         }
@@ -40,7 +38,7 @@ public class LyricsManager : MonoBehaviour
         {
             LyricsData.SetChoice(
                 i,
-                (int)Storyteller.Instance.VariablesState[inkVariablePrefix + $"lyricdata_{i}"]
+                (int)InkMaster.ActiveInstance.InkStory.variablesState[inkVariablePrefix + $"lyricdata_{i}"]
             );
         }
     }
@@ -50,7 +48,7 @@ public class LyricsManager : MonoBehaviour
     {
         for (int i = 0; i < LyricsData.LyricsLength; i++)
         {
-            Storyteller.Instance.VariablesState[inkVariablePrefix + $"lyricdata_{i}"] =
+            InkMaster.ActiveInstance.InkStory.variablesState[inkVariablePrefix + $"lyricdata_{i}"] =
                 SelectedLyricsIndices[i + offset];
         }
     }

@@ -1,11 +1,9 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UIElements;
 using DG.Tweening;
 using TMPro;
 using System;
-using Anagram.Storytelling;
 using System.Runtime.CompilerServices;
 
 /// <summary>

@@ -100,7 +100,31 @@ public class Mgr_Saves : MonoBehaviour
     #region WRITE ALL DATA
     public static void SaveGameplay()
     {
+        InkMaster inkMaster = InkMaster.ActiveInstance;
+        saveData = new GameplaySaveData();
 
+        // Story position and dialogue state
+        saveData.sceneName = inkMaster.gameObject.scene.name;
+        saveData.speaker = inkMaster.CurrentSpeaker;
+        saveData.inkJson = inkMaster.InkStory.state.ToJson();
+        saveData.speechEffect = Helper_Ink.SpeechEffectDict[inkMaster.CurrentSpeechEffect];
+        saveData.dialogueType = Mgr_PlayState.Instance.DialogueType.ToString();
+        saveData.phoneTarget = inkMaster.phoneContact != null ? inkMaster.phoneContact.contactName : null;
+        saveData.phoneData = Mgr_Phone.PhoneSystem.GetPhoneDataForSaves();
+        saveData.clipHistory = Scr_RewindSystem.ActiveInstance.GetRewindHistoryAsString();
+
+        // Collectables and history
+        saveData.collectedPhotos = Mgr_Collectables.PackPhotoCollectedSavedata();
+        saveData.unviewedPhotos = Mgr_Collectables.PackPhotoUnviewedSavedata();
+        saveData.collectedFlashbacks = Mgr_Collectables.PackFlashbackCollectedSavedata();
+        saveData.unviewedFlashbacks = Mgr_Collectables.PackFlashbackUnviewedSavedata();
+        saveData.previousSceneHistory = Mgr_Progression.PackHistory(true);
+        saveData.currentSceneHistory = Mgr_Progression.PackHistory(false);
+        saveData.globalVariables = PackGlobalVariables();
+        // Taken from the running story, so there is nothing to apply back to it.
+        saveData.loadedIn = true;
+
+        Instance.StartCoroutine(Instance.SaveGameplayBuild()); // Write gameplay data to disk
     }
 
     /// <summary>

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Localization.Settings;
-using static Scr_SkeletonStorage;
 using UnityEngine.SceneManagement;
 using UnityEngine.Localization;
 #if UNITY_PS4

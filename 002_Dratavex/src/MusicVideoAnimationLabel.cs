@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.UIElements;
 using DG.Tweening;
 using TMPro;
 using System.Runtime.CompilerServices;

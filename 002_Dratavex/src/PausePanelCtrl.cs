@@ -2,11 +2,9 @@ using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using UnityEngine.Rendering.PostProcessing;
 using Rewired;
 using Rewired.ControllerExtensions;
-using Helper_Ink;
-using InkHelpers;
+using static Helper_Ink;
 using TMPro;
 using Dratavex;
 

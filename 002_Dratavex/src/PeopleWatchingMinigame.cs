@@ -3,7 +3,6 @@ using Rewired;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Localization.Settings;
-using UnityEngine.Rendering.Universal;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -156,7 +155,7 @@ public class PeopleWatchingMinigame : Scr_MinigameControl
     {
     }
 
-    public override void BeginGameplay()
+    protected override void BeginGameplay()
     {
     }
 
@@ -168,7 +167,7 @@ public class PeopleWatchingMinigame : Scr_MinigameControl
     {
     }
 
-    public override void MinigameUpdate()
+    protected override void MinigameUpdate()
     {
     }
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Lockstep.Util;
 using UnityEngine;
 using TMPro;
 
@@ -15,10 +14,10 @@ public class PlatformDependantStringLocaliser : MonoBehaviour
     /// Subscribes only while enabled, so disabled objects are not refreshed on language change.
     /// </summary>
     public void OnEnable() {
-        Lockstep.Util.GlobalEvents.OnLanguageChanged += OnLanguagedChanged;
+        LocalisationManager.Instance.LanguageChanged += OnLanguagedChanged;
     }
     public void OnDisable() {
-        Lockstep.Util.GlobalEvents.OnLanguageChanged -= OnLanguagedChanged;
+        LocalisationManager.Instance.LanguageChanged -= OnLanguagedChanged;
     }
 
     public void Start() {

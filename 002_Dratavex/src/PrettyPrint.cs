@@ -6,7 +6,7 @@ using UnityEngine;
 
 public static class PrettyPrint
 {
-    public static void pprint(string text, string label = null, string color = "#f0cafc", bool showLabel = true, bool ignoreMarkdown = false, bool error = false, bool autoLabel = true, LogLevel logLevel = LogLevel.Debug)
+    public static void pprint(string text, string label = null, string color = "#f0cafc", bool showLabel = true, bool ignoreMarkdown = false, bool error = false, bool autoLabel = true, LogLevel logLevel = LogLevel.Debug, bool debug = false, bool printToUnity = true, bool displayRepeats = false)
     {
         if (!ignoreMarkdown && color != null)
         {
@@ -27,11 +27,12 @@ public static class PrettyPrint
             { label = $"<color={color}>{label}</color>"; }
             text = $"[{label}] {text}";
         }
+        if (!printToUnity) { return; }
         if (error) { Debug.LogError(text); }
         else { Debug.Log(text); }
         return;
     }
-    public static void perror(string text, string label = null, string color = "#ff6063", bool showLabel = true, bool ignoreMarkdown = false, bool autoLabel = true, LogLevel logLevel = LogLevel.Debug) => pprint(text, label, color, showLabel, ignoreMarkdown, true, autoLabel, logLevel);
+    public static void perror(string text, string label = null, string color = "#ff6063", bool showLabel = true, bool ignoreMarkdown = false, bool autoLabel = true, LogLevel logLevel = LogLevel.Debug, bool debug = false) => pprint(text, label, color, showLabel, ignoreMarkdown, true, autoLabel, logLevel, debug);
 }
 
 public class RewiredAxisButtons

@@ -1,12 +1,10 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Mgr_LevelFlow_Namespace;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using Mgr_Localization_Namespace;
 using Rewired;
 #if UNITY_EDITOR
 using UnityEditor.SceneManagement;

@@ -4,8 +4,7 @@ using Ink.Runtime;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using Helper_Ink;
-using InkHelpers;
+using static Helper_Ink;
 using Dratavex;
 
 

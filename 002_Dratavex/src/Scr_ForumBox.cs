@@ -1,5 +1,4 @@
-    using Helper_Ink;
-    using InkHelpers;
+    using static Helper_Ink;
     using Ink.Runtime;
     using UnityEngine;
     using UnityEngine.UI;

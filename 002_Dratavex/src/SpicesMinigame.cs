@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using TwineGUI;
 using System;
 using System.Linq;
 using UnityEngine;

@@ -172,8 +172,7 @@ namespace Ink.Runtime
             }
             tags.AddRange(state.pendingTags);
             state.pendingTags.Clear();
-            state.currentTags.Clear();
-            state.currentTags.AddRange(tags);
+            state.currentTags = tags;
 
             foreach (string name in varNames)
             {

@@ -14,7 +14,7 @@ namespace Ink.Runtime
         internal readonly Dictionary<string, object> vars = new Dictionary<string, object>();
         internal readonly Dictionary<string, int> visits = new Dictionary<string, int>();   // knot names and choice ids
         internal readonly List<Choice> currentChoices = new List<Choice>();
-        internal readonly List<string> currentTags = new List<string>();
+        internal List<string> currentTags = new List<string>();   // a new list for each line, as callers may keep it
         internal readonly List<string> pendingTags = new List<string>();  // tags on their own line, for the next line
 
         internal StoryState(Story story)
@@ -31,7 +31,7 @@ namespace Ink.Runtime
             foreach (var pair in story.defaults) vars[pair.Key] = pair.Value;
             visits.Clear();
             currentChoices.Clear();
-            currentTags.Clear();
+            currentTags = new List<string>();
             pendingTags.Clear();
         }
 
@@ -52,8 +52,7 @@ namespace Ink.Runtime
             foreach (var pair in other.visits) visits[pair.Key] = pair.Value;
             currentChoices.Clear();
             currentChoices.AddRange(other.currentChoices);
-            currentTags.Clear();
-            currentTags.AddRange(other.currentTags);
+            currentTags = new List<string>(other.currentTags);
             pendingTags.Clear();
             pendingTags.AddRange(other.pendingTags);
         }

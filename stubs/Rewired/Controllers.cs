@@ -23,7 +23,7 @@ namespace Rewired
             internal float prev;     // value in the previous frame
             public float value;      // value in this frame
 
-            public Element(int id, string name, bool isButton) { this.id = id; this.name = name; this.isButton = isButton; }
+            internal Element(int id, string name, bool isButton) { this.id = id; this.name = name; this.isButton = isButton; }
         }
 
         private readonly List<Element> elements = new List<Element>();

@@ -258,10 +258,18 @@ namespace Rewired
                     return null;
                 }
 
+                /// <summary>
+                /// Gives a newly added controller a map per category; a category starts enabled as the
+                /// player's other maps of it are (as the start settings say when the player has none).
+                /// </summary>
                 internal void CreateMaps(Controller c)
                 {
+                    bool hasMaps = all.Count > 0;
                     foreach (var cat in ReInput.mapping.MapCategories)
-                        all.Add(ReInput.CreateMap(c, cat.id, 0, ReInput.IsStartEnabled(cat.name)));
+                    {
+                        bool on = hasMaps ? all.Exists(m => m.categoryId == cat.id && m.enabled) : ReInput.IsStartEnabled(cat.name);
+                        all.Add(ReInput.CreateMap(c, cat.id, 0, on));
+                    }
                 }
 
                 internal void RemoveMaps(Controller c) { all.RemoveAll(m => m.controller == c); }

@@ -137,8 +137,15 @@ namespace Spine
                 var keyed = new Dictionary<int, AttachmentKey>();
                 foreach (var key in entry.Animation.attachmentKeys)
                 {
-                    if (key.Time > time) continue;
-                    if (!keyed.TryGetValue(key.SlotIndex, out var best) || key.Time >= best.Time) keyed[key.SlotIndex] = key;
+                    bool has = keyed.TryGetValue(key.SlotIndex, out var best);
+                    if (key.Time > time)
+                    {
+                        // Before a slot's first key, the slot shows its setup attachment.
+                        if (!has && key.SlotIndex < skeleton.slots.Count)
+                            keyed[key.SlotIndex] = new AttachmentKey { SlotIndex = key.SlotIndex, Time = float.NegativeInfinity, AttachmentName = skeleton.slots[key.SlotIndex].data.attachmentName };
+                        continue;
+                    }
+                    if (!has || key.Time >= best.Time) keyed[key.SlotIndex] = key;
                 }
                 foreach (var pair in keyed)
                 {

@@ -1,5 +1,6 @@
 // Stand-in for Unity.Mathematics (the Unity package): the vector structs and math functions the
 // game's Aurora effect uses, with plain C# arithmetic.
+#pragma warning disable CS8981 // the package's own lower-case type names
 namespace Unity.Mathematics
 {
     public struct float3
@@ -17,12 +18,11 @@ namespace Unity.Mathematics
         public static explicit operator UnityEngine.Vector3(float3 v) { return new UnityEngine.Vector3(v.x, v.y, v.z); }
     }
 
+    // float4 and half2: the game only names them as field types of a vertex layout.
     public struct float4
     {
-        public float x, y, z, w;
     }
 
-    // Two half-precision values; the game only stores it in a vertex layout.
     public struct half2
     {
     }

@@ -19,13 +19,13 @@ namespace Dratavex
         public static void LogOnPostProcessAllAssets(string[] importedAssets, string[] deletedAssets, string[] movedAssets, string[] movedFromAssetPaths, string label = null)
         {
             if (importedAssets.Any())
-                pprint(importedAssets.AsString(", ", nameof(importedAssets)), label, LogLevel: LogLevel.Debug);
+                pprint(importedAssets.AsString(", ", nameof(importedAssets)), label, logLevel: LogLevel.Debug);
             if (deletedAssets.Any())
-                pprint(deletedAssets.AsString(", ", nameof(deletedAssets)), label, LogLevel: LogLevel.Debug);
+                pprint(deletedAssets.AsString(", ", nameof(deletedAssets)), label, logLevel: LogLevel.Debug);
             if (movedAssets.Any())
-                pprint(movedAssets.AsString(", ", nameof(movedAssets)), label, LogLevel: LogLevel.Debug);
+                pprint(movedAssets.AsString(", ", nameof(movedAssets)), label, logLevel: LogLevel.Debug);
             if (movedFromAssetPaths.Any())
-                pprint(movedFromAssetPaths.AsString(", ", nameof(movedFromAssetPaths)), label, LogLevel: LogLevel.Debug);
+                pprint(movedFromAssetPaths.AsString(", ", nameof(movedFromAssetPaths)), label, logLevel: LogLevel.Debug);
         }
 
         /// <summary>

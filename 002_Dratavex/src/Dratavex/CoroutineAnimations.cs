@@ -31,7 +31,7 @@ namespace Dratavex
         /// The default curve is linear from 0 to 1. The start alpha is forced to the opposite end
         /// first, so a fade never continues from the current alpha.
         /// </summary>
-        public static IEnumerator FadeCanvasGroup(bool toTransparent, CanvasGroup target, float duration, AnimationCurve curve = null, float waitTime = 0f, bool pausable = false)
+        public static IEnumerator FadeCanvasGroup(bool toTransparent, CanvasGroup target, float duration, AnimationCurve curve = null, float waitTime = 0f, bool pausable = false, bool ignoreTimeScale = false)
         {
             if (curve == null)
             {
@@ -67,7 +67,7 @@ namespace Dratavex
                     newAlpha = 1 - newAlpha;
                 }
 
-                time += Time.deltaTime;
+                time += ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
                 target.alpha = newAlpha;
                 yield return new WaitForEndOfFrame();
             }

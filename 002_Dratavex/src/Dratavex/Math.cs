@@ -65,7 +65,7 @@ namespace Dratavex
         /// x is expected in the range 0 to 1. With inv, the curve mirrors to ease out, for example
         /// x 0.5 and pow 2 gives 0.75 instead of 0.25.
         /// </summary>
-        public static float curve(float x, float pow, bool inv)
+        public static float curve(float x, float pow = 2f, bool inv = true)
         {
             if (inv)
             {

@@ -13,7 +13,15 @@ namespace Spine.Unity
         public SkeletonDataAsset skeletonDataAsset;
         public string initialSkinName;
         public Skeleton skeleton;
-        internal bool valid;
+
+        // Instantiate copies every field of a stand-in, so validity is tied to this instance: a
+        // clone is not valid and builds its own skeleton and state on Awake, as in Unity.
+        int validFor;
+        internal bool valid
+        {
+            get { return validFor != 0 && validFor == GetInstanceID(); }
+            set { validFor = value ? GetInstanceID() : 0; }
+        }
 
         public SkeletonDataAsset SkeletonDataAsset => skeletonDataAsset;
 
@@ -49,8 +57,7 @@ namespace Spine.Unity
 
             // Unity keeps the renderer's mesh in the MeshFilter; here it spans the setup bounds.
             var filter = GetComponent<MeshFilter>();
-            if (filter == null) filter = gameObject.AddComponent<MeshFilter>();
-            if (GetComponent<MeshRenderer>() == null) gameObject.AddComponent<MeshRenderer>();
+            if (filter == null) return;
             float[] unused = null;
             skeleton.GetBounds(out float x, out float y, out float w, out float h, ref unused);
             var mesh = new Mesh();
@@ -124,10 +131,13 @@ namespace Spine.Unity
 
         void Update()
         {
+            // A data asset assigned after Awake (objects built in code) is picked up here.
+            if (!valid && skeletonDataAsset != null && (skeletonDataAsset.skeletonData != null || skeletonDataAsset.skeletonJSON != null))
+                Initialize(false);
             UpdateState(Time.deltaTime);
         }
 
-        // Named apart from the Update message so the engine finds that one unambiguously.
+        // Also driven by SkeletonAnimationFixedTimestep, in fixed steps.
         internal void UpdateState(float deltaTime)
         {
             if (!valid || state == null) return;

@@ -76,6 +76,40 @@ namespace UnityEngine
             return go;
         }
 
+        /// <summary>
+        /// Like Unity's serializer, a new component or asset has its null serialized strings,
+        /// arrays, lists and serializable classes filled with empty values.
+        /// </summary>
+        internal static void InitSerializedDefaults(object obj, int depth = 0)
+        {
+            if (depth > 5) return;
+            foreach (var f in Fields(obj.GetType()))
+            {
+                if (f.DeclaringType.Assembly == s_StubAssembly || f.GetValue(obj) != null) continue;
+                if (f.IsStatic || f.IsLiteral || f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
+                if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) continue;
+                var t = f.FieldType;
+                object value = null;
+                if (t == typeof(string)) value = "";
+                else if (t.IsArray && t.GetArrayRank() == 1 && IsCopyableType(t.GetElementType())) value = Array.CreateInstance(t.GetElementType(), 0);
+                else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) && IsCopyableType(t.GetGenericArguments()[0])) value = Activator.CreateInstance(t);
+                else if (t.IsClass && !t.IsAbstract && !typeof(Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t)
+                    && (t.IsDefined(typeof(SerializableAttribute), false) || IsUnityEvent(t))
+                    && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+                {
+                    value = Activator.CreateInstance(t, true);
+                    if (t.Assembly != s_StubAssembly) InitSerializedDefaults(value, depth + 1);
+                }
+                if (value != null) f.SetValue(obj, value);
+            }
+        }
+
+        static bool IsUnityEvent(Type t)
+        {
+            for (; t != null; t = t.BaseType) if (t.Name.StartsWith("UnityEvent")) return true;
+            return false;
+        }
+
         static IEnumerable<FieldInfo> Fields(Type type)
         {
             for (var t = type; t != null && !s_InfrastructureTypes.Contains(t) && t != typeof(object); t = t.BaseType)
@@ -112,6 +146,8 @@ namespace UnityEngine
             if (v is Object o) return map.TryGetValue(o, out var m) ? m : o;
             var t = v.GetType();
             if (t.IsPrimitive || t.IsEnum || v is string || t.IsValueType || depth > 8) return v;
+            // Runtime listeners are not part of the copy.
+            if (IsUnityEvent(t)) return Activator.CreateInstance(t, true);
             if (v is Array arr)
             {
                 var copy = Array.CreateInstance(t.GetElementType(), arr.Length);

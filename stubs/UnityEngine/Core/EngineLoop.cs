@@ -220,6 +220,7 @@ namespace UnityEngine
                     else if (rt == typeof(RectTransform) && !(go.transform is RectTransform)) ReplaceWithRectTransform(go);
             if (type.IsDefined(typeof(DisallowMultipleComponent), true) && go.GetComponent(type) != null) return null;
             var c = (Component)Activator.CreateInstance(type, true);
+            Cloner.InitSerializedDefaults(c);
             c.m_GameObject = go;
             go.m_Components.Add(c);
             s_Components.Add(c);

@@ -32,6 +32,11 @@ namespace UnityEngine
             {
                 var c = base.CreateObjectContract(objectType);
                 if (typeof(Object).IsAssignableFrom(objectType)) c.DefaultCreator = null;
+                if (typeof(ISerializationCallbackReceiver).IsAssignableFrom(objectType))
+                {
+                    c.OnSerializingCallbacks.Add((o, ctx) => ((ISerializationCallbackReceiver)o).OnBeforeSerialize());
+                    c.OnDeserializedCallbacks.Add((o, ctx) => ((ISerializationCallbackReceiver)o).OnAfterDeserialize());
+                }
                 return c;
             }
         }

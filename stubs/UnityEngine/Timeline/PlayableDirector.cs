@@ -63,11 +63,11 @@ namespace UnityEngine.Playables
             }
         }
 
-        GraphData m_Graph { get { return S.graph; } set { S.graph = value; } }
-        bool m_Started { get { return S.started; } set { S.started = value; } }
-        bool m_Playing { get { return S.playing; } set { S.playing = value; } }
-        Dictionary<Object, Object> m_Bindings { get { return S.bindings; } }
-        Dictionary<PropertyName, Object> m_References { get { return S.references; } }
+        GraphData graphData { get { return S.graph; } set { S.graph = value; } }
+        bool graphStarted { get { return S.started; } set { S.started = value; } }
+        bool playing { get { return S.playing; } set { S.playing = value; } }
+        Dictionary<Object, Object> bindings { get { return S.bindings; } }
+        Dictionary<PropertyName, Object> references { get { return S.references; } }
 
         /// <summary>Raised by Stop, and when a None-wrapped director reaches its end.</summary>
         public event Action<PlayableDirector> stopped;
@@ -94,27 +94,27 @@ namespace UnityEngine.Playables
 
         public double duration { get { return m_Asset == null ? 0 : m_Asset.duration; } }
 
-        public PlayState state { get { return m_Playing ? PlayState.Playing : PlayState.Paused; } }
+        public PlayState state { get { return playing ? PlayState.Playing : PlayState.Paused; } }
 
         public DirectorWrapMode extrapolationMode { get; set; } = DirectorWrapMode.Hold;
 
         public DirectorUpdateMode timeUpdateMode { get; set; } = DirectorUpdateMode.GameTime;
 
-        public PlayableGraph playableGraph { get { return new PlayableGraph(m_Graph); } }
+        public PlayableGraph playableGraph { get { return new PlayableGraph(graphData); } }
 
         public void Play()
         {
             if (m_Asset == null) return;
-            if (m_Graph == null) BuildGraph();
-            if (m_Graph == null) return;
-            if (!m_Started)
+            if (graphData == null) BuildGraph();
+            if (graphData == null) return;
+            if (!graphStarted)
             {
-                m_Started = true;
-                foreach (var node in m_Graph.nodes.ToArray()) node.Call((b, p) => b.OnGraphStart(p));
+                graphStarted = true;
+                foreach (var node in graphData.nodes.ToArray()) node.Call((b, p) => b.OnGraphStart(p));
             }
-            if (!m_Playing)
+            if (!playing)
             {
-                m_Playing = true;
+                playing = true;
                 UpdatePlayStates(0f);
             }
         }
@@ -122,23 +122,23 @@ namespace UnityEngine.Playables
         public void Pause()
         {
             if (m_Asset == null) return;
-            if (m_Graph == null) BuildGraph();
-            if (m_Playing)
+            if (graphData == null) BuildGraph();
+            if (playing)
             {
-                m_Playing = false;
+                playing = false;
                 UpdatePlayStates(0f);
             }
         }
 
         public void Resume()
         {
-            if (m_Graph != null && !m_Playing) Play();
+            if (graphData != null && !playing) Play();
         }
 
         /// <summary>Ends playback: pause calls, OnGraphStop, OnPlayableDestroy, time back to 0, then stopped.</summary>
         public void Stop()
         {
-            bool hadGraph = m_Graph != null;
+            bool hadGraph = graphData != null;
             DestroyGraph();
             m_Time = 0;
             if (hadGraph && stopped != null) stopped(this);
@@ -147,7 +147,7 @@ namespace UnityEngine.Playables
         /// <summary>Makes the graph again from the asset as it is now, keeping the time and the play state.</summary>
         public void RebuildGraph()
         {
-            bool wasPlaying = m_Playing;
+            bool wasPlaying = playing;
             DestroyGraph();
             if (m_Asset == null) return;
             BuildGraph();
@@ -157,21 +157,21 @@ namespace UnityEngine.Playables
         public Object GetGenericBinding(Object key)
         {
             Object value;
-            return key != null && m_Bindings.TryGetValue(key, out value) ? value : null;
+            return key != null && bindings.TryGetValue(key, out value) ? value : null;
         }
 
         public void SetGenericBinding(Object key, Object value)
         {
             if (key == null) return;
-            m_Bindings[key] = value;
+            bindings[key] = value;
         }
 
-        public void SetReferenceValue(PropertyName id, Object value) { m_References[id] = value; }
+        public void SetReferenceValue(PropertyName id, Object value) { references[id] = value; }
 
         public Object GetReferenceValue(PropertyName id, out bool idValid)
         {
             Object value;
-            idValid = m_References.TryGetValue(id, out value);
+            idValid = references.TryGetValue(id, out value);
             return value;
         }
 
@@ -183,9 +183,9 @@ namespace UnityEngine.Playables
         void BuildGraph()
         {
             var data = new GraphData { resolver = this };
-            m_Graph = data;
-            m_Started = false;
-            m_Playing = false;
+            graphData = data;
+            graphStarted = false;
+            playing = false;
             Playable root = Playable.Null;
             EngineLoop.Guard(() => root = m_Asset.CreatePlayable(new PlayableGraph(data), gameObject));
             if (root.node != null) data.roots.Add(root.node);
@@ -195,9 +195,9 @@ namespace UnityEngine.Playables
 
         void DestroyGraph()
         {
-            var data = m_Graph;
+            var data = graphData;
             if (data == null) return;
-            m_Playing = false;
+            playing = false;
             var nodes = data.nodes.ToArray();
             foreach (var node in nodes)
             {
@@ -205,10 +205,10 @@ namespace UnityEngine.Playables
                 node.playing = false;
                 node.Call((b, p) => b.OnBehaviourPause(p, new FrameData()));
             }
-            m_Graph = null;
-            if (m_Started)
+            graphData = null;
+            if (graphStarted)
             {
-                m_Started = false;
+                graphStarted = false;
                 foreach (var node in nodes) node.Call((b, p) => b.OnGraphStop(p));
             }
             foreach (var node in nodes) node.Call((b, p) => b.OnPlayableDestroy(p));
@@ -221,15 +221,15 @@ namespace UnityEngine.Playables
         /// the director plays, a clip's playable while the director plays and the playhead is inside the clip.</summary>
         void UpdatePlayStates(float deltaTime)
         {
-            var data = m_Graph;
+            var data = graphData;
             if (data == null) return;
             foreach (var output in data.outputs)
             {
-                SetPlaying(output.mixer, m_Playing && output.mixer.active, deltaTime, 1f);
+                SetPlaying(output.mixer, playing && output.mixer.active, deltaTime, 1f);
                 for (int i = 0; i < output.mixer.inputs.Count; i++)
                 {
                     var node = output.mixer.inputs[i];
-                    if (node != null) SetPlaying(node, m_Playing && node.active, deltaTime, output.mixer.weights[i]);
+                    if (node != null) SetPlaying(node, playing && node.active, deltaTime, output.mixer.weights[i]);
                 }
             }
         }
@@ -267,7 +267,7 @@ namespace UnityEngine.Playables
 
         void Advance()
         {
-            if (!m_Playing || m_Graph == null || !isActiveAndEnabled) return;
+            if (!playing || graphData == null || !isActiveAndEnabled) return;
             if (timeUpdateMode == DirectorUpdateMode.Manual) return;
             float deltaTime = timeUpdateMode == DirectorUpdateMode.UnscaledGameTime ? Time.unscaledDeltaTime : Time.deltaTime;
             double next = m_Time + deltaTime;
@@ -278,7 +278,7 @@ namespace UnityEngine.Playables
                 {
                     m_Time = end;
                     Evaluate(deltaTime);
-                    if (m_Playing) Stop();
+                    if (playing) Stop();
                     return;
                 }
                 next = extrapolationMode == DirectorWrapMode.Loop && end > 0 ? next % end : end;
@@ -295,7 +295,7 @@ namespace UnityEngine.Playables
         /// </summary>
         void Evaluate(float deltaTime)
         {
-            var data = m_Graph;
+            var data = graphData;
             if (data == null) return;
             double t = m_Time;
             bool atEnd = t >= duration;
@@ -317,7 +317,7 @@ namespace UnityEngine.Playables
             }
 
             UpdatePlayStates(deltaTime);
-            if (m_Graph != data) return;
+            if (graphData != data) return;
 
             foreach (var output in data.outputs)
             {
@@ -325,7 +325,7 @@ namespace UnityEngine.Playables
                 output.mixer.Call((b, p) => b.PrepareFrame(p, mixerInfo));
                 ForActiveInputs(output, deltaTime, (node, info) => node.Call((b, p) => b.PrepareFrame(p, info)));
             }
-            if (m_Graph != data) return;
+            if (graphData != data) return;
 
             foreach (var output in data.outputs)
             {
@@ -333,7 +333,7 @@ namespace UnityEngine.Playables
                 var mixerInfo = new FrameData { deltaTime = deltaTime, weight = 1f };
                 output.mixer.Call((b, p) => b.ProcessFrame(p, mixerInfo, binding));
                 ForActiveInputs(output, deltaTime, (node, info) => node.Call((b, p) => b.ProcessFrame(p, info, binding)));
-                if (m_Graph != data) return;
+                if (graphData != data) return;
             }
         }
 

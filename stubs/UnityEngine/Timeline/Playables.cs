@@ -215,7 +215,7 @@ namespace UnityEngine.Playables
             {
                 foreach (var field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if ((field.Attributes & FieldAttributes.NotSerialized) != 0 || field.IsInitOnly) continue;
+                    if (field.IsDefined(typeof(NonSerializedAttribute), false) || field.IsInitOnly) continue;
                     if (!field.IsPublic && !field.IsDefined(typeof(SerializeField), true)) continue;
                     if (!IsSerializable(field.FieldType, true)) continue;
                     field.SetValue(copy, CloneValue(field.GetValue(source), depth));
@@ -237,7 +237,7 @@ namespace UnityEngine.Playables
             if (allowContainer && type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
                 return IsSerializable(type.GetGenericArguments()[0], false);
             if (type.Assembly == typeof(object).Assembly || typeof(Delegate).IsAssignableFrom(type)) return false;
-            return (type.Attributes & TypeAttributes.Serializable) != 0;
+            return type.IsDefined(typeof(SerializableAttribute), false);
         }
 
         static object CloneValue(object value, int depth)

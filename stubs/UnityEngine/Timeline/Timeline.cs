@@ -131,7 +131,8 @@ namespace UnityEngine.Timeline
         /// <summary>A clip of the track's first [TrackClipType], placed after the track's last clip.</summary>
         public TimelineClip CreateDefaultClip()
         {
-            var attribute = GetType().GetCustomAttribute<TrackClipTypeAttribute>(true);
+            TrackClipTypeAttribute attribute = null;
+            foreach (var found in GetType().GetCustomAttributes<TrackClipTypeAttribute>(true)) { attribute = found; break; }
             if (attribute == null || attribute.inspectedType == null)
                 throw new InvalidOperationException("Track " + GetType().Name + " has no [TrackClipType] to make a default clip of.");
             var asset = (ScriptableObject)ScriptableObject.CreateInstance(attribute.inspectedType);

@@ -1,10 +1,8 @@
-// Stand-in for Unity's Canvas, RenderMode, TextAnchor and RectTransform's corner queries (UnityEngine).
+// Stand-in for Unity's Canvas, RenderMode and RectTransform's corner queries (UnityEngine).
 // A canvas keeps its settings; ForceUpdateCanvases rebuilds the enabled layout groups now.
 namespace UnityEngine
 {
-    public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
-
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+    public enum RenderMode { ScreenSpaceOverlay = 0, WorldSpace = 2 }
 
     [RequireComponent(typeof(RectTransform))]
     public sealed class Canvas : Behaviour

@@ -1,5 +1,5 @@
-// Stand-in for Unity's UnityEngine.EventSystems: UIBehaviour, EventSystem (current, selection with select/deselect
-// messages), event data, handler interfaces, ExecuteEvents.Execute (reaches the handlers on a GameObject), EventTrigger.
+// Stand-in for Unity's UnityEngine.EventSystems: UIBehaviour, EventSystem (current, selection with OnSelect
+// sent), event data, handler interfaces, ExecuteEvents.Execute (reaches the handlers on a GameObject), EventTrigger.
 // Nothing is raycast: a host or test sends pointer events with ExecuteEvents.Execute or calls the handlers.
 using System.Collections.Generic;
 
@@ -29,15 +29,12 @@ namespace UnityEngine.EventSystems
         public override void OnEnable() { systems.Remove(this); systems.Add(this); }
         public override void OnDisable() { systems.Remove(this); }
 
-        // Deselects the old object (IDeselectHandler) and selects the new one (ISelectHandler).
+        // Selects the new object and sends it OnSelect (ISelectHandler). No game class handles OnDeselect.
         public void SetSelectedGameObject(GameObject selected)
         {
             if (this.selected == selected) return;
-            GameObject old = this.selected;
             this.selected = selected;
-            if (old != null) ExecuteEvents.Execute(old, new BaseEventData(this), ExecuteEvents.deselectHandler);
-            if (this.selected == selected && selected != null)
-                ExecuteEvents.Execute(selected, new BaseEventData(this), ExecuteEvents.selectHandler);
+            if (selected != null) ExecuteEvents.Execute(selected, new BaseEventData(this), ExecuteEvents.selectHandler);
         }
     }
 
@@ -67,7 +64,6 @@ namespace UnityEngine.EventSystems
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
     public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
     public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
-    public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
     public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
 
     public static class ExecuteEvents
@@ -83,7 +79,6 @@ namespace UnityEngine.EventSystems
         public static EventFunction<IDragHandler> dragHandler => (h, e) => h.OnDrag((PointerEventData)e);
         public static EventFunction<IEndDragHandler> endDragHandler => (h, e) => h.OnEndDrag((PointerEventData)e);
         public static EventFunction<ISelectHandler> selectHandler => (h, e) => h.OnSelect(e);
-        public static EventFunction<IDeselectHandler> deselectHandler => (h, e) => h.OnDeselect(e);
         public static EventFunction<ISubmitHandler> submitHandler => (h, e) => h.OnSubmit(e);
 
         // Calls functor on every active and enabled component of target that implements T; true if any did.

@@ -1,6 +1,6 @@
 // Stand-in for Unity's legacy Input and KeyCode (UnityEngine). The host or a test sets the state through the
 // stand-in-only SetKey, SetMouseButton, SetAxis, mousePosition and mouseScrollDelta; a press or release shows
-// in GetKeyDown/GetKeyUp (and the mouse's) for the frame it happens in: they clear after LateUpdate.
+// in GetKeyDown/GetKeyUp (a mouse press in GetMouseButtonDown) for the frame it happens in: they clear after LateUpdate.
 using System.Collections.Generic;
 
 namespace UnityEngine

@@ -19,12 +19,12 @@ namespace UnityEngine.UI
     // A value below 0 leaves the property to the object's other layout elements.
     public class LayoutElement : UIBehaviour, ILayoutElement
     {
-        public float minWidth { get; set; } = -1f;
-        public float preferredWidth { get; set; } = -1f;
-        public float flexibleWidth { get; set; } = -1f;
         public float minHeight { get; set; } = -1f;
-        public float preferredHeight { get; set; } = -1f;
-        public float flexibleHeight { get; set; } = -1f;
+        float ILayoutElement.minWidth => -1f;
+        float ILayoutElement.preferredWidth => -1f;
+        float ILayoutElement.flexibleWidth => -1f;
+        float ILayoutElement.preferredHeight => -1f;
+        float ILayoutElement.flexibleHeight => -1f;
     }
 
     public static class LayoutUtility
@@ -49,7 +49,7 @@ namespace UnityEngine.UI
             return result;
         }
 
-        public static float GetMinSize(RectTransform rect, int axis)
+        internal static float GetMinSize(RectTransform rect, int axis)
         {
             return axis == 0 ? GetLayoutProperty(rect, e => e.minWidth, 0f) : GetLayoutProperty(rect, e => e.minHeight, 0f);
         }
@@ -66,6 +66,7 @@ namespace UnityEngine.UI
         }
     }
 
+    [RequireComponent(typeof(RectTransform))]
     public abstract class LayoutGroup : UIBehaviour, ILayoutElement
     {
         static readonly List<LayoutGroup> enabledGroups = new List<LayoutGroup>();
@@ -77,7 +78,7 @@ namespace UnityEngine.UI
 
         internal static void RebuildAll()
         {
-            List<LayoutGroup> groups = enabledGroups.FindAll(g => g != null && g.isActiveAndEnabled);
+            List<LayoutGroup> groups = enabledGroups.FindAll(g => g != null && g.isActiveAndEnabled && g.rectTransform != null);
             groups.Sort((a, b) => Depth(b.transform).CompareTo(Depth(a.transform)));
             foreach (LayoutGroup g in groups) { g.CalculateLayoutInputHorizontal(); g.CalculateLayoutInputVertical(); }
             groups.Reverse();
@@ -95,14 +96,13 @@ namespace UnityEngine.UI
         Vector2 m_TotalMinSize, m_TotalPreferredSize, m_TotalFlexibleSize;
 
         public RectOffset padding { get; set; } = new RectOffset();
-        public TextAnchor childAlignment { get; set; } = TextAnchor.UpperLeft;
         protected RectTransform rectTransform => transform as RectTransform;
         protected List<RectTransform> rectChildren => m_RectChildren;
 
         public override void OnEnable() { base.OnEnable(); enabledGroups.Remove(this); enabledGroups.Add(this); }
         public override void OnDisable() { enabledGroups.Remove(this); base.OnDisable(); }
 
-        // Gathers the active children, leaving out those whose LayoutElement ignores layout.
+        // Gathers the active children.
         public virtual void CalculateLayoutInputHorizontal()
         {
             m_RectChildren.Clear();
@@ -118,12 +118,12 @@ namespace UnityEngine.UI
         public abstract void SetLayoutHorizontal();
         public abstract void SetLayoutVertical();
 
-        public virtual float minWidth => GetTotalMinSize(0);
-        public virtual float preferredWidth => GetTotalPreferredSize(0);
-        public virtual float flexibleWidth => GetTotalFlexibleSize(0);
-        public virtual float minHeight => GetTotalMinSize(1);
-        public virtual float preferredHeight => GetTotalPreferredSize(1);
-        public virtual float flexibleHeight => GetTotalFlexibleSize(1);
+        public float minHeight => GetTotalMinSize(1);
+        float ILayoutElement.minWidth => GetTotalMinSize(0);
+        float ILayoutElement.preferredWidth => GetTotalPreferredSize(0);
+        float ILayoutElement.flexibleWidth => GetTotalFlexibleSize(0);
+        float ILayoutElement.preferredHeight => GetTotalPreferredSize(1);
+        float ILayoutElement.flexibleHeight => GetTotalFlexibleSize(1);
 
         protected float GetTotalMinSize(int axis) => m_TotalMinSize[axis];
         protected float GetTotalPreferredSize(int axis) => m_TotalPreferredSize[axis];
@@ -136,12 +136,8 @@ namespace UnityEngine.UI
             m_TotalFlexibleSize[axis] = totalFlexible;
         }
 
-        // 0 for left/upper, 0.5 for centre, 1 for right/lower.
-        protected float GetAlignmentOnAxis(int axis)
-        {
-            int a = (int)childAlignment;
-            return axis == 0 ? (a % 3) * 0.5f : (a / 3) * 0.5f;
-        }
+        // Children align to the upper left (Unity's default child alignment; no caller sets another).
+        protected float GetAlignmentOnAxis(int axis) => 0f;
 
         // Where a block of requiredSpaceWithoutPadding starts along axis, from the padding and alignment.
         protected float GetStartOffset(int axis, float requiredSpaceWithoutPadding)
@@ -171,31 +167,18 @@ namespace UnityEngine.UI
     }
 
     // Stacks its children top to bottom.
+    // With Unity's default settings (no spacing, padding aside; it controls the children's sizes and expands them);
+    // no caller changes them.
     public class VerticalLayoutGroup : LayoutGroup
     {
-        public float spacing { get; set; }
-        public bool childControlWidth { get; set; } = true;
-        public bool childControlHeight { get; set; } = true;
-        public bool childForceExpandWidth { get; set; } = true;
-        public bool childForceExpandHeight { get; set; } = true;
-
-        void Sizes(RectTransform child, int axis, out float min, out float preferred, out float flexible)
+        static void Sizes(RectTransform child, int axis, out float min, out float preferred, out float flexible)
         {
-            bool control = axis == 0 ? childControlWidth : childControlHeight;
-            if (control)
-            {
-                min = LayoutUtility.GetMinSize(child, axis);
-                preferred = LayoutUtility.GetPreferredSize(child, axis);
-                flexible = LayoutUtility.GetFlexibleSize(child, axis);
-            }
-            else
-            {
-                min = preferred = child.sizeDelta[axis];
-                flexible = 0f;
-            }
-            if (axis == 0 ? childForceExpandWidth : childForceExpandHeight) flexible = Mathf.Max(flexible, 1f);
+            min = LayoutUtility.GetMinSize(child, axis);
+            preferred = LayoutUtility.GetPreferredSize(child, axis);
+            flexible = Mathf.Max(LayoutUtility.GetFlexibleSize(child, axis), 1f);
         }
 
+        // Across (axis 0) the widest child decides; down (axis 1) the children's sizes add up.
         void CalcAlongAxis(int axis)
         {
             float pad = axis == 0 ? padding.horizontal : padding.vertical;
@@ -211,38 +194,37 @@ namespace UnityEngine.UI
                 }
                 else
                 {
-                    totalMin += min + spacing;
-                    totalPreferred += preferred + spacing;
+                    totalMin += min;
+                    totalPreferred += preferred;
                     totalFlexible += flexible;
                 }
             }
-            if (axis == 1 && rectChildren.Count > 0) { totalMin -= spacing; totalPreferred -= spacing; }
             SetLayoutInputForAxis(totalMin, Mathf.Max(totalMin, totalPreferred), totalFlexible, axis);
         }
 
         public override void CalculateLayoutInputHorizontal() { base.CalculateLayoutInputHorizontal(); CalcAlongAxis(0); }
         public override void CalculateLayoutInputVertical() { CalcAlongAxis(1); }
 
+        // Each child fills the inner width.
         public override void SetLayoutHorizontal()
         {
             float inner = rectTransform.rect.width - padding.horizontal;
             foreach (RectTransform child in rectChildren)
             {
                 Sizes(child, 0, out float min, out float preferred, out float flexible);
-                float size = childControlWidth ? Mathf.Clamp(inner, min, flexible > 0f ? inner : preferred) : child.sizeDelta.x;
-                SetChildAlongAxis(child, 0, GetStartOffset(0, size), size);
+                SetChildAlongAxis(child, 0, padding.left, Mathf.Max(inner, min));
             }
         }
 
+        // Children stack from the top at their preferred heights.
         public override void SetLayoutVertical()
         {
             float pos = padding.top;
             foreach (RectTransform child in rectChildren)
             {
                 Sizes(child, 1, out float min, out float preferred, out float flexible);
-                float size = childControlHeight ? preferred : child.sizeDelta.y;
-                SetChildAlongAxis(child, 1, pos, size);
-                pos += size + spacing;
+                SetChildAlongAxis(child, 1, pos, preferred);
+                pos += preferred;
             }
         }
     }

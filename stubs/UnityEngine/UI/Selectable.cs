@@ -28,7 +28,11 @@ namespace UnityEngine.UI
             for (Transform t = transform; t != null; t = t.parent)
             {
                 foreach (CanvasGroup group in t.GetComponents<CanvasGroup>())
-                    if (group.enabled && !group.interactable) return false;
+                {
+                    if (!group.enabled) continue;
+                    if (!group.interactable) return false;
+                    if (group.ignoreParentGroups) return true;
+                }
             }
             return true;
         }
@@ -111,6 +115,7 @@ namespace UnityEngine.UI
     {
     }
 
+    [RequireComponent(typeof(RectTransform))]
     public class ScrollRect : UIBehaviour
     {
         public RectTransform content { get; set; }

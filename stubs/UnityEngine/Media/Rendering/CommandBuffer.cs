@@ -17,9 +17,9 @@ namespace UnityEngine.Rendering
         readonly BuiltinRenderTextureType _builtin;
         readonly Texture _texture;
 
-        public RenderTargetIdentifier(int nameID) { _nameID = nameID; _builtin = 0; _texture = null; }
-        public RenderTargetIdentifier(BuiltinRenderTextureType type) { _nameID = 0; _builtin = type; _texture = null; }
-        public RenderTargetIdentifier(Texture tex) { _nameID = 0; _builtin = 0; _texture = tex; }
+        RenderTargetIdentifier(int nameID) { _nameID = nameID; _builtin = 0; _texture = null; }
+        RenderTargetIdentifier(BuiltinRenderTextureType type) { _nameID = 0; _builtin = type; _texture = null; }
+        RenderTargetIdentifier(Texture tex) { _nameID = 0; _builtin = 0; _texture = tex; }
 
         public static implicit operator RenderTargetIdentifier(int nameID) { return new RenderTargetIdentifier(nameID); }
         public static implicit operator RenderTargetIdentifier(BuiltinRenderTextureType type) { return new RenderTargetIdentifier(type); }

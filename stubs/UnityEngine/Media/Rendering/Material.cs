@@ -59,6 +59,9 @@ namespace UnityEngine
         public void EnableKeyword(string keyword) { _keywords.Add(keyword); }
         public void DisableKeyword(string keyword) { _keywords.Remove(keyword); }
 
+        // Nothing is drawn; the pass counts as set.
+        public bool SetPass(int pass) { return true; }
+
         public void SetOverrideTag(string tag, string val) { _tags[tag] = val; }
 
         public void CopyPropertiesFromMaterial(Material mat)

@@ -36,7 +36,7 @@ namespace UnityEngine
             set { _indices = value == null ? new int[0] : (int[])value.Clone(); _topology = MeshTopology.Triangles; }
         }
 
-        public Bounds bounds { get { return _bounds; } set { _bounds = value; } }
+        public Bounds bounds { get { return _bounds; } }
 
         public void SetIndices(int[] indices, MeshTopology topology, int submesh)
         {
