@@ -144,7 +144,7 @@ public class SO_Character : ScriptableObject
             
             else {
                 PrettyPrint.pprint("[SO_Character: " + this.name + "] " + skinItem.Name + " can not be processed for alt mouths, probably misnamed", 
-                    preferredColor: "#f0cafc");
+                    color: "#f0cafc");
                 continue;
             }
 

@@ -84,7 +84,7 @@ public abstract class SelravexPlayerBot : AutopilotAgentBase
     private void OnSceneLoaded(Scene scene, LoadSceneMode loadMode)
     {
         PrettyPrint.pprint("Loaded scene '" + scene.name + ".'",
-            title: LOG_TITLE, palette: LOG_PALETTE);
+            label: LOG_TITLE, color: LOG_PALETTE);
         
         StartNewScene(scene);
     }
@@ -99,7 +99,7 @@ public abstract class SelravexPlayerBot : AutopilotAgentBase
     private void OnSceneUnloaded(Scene scene)
     {
         PrettyPrint.pprint("Unloaded scene '" + scene.name + ".'",
-            title: LOG_TITLE, palette: LOG_PALETTE);
+            label: LOG_TITLE, color: LOG_PALETTE);
         
         // After an unload, the remaining active scene decides which routine runs.
         StartNewScene(SceneManager.GetActiveScene());
@@ -240,13 +240,13 @@ public abstract class SelravexPlayerBot : AutopilotAgentBase
         System.TimeSpan timeSpan = System.DateTime.Now - startTime;
         PrettyPrint.pprint(
             $"Finished walkthrough ({timeSpan.Minutes:D2}:{timeSpan.Seconds:D2}.{timeSpan.Milliseconds:D2}).",
-            title: LOG_TITLE, palette: LOG_PALETTE);
+            label: LOG_TITLE, color: LOG_PALETTE);
     }
 
     private void StartNewScene(Scene scene)
     {
         PrettyPrint.pprint("Walkthrough: Starting scene '" + scene.name + ".'",
-            title: LOG_TITLE, palette: LOG_PALETTE);
+            label: LOG_TITLE, color: LOG_PALETTE);
         
         // Stop any active coroutine
         if (crtRunScene != null) {

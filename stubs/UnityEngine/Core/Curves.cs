@@ -16,6 +16,11 @@ namespace UnityEngine
             this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent;
             inWeight = outWeight = 1f / 3f;
         }
+        public Keyframe(float time, float value, float inTangent, float outTangent, float inWeight, float outWeight)
+        {
+            this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent;
+            this.inWeight = inWeight; this.outWeight = outWeight;
+        }
     }
 
     [Serializable]
