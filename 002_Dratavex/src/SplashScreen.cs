@@ -121,8 +121,8 @@ public class SplashScreen : MonoBehaviour
             ftuxCtrl.StartFtux();
             ftuxCtrl.splashScene = gameObject.scene;
 
-            Mgr_AudioPersistant.Instance.mainAmbienceCtrl1.PlayNextClip(ftuxFireAudioClip, acrossTime: 1.0f, fadeCurve: ftuxAudioFadeInCurve, volume: fireVol, skipSnapshotWithMasterInstance: true);
-            Mgr_AudioPersistant.Instance.mainAmbienceCtrl2.PlayNextClip(ftuxWavesAudioClip, acrossTime: 1.0f, fadeCurve: ftuxAudioFadeInCurve, volume: wavesVol, skipSnapshotWithMasterInstance: true);
+            Mgr_AudioPersistant.Instance.mainAmbienceCtrl1.PlayNextClip(ftuxFireAudioClip, fadeDur: 1.0f, fadeCurve: ftuxAudioFadeInCurve, goToVol: fireVol, loop: true);
+            Mgr_AudioPersistant.Instance.mainAmbienceCtrl2.PlayNextClip(ftuxWavesAudioClip, fadeDur: 1.0f, fadeCurve: ftuxAudioFadeInCurve, goToVol: wavesVol, loop: true);
 
             // The intro prefab is expected to bring its own camera, so this scene's camera is
             // turned off.

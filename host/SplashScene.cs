@@ -1,0 +1,115 @@
+using Rewired;
+using UnityEngine;
+using UnityEngine.Localization;
+using UnityEngine.Localization.Settings;
+using UnityEngine.SceneManagement;
+
+namespace Host
+{
+    /// <summary>
+    /// What the first scene, "Splash", holds (scene files are not written): the persistent manager
+    /// rig, the camera, and the SplashScreen with its two logos. The host builds it when the scene
+    /// loads; tests that need the running game build it the same way.
+    /// </summary>
+    public static class SplashScene
+    {
+        public const string Name = "Splash";
+
+        /// <summary>Engine-side setup Unity does from the project's settings: input actions and locales.</summary>
+        public static void ConfigureProject()
+        {
+            ReInput.Initialize(typeof(RewiredConsts.Action), typeof(RewiredConsts.Category), typeof(RewiredConsts.Player), typeof(RewiredConsts.CustomController));
+            foreach (var code in new[] { "en", "fr", "it", "de", "es", "ru", "ja" })
+                LocalizationSettings.AvailableLocales.AddLocale(Locale.CreateLocale(code));
+            EngineLoop.SceneBuilders[Name] = scene => { BuildRig(); BuildSplash(); };
+        }
+
+        /// <summary>
+        /// The persistent managers under one parent, which Mgr_LevelFlow, Mgr_Saves, Mgr_Settings,
+        /// Mgr_Tutorials and Scr_InputMaster keep with DontDestroyOnLoad(transform.parent).
+        /// </summary>
+        public static GameObject BuildRig()
+        {
+            var rig = new GameObject("PersistentManagers");
+            rig.SetActive(false);
+            T Child<T>(string name) where T : Component
+            {
+                var go = new GameObject(name);
+                go.transform.SetParent(rig.transform, false);
+                return go.AddComponent<T>();
+            }
+
+            Child<GameTime>("GameTime");
+            Child<Mgr_PlayState>("Mgr_PlayState");
+            Child<LocalisationManager>("LocalisationManager");
+            Child<Mgr_Settings>("Mgr_Settings");
+            Child<Mgr_Saves>("Mgr_Saves");
+            Child<Mgr_Tutorials>("Mgr_Tutorials");
+            Child<Scr_InputMaster>("Scr_InputMaster");
+
+            var levelFlow = Child<Mgr_LevelFlow>("Mgr_LevelFlow");
+            levelFlow.sceneSkeletonPreloader = Child<SceneSkeletonPreloader>("SceneSkeletonPreloader");
+            levelFlow.sceneSkeletonPreloader.skeletonListsSO = ScriptableObject.CreateInstance<SkeletonListsSO>();
+            var loadingScreen = new GameObject("LoadingScreen");
+            loadingScreen.SetActive(false);
+            loadingScreen.transform.SetParent(rig.transform, false);
+            var screen = loadingScreen.AddComponent<LoadingScreen>();
+            screen.establishingShotImage = new GameObject("EstablishingShot").AddComponent<UnityEngine.UI.RawImage>();
+            screen.establishingShotImage.transform.SetParent(loadingScreen.transform, false);
+            SetField(levelFlow, "pfbLoadingScreen", loadingScreen);
+
+            var persistentAudio = Child<Mgr_AudioPersistant>("Mgr_AudioPersistant");
+            persistentAudio.mainMusicCtrl1 = AudioCtrl(persistentAudio.transform, "MusicCtrl 1");
+            persistentAudio.mainMusicCtrl2 = AudioCtrl(persistentAudio.transform, "MusicCtrl 2");
+            persistentAudio.mainAmbienceCtrl1 = AudioCtrl(persistentAudio.transform, "AmbienceCtrl 1");
+            persistentAudio.mainAmbienceCtrl2 = AudioCtrl(persistentAudio.transform, "AmbienceCtrl 2");
+            var audio = Child<Mgr_Audio>("Mgr_Audio");
+            audio.mainMusicCtrl = AudioCtrl(audio.transform, "MusicCtrl");
+            audio.mainAmbienceCtrl = AudioCtrl(audio.transform, "AmbienceCtrl");
+            audio.mainOneshotCtrl = AudioCtrl(audio.transform, "OneshotCtrl");
+
+            rig.SetActive(true);
+            return rig;
+        }
+
+        static AudioCtrl AudioCtrl(Transform parent, string name)
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent, false);
+            go.AddComponent<AudioSource>();
+            go.AddComponent<AudioSource>();
+            return go.AddComponent<AudioCtrl>();
+        }
+
+        /// <summary>The camera and the SplashScreen with its two logos, its curves and plain values.</summary>
+        public static SplashScreen BuildSplash()
+        {
+            var cam = new GameObject("Main Camera") { tag = "MainCamera" };
+            cam.AddComponent<Camera>();
+
+            var splashObject = new GameObject("SplashScreen");
+            splashObject.SetActive(false);
+            var dratavex = new GameObject("Logo_Dratavex");
+            dratavex.AddComponent<SpriteRenderer>();
+            var evtaNor = new GameObject("Logo_EvtaNor");
+            evtaNor.AddComponent<SpriteRenderer>();
+
+            var splash = splashObject.AddComponent<SplashScreen>();
+            SetField(splash, "objDratavex", dratavex);
+            SetField(splash, "objEvtaNor", evtaNor);
+            // Fade in, hold, fade out over three seconds; a skip fades out over half a second.
+            SetField(splash, "normalFadeCurve", new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f), new Keyframe(2f, 1f), new Keyframe(3f, 0f)));
+            SetField(splash, "immediateFadeCurve", new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(0.5f, 0f)));
+            SetField(splash, "initialHoldTime", 1f);
+            splashObject.SetActive(true);
+            return splash;
+        }
+
+        /// <summary>Sets a serialized field as the scene file would.</summary>
+        public static void SetField(object target, string field, object value)
+        {
+            var f = target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+            f.SetValue(target, value);
+        }
+    }
+}
