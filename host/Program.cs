@@ -29,7 +29,9 @@ namespace Host
             EngineLoop.ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
             EngineLoop.BuildScenes.Add(SplashScene.Name);
 
-            SplashScene.ConfigureProject();
+            // --debugBuild boots the debug build's flavour of the scene (Mgr_Build.IsDebugBuild), in which
+            // the debug tools and the autopilot flags (--doWalkthrough, ...) work.
+            SplashScene.ConfigureProject(Array.IndexOf(args, "--debugBuild") >= 0);
             EngineLoop.RunInitializeOnLoadMethods(typeof(Mgr_PlayState).Assembly);
             SceneManager.LoadScene(SplashScene.Name);
 

@@ -16,19 +16,19 @@ namespace Host
         public const string Name = "Splash";
 
         /// <summary>Engine-side setup Unity does from the project's settings: input actions and locales.</summary>
-        public static void ConfigureProject()
+        public static void ConfigureProject(bool debugBuild = false)
         {
             ReInput.Initialize(typeof(RewiredConsts.Action), typeof(RewiredConsts.Category), typeof(RewiredConsts.Player), typeof(RewiredConsts.CustomController));
             foreach (var code in new[] { "en", "fr", "it", "de", "es", "ru", "ja" })
                 LocalizationSettings.AvailableLocales.AddLocale(Locale.CreateLocale(code));
-            EngineLoop.SceneBuilders[Name] = scene => { BuildRig(); BuildSplash(); };
+            EngineLoop.SceneBuilders[Name] = scene => { BuildRig(debugBuild); BuildSplash(); };
         }
 
         /// <summary>
         /// The persistent managers under one parent, which Mgr_LevelFlow, Mgr_Saves, Mgr_Settings,
         /// Mgr_Tutorials and Scr_InputMaster keep with DontDestroyOnLoad(transform.parent).
         /// </summary>
-        public static GameObject BuildRig()
+        public static GameObject BuildRig(bool debugBuild = false)
         {
             var rig = new GameObject("PersistentManagers");
             rig.SetActive(false);
@@ -40,6 +40,9 @@ namespace Host
             }
 
             Child<GameTime>("GameTime");
+            // A debug build's scene turns isDebugBuild on; the debug tools and the autopilot need it.
+            Child<Mgr_Build>("Mgr_Build").IsDebugBuild = debugBuild;
+            Child<AutopilotController>("AutopilotController");
             Child<Mgr_PlayState>("Mgr_PlayState");
             Child<LocalisationManager>("LocalisationManager");
             Child<Mgr_Settings>("Mgr_Settings");
