@@ -425,7 +425,7 @@ public class ChoicesMaster : MonoBehaviour
 
 	public static float bubbleH = 164f;
 
-	public void PassChoice(int i, GameObject choiceObj)
+	public void PassChoice(int i, GameObject choiceObj = null)
 	{
 		int Ii = i;
 		audioSource.PlayOneShot(choiceChoose);

@@ -606,7 +606,7 @@ public class DialogueLL : DialogueBase
 	/// <summary>
 	/// leaveBlurUp keeps bgBlurAmt at 1 through the fade, for screens that stay blurred behind.
 	/// </summary>
-	public void ClearSubtitles(bool playHideAnim, bool leaveBlurUp)
+	public void ClearSubtitles(bool playHideAnim, bool leaveBlurUp = false)
 	{
 		if(!isDisplaying) { return; }
 

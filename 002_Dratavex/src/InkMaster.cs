@@ -716,7 +716,7 @@ public class InkMaster : MonoBehaviour
 
         // With a non-default language the line text is replaced entirely by the translation looked
         // up by tag. Old message chunks use their ink tag; other lines use the current clip tag.
-        if (Mgr_Settings.Language != Shared.Language.Default)
+        if (Mgr_Settings.Language != LocalisationManager.Language.en)
         {
             line = LocalisationManager.TranslateDialogue(OldMessagesChunk ? tempInkTag : ClipList.CurrentTag);
         }

@@ -177,7 +177,7 @@ public class Mgr_InkVariables : MonoBehaviour {
 			if (affinityPoints.Contains(key)) {
 					PrettyPrint.pprint($"\"{key}\" starting at {(int) value}", "Affinity", "#ff9e42", printToUnity:true, displayRepeats:true, logLevel:LogLevel.Debug);
 					
-			        Mgr_Collectables.Instance.CheckForFlashback(key.Replace("Points", ""), (int)value);
+			        Mgr_Collectables.Instance.CheckForFlashback(key.Replace("Points", ""), (int)value, (int)value - 1);
 			} else {
 				PrettyPrint.pprint($"\"{key}\" variable starting at {value}", "Ink Variables", "#38b2a5", printToUnity:true, displayRepeats:true, logLevel:LogLevel.Debug);
 			}

@@ -131,7 +131,7 @@ public class Scr_ChoiceBox : MonoBehaviour
     void UpdateTextToAwaiting()
     {
         string processStr = AwaitingEvolutionText;
-        if (Mgr_Settings.Language != LanguageEnum.en)
+        if (Mgr_Settings.Language != LocalisationManager.Language.en)
         {
             processStr = LocalisationManager.TranslateChoice(processStr);
         }
@@ -1006,7 +1006,7 @@ public class Scr_ChoiceBox : MonoBehaviour
     /// A negative outAmt means the push-out follows the press state: 1 when pressed, 0 when
     /// released. Unselectable choices ignore presses completely.
     /// </summary>
-    public void IsDown(bool v, float outAmt = -1f)
+    public void IsDown(bool v = true, float outAmt = -1f)
     {
         if (isUnselectable)
         {
