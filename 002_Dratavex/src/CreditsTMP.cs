@@ -138,8 +138,8 @@ public class CreditsTMP : MonoBehaviour
             // Clamping to ±350 limits how far a single frame can move the credits.
             float mouseScroll = Mathf.Clamp(mouseScrollVal * scrollSpeed * Time.deltaTime * rate, -350f, 350f);  
 
-            SetScrollSpeedModifier(1f + (pl.GetAxis(ControlAction.LeftStickY) * scrollSpeedMultiplier));
-            SetScrollPosition(mouseScroll + (-pl.GetAxis(ControlAction.LeftStickYInverted) * scrollSpeed * Time.deltaTime * scrollSpeedModifier));
+            SetScrollSpeedModifier(1f + (pl.GetAxis(RewiredConsts.Action.Default_UIVertical) * scrollSpeedMultiplier));
+            SetScrollPosition(mouseScroll + (pl.GetAxis(RewiredConsts.Action.Default_UIVertical) * scrollSpeed * Time.deltaTime * scrollSpeedModifier));
 
             // Counts as backing out once the text has scrolled 3000 units past its own height.
             if (currentPosition >= container.sizeDelta.y + 3000){

@@ -195,7 +195,7 @@ public class PausePanelCtrl : MonoBehaviour
         // Maps tab index to -1..1; with 4 tabs, tab 0 gives -1, tab 1 -0.33, tab 3 +1. Divides by
         // zero with a single tab.
         var returnFloat = (float)currentTabIndex / (tabIcons.Length-1); // how much haptic feedback should be based on what tab it is
-        Scr_GamepadManager.Instance.PlayGamepadFeedback(tabHaptic, (returnFloat - .5f) * 2f); // play heavily or lightly compared to last tab depending on left or right
+        Scr_GamepadManager.Instance.PlayGamepadFeedback(tabHaptic, (returnFloat - .5f) * 2f, 1f, 1f); // play heavily or lightly compared to last tab depending on left or right
     }
     
     

@@ -12,7 +12,7 @@ public class PauseTabIcon : MonoBehaviour
 
 	public GameObject myNotifDot;
 
-    public void ToggleSelectedVisuals(bool isSelected)
+    public void ToggleSelectedVisuals(bool isSelected = true)
     {
 		if(isSelected)
         {

@@ -149,7 +149,7 @@ public class SocialMediaMsgController : MonoBehaviour
     /// Fixed width, height from the wrapped text. The post is anchored at the running height plus
     /// its own height, so with heights 100 and 50 the posts sit at y = 100 and then 150.
     /// </summary>
-    public static float ResizeNewBubble(GameObject newBubble, string content, SocialMediaPost currentPost, float currentHeight, bool skipAnchoring = false)     //This is the function that determines position of the bubbles when they appear
+    public static float ResizeNewBubble(GameObject newBubble, string content, SocialMediaPost currentPost, float currentHeight = 0f, bool skipAnchoring = false)     //This is the function that determines position of the bubbles when they appear
     {
         RectTransform msgRT = newBubble.GetComponent<RectTransform>();
         SocialMediaPost sMPost = msgRT.GetComponent<SocialMediaPost>();

@@ -95,7 +95,7 @@ public class SocialMediaSystem : NotifStatusReporter
                                         
                     postIndex += 1;
 
-                    if (Mgr_Settings.Language == LocalisationManager.Language.English)
+                    if (Mgr_Settings.Language == LocalisationManager.Language.en)
                     {
                         MessageController.SpawnSMBubble(post.DisplayName + post.Handle, post.Message, post.Replies, post.Retweets, post.Likes);
                     }
