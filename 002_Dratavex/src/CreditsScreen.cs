@@ -94,6 +94,6 @@ public class CreditsScreen : MonoBehaviour
         StartCoroutine(FadeLogoBeforeCredits());
     }
     public void OnCreditsEnd(){
-        SceneManager.LoadSceneAsync("MainMenu");
+        SceneManager.LoadSceneAsync("Title");
     }
 }

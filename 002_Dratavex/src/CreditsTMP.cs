@@ -128,6 +128,12 @@ public class CreditsTMP : MonoBehaviour
 
     public void Update() {
 
+        // The pending delay counts down, then the credits start scrolling.
+        if(!activated && delayTimeRemaining > 0){
+            delayTimeRemaining -= Time.deltaTime;
+            activated = delayTimeRemaining <= 0;
+        }
+
         if(activated){
             Player pl = ReInput.players.GetPlayer(0);
             Mouse mouse = ReInput.controllers.Mouse;
@@ -141,9 +147,10 @@ public class CreditsTMP : MonoBehaviour
             SetScrollSpeedModifier(1f + (pl.GetAxis(RewiredConsts.Action.Default_UIVertical) * scrollSpeedMultiplier));
             SetScrollPosition(mouseScroll + (pl.GetAxis(RewiredConsts.Action.Default_UIVertical) * scrollSpeed * Time.deltaTime * scrollSpeedModifier));
 
-            // Counts as backing out once the text has scrolled 3000 units past its own height.
+            // The credits end once the text has scrolled 3000 units past its own height.
             if (currentPosition >= container.sizeDelta.y + 3000){
-                PressedBack();
+                activated = false;
+                endEvent?.Invoke();
             }   
 
             container.localPosition = new Vector3(container.localPosition.x, currentPosition, container.localPosition.z);
@@ -330,7 +337,7 @@ public class CreditsTMP : MonoBehaviour
                             // Generate space about title
                             for (int space = 0; space < linesAfterTitle; space++){
                                 // 1 empty line
-                                strBuild.Append("â€‡ \n");
+                                strBuild.Append("\u2007 \n");
                                 numberOfLines++;
                             }
                         }

@@ -86,6 +86,7 @@ public class Mgr_Tutorials : MonoBehaviour
 		}
 		// Subscribe to its finish event.
 		currentTutorial.onTutorialFinished += OnTutorialFinished;
+		currentTutorial.FadeIn();
 	}
 
 	/// <summary>

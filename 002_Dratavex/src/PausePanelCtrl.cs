@@ -142,11 +142,11 @@ public class PausePanelCtrl : MonoBehaviour
         {
             // Input is only read when no fade or slide is running, and the index bounds keep the
             // tab from wrapping or going out of range.
-            if (player.GetButtonDown("PaneChangeL") && currentTabIndex > 0) // if they press left or right during a stable tab
+            if (player.GetButtonDown(RewiredConsts.Action.MenuUI_TabLeft) && currentTabIndex > 0) // if they press left or right during a stable tab
             { 
                 refreshOpenTabs(-1);  // switch left
             }
-            else if (player.GetButtonDown("PaneChangeR") && currentTabIndex < tabIcons.Length-1)
+            else if (player.GetButtonDown(RewiredConsts.Action.MenuUI_TabRight) && currentTabIndex < tabIcons.Length-1)
             {
                 refreshOpenTabs(1);  // switch right
             }

@@ -303,7 +303,7 @@ public class PostEpReport : MonoBehaviour
 
     public void CallNextScene()
     {
-        
+        Mgr_LevelFlow.Instance.EndThisScene();
     }
 
 }
