@@ -10,6 +10,7 @@ using Rewired;
 using System.Linq;
 using Ink.Runtime;
 using Random = UnityEngine.Random;
+using Math = System.Math;
 
 /// <summary>
 /// Drives the legacy song minigame as a phase machine: title card, noodling, then the timed

@@ -158,7 +158,7 @@ public class E309CrystalDoor : Scr_MinigameControl
     protected override void BeginGameplay()
     {
         ViewController.ShotBegin(mainView, 0, 0);
-        Scr_InputMaster.Instance.EnableMap("Minigames");
+        Scr_InputMaster.Instance.EnableMap("Minigames", false);
 
         hitZones = ViewController.GetComponentsInChildren<CursorHitzone>(true);
         cursor.AssignHitZones(hitZones);

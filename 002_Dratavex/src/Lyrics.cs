@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 [Serializable]
-public class Lyric
+public partial class Lyric
 {
     /// <summary>
     /// timing holds measure, beat and sixteenth in x, y and z.

@@ -5,5 +5,5 @@ public class LyricsLegacy : MonoBehaviour
     /// <summary>
     /// Unity serializes this array, so on a loaded component it is empty, not null.
     /// </summary>
-    public LyricGroupLegacy[] groups;
+    public LyricGroup[] groups;
 }

@@ -38,7 +38,7 @@ public class LyricsWriting : MonoBehaviour
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void OnEnable()
     {
-        LocalizationManager.OnLocalize += OnLanguagedChanged;
+        LocalisationManager.Instance.LanguageChanged += OnLanguagedChanged;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -46,19 +46,19 @@ public class LyricsWriting : MonoBehaviour
     {
         // The label is set only when a text component is assigned.
         if (ConfirmButton.Text)
-            ConfirmButton.Text.text = LocalizationManager.Instance.GetText(confirmButtonText);
+            ConfirmButton.Text.text = LocalisationManager.TranslateDialogue(confirmButtonText);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void OnDisable()
     {
-        LocalizationManager.OnLocalize -= OnLanguagedChanged;
+        LocalisationManager.Instance.LanguageChanged -= OnLanguagedChanged;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void RemoveListeners()
     {
-        LyricMultiRoulette.OnElementSelected -= HandleLyricSelected;
+        LyricMultiRoulette.onSelect -= HandleLyricSelected;
         ConfirmButton.OnPressed -= HandleLyricsConfirmed;
     }
 
@@ -78,7 +78,7 @@ public class LyricsWriting : MonoBehaviour
         _waitForAudioClipToFinishBeforeConfirming = waitForAudioClipToFinishBeforeConfirming;
 
         // These use plain assignment rather than +=, so any listener set earlier is replaced.
-        LyricMultiRoulette.OnElementSelected = HandleLyricSelected;
+        LyricMultiRoulette.onSelect = HandleLyricSelected;
         LyricMultiRoulette.Initialize();
         ConfirmButton.OnPressed = HandleLyricsConfirmed;
     }
@@ -86,16 +86,16 @@ public class LyricsWriting : MonoBehaviour
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void HandleLyricSelected(UiElement element)
     {
-        UiMultiRouletteButton multiRouletteButton = element as UiMultiRouletteButton;
+        UiRoulette roulette = element as UiRoulette;
         int rouletteIndex;
         // When the container is not found, the index ends at ConnectedRoulettesCount and the write
         // below goes out of range.
         for (rouletteIndex = 0; rouletteIndex < LyricMultiRoulette.ConnectedRoulettesCount; rouletteIndex++)
         {
-            if (LyricMultiRoulette.ConnectedRoulettes[rouletteIndex] == multiRouletteButton.Container)
+            if (LyricMultiRoulette.ConnectedRoulettes[rouletteIndex] == roulette)
                 break;
         }
-        int itemIndex = multiRouletteButton.Index;
+        int itemIndex = roulette.selectedRouletteOption;
 
         LyricsManager.SelectedLyricsIndices[rouletteIndex] = itemIndex;
 
@@ -127,8 +127,8 @@ public class LyricsWriting : MonoBehaviour
         {
             if (_waitForAudioClipToFinishBeforeConfirming)
             {
-                // Runs on MonoManager so the wait is not tied to this object's coroutines.
-                MonoManager.current.StartCoroutine(WaitForAudioClipToFinish());
+                // Runs on Mgr_PlayState so the wait is not tied to this object's coroutines.
+                Mgr_PlayState.Instance.StartCoroutine(WaitForAudioClipToFinish());
             }
             else
             {

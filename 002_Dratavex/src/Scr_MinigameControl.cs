@@ -206,7 +206,7 @@ public abstract class Scr_MinigameControl : MonoBehaviour
 
     // The speaker always comes from the spreadsheet; for any language other than English the
     // content is replaced with the "MG" translation.
-    if (Mgr_Settings.Language != Language.EN)
+    if (Mgr_Settings.Language != LocalisationManager.Language.en)
     {
       tempContent = LocalisationManager.TranslateDialogue(id, "MG");
     }

@@ -145,6 +145,16 @@ public class UiMultiRoulette : UiElement {	public enum RouletteBehaviours {
 	}
 
 	/// <summary>
+	/// Runs Start's setup again, for a controller that sets its listeners after Start.
+	/// </summary>
+	public void Initialize() {
+		Start();
+	}
+
+	public UiRoulette[] ConnectedRoulettes => GetComponentsInChildren<UiRoulette>(true);
+	public int ConnectedRoulettesCount => ConnectedRoulettes.Length;
+
+	/// <summary>
 	/// Each entry is offset by fixed spacing plus the sizes of all earlier bubbles. With spacing
 	/// 212 and bubbles 50 and 80 high, the vertical positions are 0, -262 and -504.
 	/// </summary>

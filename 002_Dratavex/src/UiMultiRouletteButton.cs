@@ -18,6 +18,9 @@ public class UiMultiRouletteButton : UiElement {
 
 	Button button;
 
+	public TextMeshProUGUI Text => label;
+	public System.Action OnPressed;
+
 	public override void SetStyle() {
 		if (IgnoreStyle_Legacy) {
 			return;
@@ -62,5 +65,6 @@ public class UiMultiRouletteButton : UiElement {
 
 	void Submit() {
 		button.onClick.Invoke();
+		OnPressed?.Invoke();
 	}
 }
