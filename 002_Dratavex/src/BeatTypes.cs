@@ -18,6 +18,8 @@ public static class BeatTypes
 
     public const string MV_VIEW = "mv_view";
     public const string MV_SPINE = "mv_spine";
+    public const string mv_view = MV_VIEW;
+    public const string mv_spine = MV_SPINE;
 
     /// <summary>
     /// Every known type; a new type must be added here as well as to its constant.

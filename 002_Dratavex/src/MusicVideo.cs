@@ -32,7 +32,7 @@ public class MusicVideo : MonoBehaviour {
 	/// </summary>
 	public void Setup() {
 		if (AudioClock.StartTime < 0) {
-			Dratavex.PrettyPrint.perror("AudioClock.StartTime is not set");
+			PrettyPrint.perror("AudioClock.StartTime is not set");
 			return;
 		}
 
@@ -178,6 +178,7 @@ public class MusicVideo : MonoBehaviour {
 			}
 		}
 		if (lastViewChange != null) {
+			lastViewChange.OldView = ViewController.CurrentView?.GetComponent<View>();
 			ViewController.SetViewIfNotAlready(lastViewChange.View, lastViewChange.SwayDistMult, lastViewChange.SwaySpdMult);
 			OnSetView?.Invoke(lastViewChange);
 			// Forces an immediate skeleton update in the new view so it doesn't show one stale
@@ -327,6 +328,7 @@ public abstract class MusicVideoSyncedEvent {
 
 public class MusicVideoViewChange : MusicVideoSyncedEvent {
 	public View View;
+	public View OldView;
 	public float SwayDistMult = 1.0f;
 	public float SwaySpdMult = 1.0f;
 }

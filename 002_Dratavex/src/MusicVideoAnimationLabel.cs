@@ -21,13 +21,13 @@ public class MusicVideoAnimationLabel : MonoBehaviour
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void OnEnable()
     {
-        MusicVideo.OnViewChanged += OnViewChange;
+        MusicVideo.OnSetView += OnViewChange;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void OnDisable()
     {
-        MusicVideo.OnViewChanged -= OnViewChange;
+        MusicVideo.OnSetView -= OnViewChange;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -37,9 +37,9 @@ public class MusicVideoAnimationLabel : MonoBehaviour
         // "---".
         string label = "---";
         if (viewChange.OldView != null)
-            label = $"{viewChange.OldView.ID} ({viewChange.OldView.Camera.orthographicSize})";
-        if (viewChange.NewView != null)
-            label = $"{label} -> {viewChange.NewView.ID} ({viewChange.NewView.Camera.orthographicSize})";
+            label = $"{viewChange.OldView.ID} ({viewChange.OldView.Cam.orthographicSize})";
+        if (viewChange.View != null)
+            label = $"{label} -> {viewChange.View.ID} ({viewChange.View.Cam.orthographicSize})";
         Text.text = $"[{label}]";
     }
 }

@@ -35,6 +35,7 @@ public class Performance : MonoBehaviour
     int _flip;
     bool _started;
     public bool DebugMetronome;
+    public int MetronomeTempo { get => (int)Metronome.bpm; set => Metronome.bpm = value; }
 
     void Awake()
     {

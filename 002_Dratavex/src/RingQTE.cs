@@ -63,7 +63,7 @@ public class RingQTE : MonoBehaviour
         Ring.Stroke = QTETweaks.stroke;
     }
 
-    public void Step(double dspTime, bool focused)
+    public void Step(double dspTime, bool focused = false)
     {
         // A BeatTimeDsp below 0 means Init has not set a time yet, so the ring is not drawn.
         if (Popped || BeatTimeDsp < 0) return;

@@ -283,12 +283,12 @@ public class SlamCatcher: MonoBehaviour
                 slam.Pop(false);
                 HandlePop(slam, false, offset);
 
-                AudioLogger.Log("[Slam " + (i + 1) + "] Miss! (no press)", negative: true);
+                AudioLogger.Log("[Slam " + (i + 1) + "] Miss! (no press)");
                 // Focus advances in time order one slam per frame, so a miss on another index
                 // means two slams expired at once.
                 if (i != focusedIndex) {
                     // Should be impossible
-                    AudioLogger.Log("[Slam " + (i + 1) + "] Warning: missed slam was not focusedIndex / impossible to hit!", negative: true, shouldLogError: true);
+                    AudioLogger.Log("[Slam " + (i + 1) + "] Warning: missed slam was not focusedIndex / impossible to hit!", error: true);
                 }
             }
         }
