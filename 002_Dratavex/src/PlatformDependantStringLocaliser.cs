@@ -27,17 +27,13 @@ public class PlatformDependantStringLocaliser : MonoBehaviour
     }
 
     public void OnLanguagedChanged() {
-        switch (ThisGame.client.Platform) {
-            case ThisGame.Platform.PS5:
+        if (Dratavex.Common.IsPs5()) {
                 textBox.text = LocalisationManager.Instance.GetString(Dictionary, PS5LocKey);
-                break;
-            case ThisGame.Platform.PS4:
+        } else if (Dratavex.Common.IsPs4()) {
                 textBox.text = LocalisationManager.Instance.GetString(Dictionary, PS4LocKey);
-                break;
             // Any platform other than PS5 or PS4 uses the standalone key.
-            default:
+        } else {
                 textBox.text = LocalisationManager.Instance.GetString(Dictionary, StandaloneLocKey);
-                break;
         }
     }
 }

@@ -91,12 +91,20 @@ public abstract class Setting : ScriptableObject
     {
         Platform platformMask = default(Platform);
         #if UNITY_STANDALONE
-        platformMask = Platform.Standalone;
+        platformMask = Platform.PC;
         #elif UNITY_PS4
         platformMask = Platform.PS4;
         #endif
 
         return 0 != (platformMask & this.platformFlags);
+    }
+
+    /// <summary>
+    ///     Fires onValueChanged
+    /// </summary>
+    public void NotifyValueChanged()
+    {
+        this.onValueChanged?.Invoke();
     }
 
     public abstract bool TryParseFromString(string stringValue);

@@ -27,7 +27,7 @@ public abstract class Setting<T> : Setting
         set { SetValue(value, true, true); }
     }
 
-    public T pendingValue { get { return _pendingValue; } }
+    public T pendingValue { get { return _pendingValue; } set { SetPendingValue(value); } }
 
     public static implicit operator T(Setting<T> setting) { return setting.value; }
 

@@ -110,7 +110,7 @@ public class SettingsItemList : SettingsItem
         int i = 0;
         LocalisationManager.Language currentLanguage = Mgr_Settings.Language;
         currentChoiceIndex = 0;
-        List<string> languageList = LocalisationManager.GetLanguageListHumanReadable();
+        List<string> languageList = new List<string>(LocalisationManager.GetLanguageListHumanReadable());
         foreach (string language in languageList)
         {
             choices.Add(language);

@@ -1,5 +1,4 @@
 using ScheduleOne;
-using ScheduleOne.Audio;
 using ScheduleOne.UI;
 using ScheduleOne.UI.Menus;
 using UnityEngine;

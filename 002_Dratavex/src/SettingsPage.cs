@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using ScheduleOne;
-using ScheduleOne.DevUtilities;
-using ScheduleOne.Localization;
 using ScheduleOne.UI;
 using ScheduleOne.UI.Menus;
 using TMPro;

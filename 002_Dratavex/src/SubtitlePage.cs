@@ -1,4 +1,3 @@
-using ScheduleOne.UI.DialogueUI;
 using UnityEngine;
 
 /// <summary>

@@ -1,10 +1,5 @@
 using System.Collections.Generic;
 using ScheduleOne;
-using ScheduleOne.DevUtilities;
-using ScheduleOne.GameTime;
-using ScheduleOne.Localization;
-using ScheduleOne.PauseMenu;
-using ScheduleOne.Tools;
 using ScheduleOne.UI;
 using ScheduleOne.UI.Menus;
 using TMPro;

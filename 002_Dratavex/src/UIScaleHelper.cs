@@ -22,7 +22,7 @@ public class UIScaleHelper : MonoBehaviour
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public void UpdateUIScale()
     {
-        var uiScale = SettingsManager.instance.uiScale;
+        var uiScale = Mgr_Settings.UIScale;
         // A defaultUIScale of zero divides by zero and yields an infinite or NaN scale.
         var d = uiScale / this.defaultUIScale;
         this.GetComponent<RectTransform>().localScale = (this.scaleMultiplier + d) * Vector3.one;

@@ -1,4 +1,3 @@
-using ScheduleOne.DevUtilities;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
