@@ -95,7 +95,7 @@ public class Ink_StateTrack : TrackAsset
             if (!template.speaker.Contains("SCENE") && !template.speaker.Contains("OLDMESSAGE"))
             {
                 var interstitialclip =
-                    intTrack.GetClipEncompassingThis(clip.start, clip.end, false);
+                    TLClipsUtil.GetClipEncompassingThis(intTrack, clip.start, clip.end, false);
             
                 if (interstitialclip != null)
                 {

@@ -13,7 +13,8 @@ public class ViewController : MonoBehaviour {
 
     public enum InkVersions {
         Original,
-        Views1
+        Views1,
+        Views2
     }
 
     public static GameObject CurrentView;
@@ -205,7 +206,7 @@ public class ViewController : MonoBehaviour {
         return result;
     }
 
-    public void ShotBegin(View shot, float newSwayDistMult, float newSwaySpdMult)
+    public void ShotBegin(View shot, float newSwayDistMult = 1f, float newSwaySpdMult = 1f)
     {
         shot.currentSwayDistMult = newSwayDistMult;
         shot.currentSwaySpdMult = newSwaySpdMult;
@@ -240,7 +241,7 @@ public class ViewController : MonoBehaviour {
         return shot.Cam.enabled;
     }
 
-    public void ChangeShotToInstant(View shot, float newSwayDistMult, float newSwaySpdMult)
+    public void ChangeShotToInstant(View shot, float newSwayDistMult = 1f, float newSwaySpdMult = 1f)
     {
         HideAllViews();
         ShotBegin(shot, newSwayDistMult, newSwaySpdMult);
