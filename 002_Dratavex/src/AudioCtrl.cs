@@ -94,7 +94,7 @@ public class AudioCtrl : MonoBehaviour
     }
 
     //play a clip on our alt source, with a custom gotovol and fade curve
-    public void PlayNextClip(AudioClip clip, float acrossTime, AnimationCurve fadeCurve, float volume, bool loop = true, bool skipSnapshotWithMasterInstance = false)
+    public void PlayNextClip(AudioClip clip, float fadeDur, AnimationCurve fadeCurve, float goToVol, bool loop)
     {
         // Before any switch both fields are null, so the first call uses A as current and B as the
         // one fading in.
@@ -110,7 +110,7 @@ public class AudioCtrl : MonoBehaviour
         altSource.loop = loop;
 
         //crossfade between the sources.
-        XfadeSources(acrossTime, fadeCurve, acrossTime, fadeCurve, volume);
+        XfadeSources(fadeDur, fadeCurve, fadeDur, fadeCurve, goToVol);
     }
 
     //cross-fades our two sources. fade out time, fade out curve, fade in time, fadein curve, final movment vol.

@@ -206,7 +206,7 @@ public class ViewController : MonoBehaviour {
         return result;
     }
 
-    public void ShotBegin(View shot, float newSwayDistMult = 1f, float newSwaySpdMult = 1f)
+    public void ShotBegin(View shot, float newSwayDistMult = 0f, float newSwaySpdMult = 0f)
     {
         shot.currentSwayDistMult = newSwayDistMult;
         shot.currentSwaySpdMult = newSwaySpdMult;
@@ -241,7 +241,7 @@ public class ViewController : MonoBehaviour {
         return shot.Cam.enabled;
     }
 
-    public void ChangeShotToInstant(View shot, float newSwayDistMult = 1f, float newSwaySpdMult = 1f)
+    public void ChangeShotToInstant(View shot, float newSwayDistMult = 0f, float newSwaySpdMult = 0f)
     {
         HideAllViews();
         ShotBegin(shot, newSwayDistMult, newSwaySpdMult);
