@@ -107,7 +107,7 @@ public class AuroraVFX : MonoBehaviour
 		}
 		if (_shapeBase != null)
 		{
-			UpdateInternal(Globals.scaledDeltaTime);
+			UpdateInternal(GameTime.deltaTime);
 		}
 		else
 		{

@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 using System;
 
 //! Parent class for any Shape Object
@@ -56,7 +57,7 @@ public abstract class ShapeBase : MonoBehaviour
         _myMarginImg = GetComponent<MarginImage>();
         // The image margin adds extraMargin on top of margin, e.g. margin 5 gives an 13 by 13
         // margin.
-        _myMarginImg.margin = new Vector2(margin + extraMargin, margin + extraMargin);
+        _myMarginImg.MarginPixels = margin + extraMargin;
 
         _myMat = new Material(Resources.Load<Shader>(MaterialName));
 
@@ -69,14 +70,14 @@ public abstract class ShapeBase : MonoBehaviour
 
         // Copies the current image material first, so the shader values set below override the
         // copied ones.
-        _myMat.CopyPropertiesFromMaterial(GetComponent<MarginImage>().material);
+        _myMat.CopyPropertiesFromMaterial(GetComponent<Image>().material);
         _myMat.SetFloat("_BoilAmp", boilAmp);
         _myMat.SetFloat("_BoilFreq", boilFreq);
         // The expand amount is twice the margin, e.g. margin 5 gives 10.
         _myMat.SetFloat("_Expand", margin * 2);
         _myMat.SetColor("_FillColor", fillColor);
 
-        GetComponent<MarginImage>().material = _myMat;
+        GetComponent<Image>().material = _myMat;
     }
 
     // ------------------------------------------------------

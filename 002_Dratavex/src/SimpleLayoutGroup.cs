@@ -271,7 +271,7 @@ public partial class SimpleLayoutGroup : LayoutGroup
 
 	public override void SetLayoutHorizontal()
 	{
-		SetChildrenAlongAxis(0, true);
+		SetChildrenAlongAxis(0, false);
 	}
 
 	/// <summary>
