@@ -73,7 +73,7 @@ public class Autopilot
     static void ShutDownAppOrEditor(int retval)
     {
         PrettyPrint.pprint($"Quitting editor with code: {retval}.",
-            title: LOG_TITLE, palette: LOG_PALETTE);
+            label: LOG_TITLE, color: LOG_PALETTE);
         // The return code lets a command-line runner tell pass (0) from failure (1).
         Application.Quit(retval);
     }
