@@ -161,6 +161,7 @@ public class PhotoSelectionCarousel : MonoBehaviour
 
     public void FinalizeSelection()
     {
+        StartCoroutine(FadeAll());
     }
 
     IEnumerator FadeAll()
