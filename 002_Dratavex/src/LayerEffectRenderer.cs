@@ -37,7 +37,7 @@ public class LayerEffectRenderer: MonoBehaviour {
 	/// Sets the order on the Renderer if there is one. Otherwise it sets it on every
 	/// LayerEffectSortable on the object. An object with neither is only logged.
 	/// </summary>
-	public static void RedundantlySetSortOrder(GameObject curItem, int newItemSortIndex, bool withUndoTracking){
+	public static void RedundantlySetSortOrder(GameObject curItem, int newItemSortIndex, bool withUndoTracking = false){
 		Renderer rend = curItem.GetComponent<Renderer>();
 		if (rend) {
 			rend.sortingOrder = newItemSortIndex;

@@ -20,7 +20,7 @@ public struct SimpleTween{
 		active = false;
 	}
 
-	public void startIn(float delay){ 
+	public void startIn(float delay = 0f){ 
 		startTime = MyTime + delay; 
 		active = true;
 	}

@@ -22,7 +22,7 @@ public class SimpleTweenAlt{
        
 	}
 
-	public void startIn(float delay){ 
+	public void startIn(float delay = 0f){ 
 		this.startTime = GameTime.time + delay; 
 		this.active = true;
 	}
