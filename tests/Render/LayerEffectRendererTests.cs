@@ -68,6 +68,7 @@ namespace Tests.Render
 
             LayerEffectRenderer.refreshActiveShots();
             Assert.Equal(new[] { "Sky", "Middle", "Front", "Back" }, Drawn(compositor));
+            Assert.Empty(EngineLoop.CaughtExceptions);
         }
 
         [Fact]
