@@ -98,7 +98,7 @@ public class FX_LoopingBG : MonoBehaviour
                 for (int j = 0; j < loopTargets[i].childCount; j++)
                 {
                     Transform ch = loopTargets[i].GetChild(j);
-                    ch.localPosition = new Vector3(ch.localPosition.x + moveAmount, ch.localPosition.y, ch.localPosition.y);
+                    ch.localPosition = new Vector3(ch.localPosition.x + moveAmount, ch.localPosition.y, ch.localPosition.z);
                 }
 
                 //detect if camera view has a pass with the children objects, and move them to back of line

@@ -20,9 +20,7 @@ public class LayerEffectFilterBloom : LayerEffectFilterComp_Base
 
     // The real work is all in the blur, sans dither because we want it as even as possible even when applied in scenarios that might read it as "alpha."
     public override Action<CommandBuffer, RenderTextureDescriptor, int, int>[] GetFilterPasses() {
-        // The dither keyword is enabled when disableDither is false, so passing false here still
-        // leaves dither on in the second pass.
-        return LayerEffectFilterBlur.GetBlurPasses(false, true, blurAmt, bloomIntensity, false, false);
+        return LayerEffectFilterBlur.GetBlurPasses(false, true, blurAmt, bloomIntensity, false, true);
     }
 
     // This custom composite pass is just responsible for applying the bloom result "additively."

@@ -10,11 +10,11 @@ public class SimpleTweenTranslate : SimpleTweenTransform
     {
         base.Start();
         
-        // Only x and y are set; z is kept from the current local position.
+        // Only x and y are set; z is kept from the current position.
         if (Local)
             target.transform.localPosition = new Vector3(startPos.x, startPos.y, target.transform.localPosition.z);
         else
-            target.transform.position = new Vector3(startPos.x, startPos.y, target.transform.localPosition.z);
+            target.transform.position = new Vector3(startPos.x, startPos.y, target.transform.position.z);
     }
 
     void Update()
