@@ -1,3 +1,5 @@
+// Stand-in for the MicroProfiler debug profiler the game records frames into: a plain stand-in that
+// only keeps the recorded frame numbers.
 using System.Collections.Generic;
 using UnityEngine;
 
