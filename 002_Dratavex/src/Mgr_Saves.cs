@@ -260,12 +260,16 @@ public class Mgr_Saves : MonoBehaviour
             saveData = JsonUtility.FromJson<GameplaySaveData>(jsonDataString);
         }
 
+        // A fresh save holds no story to put back, so only one read from the file is staged.
         if (saveData == null)
         {
             saveData = new GameplaySaveData();
+            saveData.loadedIn = true;
         }
-
-        saveData.loadedIn = false;
+        else
+        {
+            saveData.loadedIn = false;
+        }
 
         if (Mgr_DebugTools.ShowSaveDebug)
         {

@@ -119,6 +119,21 @@ public class Scr_RewindSystem : MonoBehaviour
   #region persistence
   public void AddClipToHistory(InkClipData clip, string state)
   {
+    // Each clip played is the next entry, holding the story state from before its line so that
+    // loading it and continuing shows the line again. Past a rewind, entries are written over.
+    RewindData data = new RewindData();
+    data.tag = clip.xTag;
+    data.isChoice = clip.ChoicePoint;
+    data.saveData = new GameplaySaveData();
+    data.saveData.inkJson = state;
+    data.saveData.dialogueType = Mgr_PlayState.Instance.DialogueType.ToString();
+    data.saveData.speechEffect = Helper_Ink.SpeechEffectDict[InkMaster.ActiveInstance.CurrentSpeechEffect];
+    if (InkMaster.ActiveInstance.phoneContact != null) data.saveData.phoneTarget = InkMaster.ActiveInstance.phoneContact.contactName;
+
+    historyIndex++;
+    if (historyIndex < rewindData.Count) rewindData[historyIndex] = data;
+    else rewindData.Add(data);
+    AtFarthestPoint = historyIndex == rewindData.Count - 1;
   }
 
   /// <summary>
@@ -153,13 +168,39 @@ public class Scr_RewindSystem : MonoBehaviour
 
   public void ApplyRewindHistoryFromLoad(string clipHistoryString)
   {
+    // Reads back the format GetRewindHistoryAsString writes.
+    rewindData = new List<RewindData>();
+    historyIndex = -1;
+    if (string.IsNullOrEmpty(clipHistoryString)) return;
 
+    string[] entries = clipHistoryString.Split(new string[] { "||" }, StringSplitOptions.None);
+    historyIndex = int.Parse(entries[0]);
+    for (int i = 1; i < entries.Length; i++)
+    {
+      string[] fields = entries[i].Split('|');
+      RewindData data = new RewindData();
+      data.tag = fields[0];
+      data.isChoice = bool.Parse(fields[1]);
+      data.saveData = new GameplaySaveData();
+      data.saveData.inkJson = fields[2];
+      data.saveData.dialogueType = fields[3];
+      data.saveData.phoneTarget = fields[4].Trim();
+      data.saveData.phoneData = fields[5].Trim();
+      data.saveData.socialMediaData = fields[6].Trim();
+      data.saveData.speechEffect = fields[7];
+      data.chosenChoice = int.Parse(fields[8]);
+      rewindData.Add(data);
+    }
+    AtFarthestPoint = historyIndex == rewindData.Count - 1;
   }
   #endregion
   //=========================
 
   public static void RecordChoice(int choice)
   {
+    // The choice point is the entry just played.
+    Scr_RewindSystem rSys = ActiveInstance;
+    if (rSys.historyIndex >= 0) rSys.rewindData[rSys.historyIndex].chosenChoice = choice;
   }
 }
 

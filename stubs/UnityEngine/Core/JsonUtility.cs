@@ -26,6 +26,8 @@ namespace UnityEngine
             {
                 var p = base.CreateProperty(member, memberSerialization);
                 p.Readable = p.Writable = true;
+                // Unity writes a null string field as "".
+                if (p.PropertyType == typeof(string)) p.ValueProvider = new EmptyForNullString(p.ValueProvider);
                 return p;
             }
             protected override JsonObjectContract CreateObjectContract(Type objectType)
@@ -39,6 +41,14 @@ namespace UnityEngine
                 }
                 return c;
             }
+        }
+
+        sealed class EmptyForNullString : IValueProvider
+        {
+            readonly IValueProvider inner;
+            public EmptyForNullString(IValueProvider inner) { this.inner = inner; }
+            public object GetValue(object target) => inner.GetValue(target) ?? "";
+            public void SetValue(object target, object value) => inner.SetValue(target, value);
         }
 
         internal static bool IsSerialized(FieldInfo f)
