@@ -142,11 +142,11 @@ public class PausePanelCtrl : MonoBehaviour
         {
             // Input is only read when no fade or slide is running, and the index bounds keep the
             // tab from wrapping or going out of range.
-            if (player.GetButtonDown("PaneChangeL") && currentTabIndex > 0) // if they press left or right during a stable tab
+            if (player.GetButtonDown(RewiredConsts.Action.MenuUI_TabLeft) && currentTabIndex > 0) // if they press left or right during a stable tab
             { 
                 refreshOpenTabs(-1);  // switch left
             }
-            else if (player.GetButtonDown("PaneChangeR") && currentTabIndex < tabIcons.Length-1)
+            else if (player.GetButtonDown(RewiredConsts.Action.MenuUI_TabRight) && currentTabIndex < tabIcons.Length-1)
             {
                 refreshOpenTabs(1);  // switch right
             }
@@ -195,7 +195,7 @@ public class PausePanelCtrl : MonoBehaviour
         // Maps tab index to -1..1; with 4 tabs, tab 0 gives -1, tab 1 -0.33, tab 3 +1. Divides by
         // zero with a single tab.
         var returnFloat = (float)currentTabIndex / (tabIcons.Length-1); // how much haptic feedback should be based on what tab it is
-        Scr_GamepadManager.Instance.PlayGamepadFeedback(tabHaptic, (returnFloat - .5f) * 2f); // play heavily or lightly compared to last tab depending on left or right
+        Scr_GamepadManager.Instance.PlayGamepadFeedback(tabHaptic, (returnFloat - .5f) * 2f, 1f, 1f); // play heavily or lightly compared to last tab depending on left or right
     }
     
     
