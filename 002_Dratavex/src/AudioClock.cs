@@ -120,6 +120,8 @@ public class AudioClock : MonoBehaviour
         return _looseTimer;
     }
 
+    public double NowDSP => LooseTimer();
+
     // Functions
 
     void Awake()
@@ -454,6 +456,16 @@ public class AudioClock : MonoBehaviour
         }
 
         return _startTime + quantizedTime;
+    }
+
+    // play a clip on a source (the one-shot source by default) at a DSP time
+    public void Schedule(AudioClip clip, double dspTime, float volume = 1f, float pitch = 1f, AudioSource audioSource = null)
+    {
+        if (audioSource == null) audioSource = oneShotSource;
+        audioSource.clip = clip;
+        audioSource.volume = volume;
+        audioSource.pitch = pitch;
+        audioSource.PlayScheduled(dspTime);
     }
 
     // play a one shot, scheduled when quantized or delayed

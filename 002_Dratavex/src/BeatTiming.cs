@@ -53,7 +53,7 @@ public class BeatTiming
         return Math.Abs(offset) <= window;
     }
 
-    public bool Is(int measure, int beat, int sixteenth, bool strict = true)
+    public bool Is(int measure, int beat = 1, int sixteenth = 1, bool strict = true)
     {
         if (strict)
             return this.measure.Equals(measure) && this.beat.Equals(beat) && this.sixteenth.Equals(sixteenth);

@@ -35,6 +35,8 @@ public class Performance : MonoBehaviour
     int _flip;
     bool _started;
     public bool DebugMetronome;
+    public System.Action OnStartPushplay;
+    public System.Action OnStartPlayFrom;
     public int MetronomeTempo { get => (int)Metronome.bpm; set => Metronome.bpm = value; }
 
     void Awake()
@@ -136,6 +138,7 @@ public class Performance : MonoBehaviour
         });
         MusicVideo.Setup();
         InitBeatmapRecorder();
+        OnStartPushplay?.Invoke();
     }
 
     void InitBeatmapRecorder()
@@ -174,6 +177,7 @@ public class Performance : MonoBehaviour
         
         MusicVideo.BuildFromBeatmap(Beatmap); // this is for editing, we're re-playing-from after editing beatmap
         MusicVideo.Setup();
+        OnStartPlayFrom?.Invoke();
     }
     
     void OnEnable()
@@ -222,7 +226,7 @@ public class Performance : MonoBehaviour
         get { return AudioSources[0].clip != null && AudioSources[0].time >= AudioSources[0].clip.length; }
     }
 
-    public bool GetSuccess(float successFractionThreshold)
+    public bool GetSuccess(float successFractionThreshold = 0.75f)
     {
         var successes = 0;
         var attempted = 0;
