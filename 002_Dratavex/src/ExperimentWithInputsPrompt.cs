@@ -37,7 +37,7 @@ public class ExperimentWithInputsPrompt : MonoBehaviour
     {
         // Listeners added here are never removed.
         this.StartCoroutine(this.WaitForDelay());
-        foreach (var button in this.buttons) button.onButtonDown.AddListener(this.OnSubmit);
+        foreach (var button in this.buttons) button.onSubmit.AddListener(this.OnSubmit);
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]

@@ -10,6 +10,14 @@ public class Interactable : UIBehaviour, IPointerEnterHandler, IPointerClickHand
     public bool _areParentsInteractable;
     public readonly List<CanvasGroup> canvasGroupCache;
 
+    public bool interactable
+    {
+        [MethodImpl(MethodImplOptions.AggressiveInlining)]
+        get => this._interactable;
+        [MethodImpl(MethodImplOptions.AggressiveInlining)]
+        set => this._interactable = value;
+    }
+
     public RectTransform rectTransform
     {
         [MethodImpl(MethodImplOptions.AggressiveInlining)]

@@ -47,7 +47,7 @@ public class KbmButtonJoystickPrompt : MonoBehaviour
         if (this.button != null)
             this.button.onClick.Invoke();
         else
-            this.rewiredListener.onButtonDown.Invoke();
+            this.rewiredListener.onSubmit.Invoke();
     }
 
 

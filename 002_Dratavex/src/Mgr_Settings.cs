@@ -82,7 +82,7 @@ public class Mgr_Settings : MonoBehaviour
         get { return autoplay; }
 		set
 		{
-
+            autoplay = value;
 		}
 	}
 

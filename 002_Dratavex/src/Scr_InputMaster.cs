@@ -219,8 +219,8 @@ public class Scr_InputMaster : MonoBehaviour
         return actionElementMap;
     }
 
-    //Returns the mouse glyph when a mouse ControllerMap is passed as an argument. Returns null for all other
-    //ControllerMaps
+    //Returns the glyph of the map's element from the bank of its controller (the mouse bank for a mouse
+    //ControllerMap). Returns null for keyboard ControllerMaps
     public Sprite GetGlyph(ActionElementMap actionElementMap)
     {
         GlyphBank glyphBank = null;
@@ -250,8 +250,6 @@ public class Scr_InputMaster : MonoBehaviour
             }
         }
 
-        // Glyphs for non-mouse controllers are looked up but never returned, so callers only ever
-        // receive mouse glyphs.
         Sprite sprite = glyphBank != null ? glyphBank.Get(actionElementMap.elementIdentifierId) : null;
 
         if (sprite == null)
@@ -259,7 +257,7 @@ public class Scr_InputMaster : MonoBehaviour
             return null;
         }
 
-        return null;
+        return sprite;
     }
 
     //You can use the ActionElementMap in many useful ways.

@@ -13,19 +13,19 @@ public class UiHider : MonoBehaviour {
 	public void OnEnable() {
 		// Play mode only; enabling in the editor leaves the alpha untouched.
 		if (Application.isPlaying) {
-			As.onHardwareTypeChanged += RefreshVisibility;
+			Scr_InputMaster.Instance.onHardwareTypeChanged += RefreshVisibility;
 			RefreshVisibility();
 		}
 	}
 
 	public void OnDisable() {
 		if (Application.isPlaying) {
-			As.onHardwareTypeChanged -= RefreshVisibility;
+			Scr_InputMaster.Instance.onHardwareTypeChanged -= RefreshVisibility;
 		}
 	}
 
 	public void RefreshVisibility() {
 		// Only alpha changes; interactable and raycast blocking stay as they are.
-		canvasGroup.alpha = PersistantBehaviour<PlayerData>.Instance.input.currentHardware is Joystick ? 0f : 1f;
+		canvasGroup.alpha = Scr_InputMaster.Instance.Player.controllers.GetLastActiveController() is Joystick ? 0f : 1f;
 	}
 }
