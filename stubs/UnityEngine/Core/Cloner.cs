@@ -94,7 +94,7 @@ namespace UnityEngine
                 else if (t.IsArray && t.GetArrayRank() == 1 && IsCopyableType(t.GetElementType())) value = Array.CreateInstance(t.GetElementType(), 0);
                 else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) && IsCopyableType(t.GetGenericArguments()[0])) value = Activator.CreateInstance(t);
                 else if (t.IsClass && !t.IsAbstract && !typeof(Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t)
-                    && (t.IsDefined(typeof(SerializableAttribute), false) || IsUnityEvent(t))
+                    && ((t.IsDefined(typeof(SerializableAttribute), false) && t.Assembly != typeof(object).Assembly) || IsUnityEvent(t))
                     && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
                 {
                     value = Activator.CreateInstance(t, true);
