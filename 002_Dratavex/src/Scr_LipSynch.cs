@@ -35,6 +35,14 @@ public class Scr_LipSynch : MonoBehaviour
     set
     {
       currentSpeakerTargets = value;
+      // The line's Rhubarb tracks drive the speakers' mouths, the first track the first mouth
+      // found, and so on.
+      int i = 0;
+      foreach (TrackAsset track in (playableDir.playableAsset as TimelineAsset).GetOutputTracks())
+      {
+        if (track is RhubarbPlayableTrack && value != null && i < value.Length)
+          playableDir.SetGenericBinding(track, value[i++]);
+      }
     }
   }
 
