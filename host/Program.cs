@@ -33,6 +33,8 @@ namespace Host
             // the debug tools and the autopilot flags (--doWalkthrough, ...) work.
             SplashScene.ConfigureProject(Array.IndexOf(args, "--debugBuild") >= 0);
             EngineLoop.RunInitializeOnLoadMethods(typeof(Mgr_PlayState).Assembly);
+            SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine($"[host] frame {Time.frameCount}: scene {scene.name} loaded ({mode})");
+            SceneManager.sceneUnloaded += scene => Console.WriteLine($"[host] frame {Time.frameCount}: scene {scene.name} unloaded");
             SceneManager.LoadScene(SplashScene.Name);
 
             var pressed = new ConcurrentQueue<string>();

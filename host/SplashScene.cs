@@ -44,7 +44,6 @@ namespace Host
             Child<Mgr_Build>("Mgr_Build").IsDebugBuild = debugBuild;
             Child<AutopilotController>("AutopilotController");
             Child<Mgr_PlayState>("Mgr_PlayState");
-            Child<LocalisationManager>("LocalisationManager");
             Child<Mgr_Settings>("Mgr_Settings");
             Child<Mgr_Saves>("Mgr_Saves");
             Child<Mgr_Tutorials>("Mgr_Tutorials");
@@ -52,7 +51,14 @@ namespace Host
 
             var levelFlow = Child<Mgr_LevelFlow>("Mgr_LevelFlow");
             levelFlow.sceneSkeletonPreloader = Child<SceneSkeletonPreloader>("SceneSkeletonPreloader");
-            levelFlow.sceneSkeletonPreloader.skeletonListsSO = ScriptableObject.CreateInstance<SkeletonListsSO>();
+            // The skeleton lists per scene key: no skeleton assets exist here, so the lists are empty.
+            var skeletonLists = ScriptableObject.CreateInstance<SkeletonListsSO>();
+            foreach (var key in new[] { SkeletonListsSO.cknotKey, "100" })
+            {
+                skeletonLists.sceneSkeletonListKeys.Add(key);
+                skeletonLists.sceneSkeletonListValues.Add(new SkeletonDataAssetListWrapper { myList = new System.Collections.Generic.List<string>() });
+            }
+            levelFlow.sceneSkeletonPreloader.skeletonListsSO = skeletonLists;
             var loadingScreen = new GameObject("LoadingScreen");
             loadingScreen.SetActive(false);
             loadingScreen.transform.SetParent(rig.transform, false);
@@ -79,9 +85,10 @@ namespace Host
         {
             var go = new GameObject(name);
             go.transform.SetParent(parent, false);
-            go.AddComponent<AudioSource>();
-            go.AddComponent<AudioSource>();
-            return go.AddComponent<AudioCtrl>();
+            var ctrl = go.AddComponent<AudioCtrl>();
+            ctrl.sourceA = go.AddComponent<AudioSource>();
+            ctrl.sourceB = go.AddComponent<AudioSource>();
+            return ctrl;
         }
 
         /// <summary>The camera and the SplashScreen with its two logos, its curves and plain values.</summary>

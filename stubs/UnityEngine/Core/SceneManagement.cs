@@ -195,6 +195,8 @@ namespace UnityEngine.SceneManagement
                 foreach (var s in s_Loaded.ToArray()) Unload(s, true);
             var data = new SceneData { name = name, loaded = true };
             s_Loaded.Add(data);
+            // A single load's scene is the active one while its objects wake.
+            if (mode == LoadSceneMode.Single) s_Active = data;
             if (EngineLoop.SceneBuilders.TryGetValue(name, out var build))
             {
                 var prev = s_BuildTarget;
@@ -202,7 +204,12 @@ namespace UnityEngine.SceneManagement
                 try { EngineLoop.Guard(() => build(new Scene(data))); }
                 finally { s_BuildTarget = prev; }
             }
-            if (mode == LoadSceneMode.Single || s_Active == null || !s_Active.loaded) SetActiveScene(new Scene(data));
+            if (mode == LoadSceneMode.Single)
+            {
+                var changed = activeSceneChanged;
+                if (changed != null) EngineLoop.Guard(() => changed(default, new Scene(data)));
+            }
+            else if (s_Active == null || !s_Active.loaded) SetActiveScene(new Scene(data));
             var h = sceneLoaded;
             if (h != null) EngineLoop.Guard(() => h(new Scene(data), mode));
         }
