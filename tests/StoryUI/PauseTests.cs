@@ -13,7 +13,7 @@ namespace Tests.StoryUI
         public void PauseActionOpensThePausePanelAndUnpauseClosesIt()
         {
             // The Rewired data enables the MenuUI maps with the Default ones (nothing in the code does).
-            var player = StoryUIRig.Managers("Default", "MenuUI");
+            var player = StoryUIRig.Managers("MenuUI");
             LayerEffectRenderer.activeLayerEffectRenderers.Clear(); // shots left by earlier tests' worlds (EngineLoop.Reset runs no OnDisable)
             var sceneMaster = new GameObject("SceneMaster").AddComponent<SceneMaster>();
             sceneMaster.pauseBackgroundFader = StoryUIRig.Child<WholeShotBlurAndDarkenPseudograb>(sceneMaster.gameObject, "Fader");

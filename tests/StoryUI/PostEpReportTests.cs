@@ -20,7 +20,7 @@ namespace Tests.StoryUI
         public void TheReportRunsItsScreensAndEndsOnTheSceneTheStoryNamed()
         {
             StoryUIRig.Managers();
-            var levelFlow = StoryUIRig.LevelFlow();
+            var levelFlow = Mgr_LevelFlow.Instance;
             Mgr_Progression.CurrentEpNumber = 1;
             levelFlow.nextSceneFromInk = "E2_01_Cafe";
 

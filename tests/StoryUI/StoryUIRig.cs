@@ -11,22 +11,24 @@ namespace Tests.StoryUI
         public static void Set(object target, string field, object value) =>
             target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
 
-        /// <summary>Input (the "InputMaster" object with the gamepad manager) and the play state, under one persistent parent.</summary>
+        /// <summary>
+        /// The persistent rig of the Splash scene (the host's), with the gamepad manager on the input
+        /// object named "InputMaster" as Scr_GamepadManager.Instance finds it, the localisation data
+        /// the Resources folder holds, and the map categories the Rewired data starts enabled.
+        /// </summary>
         public static Player Managers(params string[] enabledMapCategories)
         {
-            ReInput.Initialize(typeof(RewiredConsts.Action), typeof(RewiredConsts.Category), typeof(RewiredConsts.Player), typeof(RewiredConsts.CustomController), enabledMapCategories);
-            UnityEngine.Localization.Settings.LocalizationSettings.AvailableLocales.AddLocale(UnityEngine.Localization.Locale.CreateLocale("en"));
+            Host.SplashScene.ConfigureProject();
             EngineLoop.ResourceObjects["Data/LocalisationData"] = ScriptableObject.CreateInstance<LocalisationData>();
-            var rig = new GameObject("PersistentManagers");
-            rig.SetActive(false);
-            Child<GameTime>(rig, "GameTime");
-            Child<Mgr_PlayState>(rig, "Mgr_PlayState");
-            var input = new GameObject("InputMaster");
-            input.transform.SetParent(rig.transform);
-            input.AddComponent<Scr_InputMaster>();
+            var rig = Host.SplashScene.BuildRig();
+            var input = rig.GetComponentInChildren<Scr_InputMaster>().gameObject;
+            input.name = "InputMaster";
+            input.SetActive(false);
             Set(input.AddComponent<Scr_GamepadManager>(), "uiHapticsManifest", ScriptableObject.CreateInstance<SO_UIHapticsManifest>());
-            rig.SetActive(true);
-            return ReInput.players.GetPlayer(0);
+            input.SetActive(true);
+            var player = ReInput.players.GetPlayer(0);
+            foreach (var category in enabledMapCategories) player.controllers.maps.SetMapsEnabled(true, category);
+            return player;
         }
 
         public static T Child<T>(GameObject parent, string name) where T : Component
@@ -34,21 +36,6 @@ namespace Tests.StoryUI
             var go = new GameObject(name, typeof(RectTransform));
             go.transform.SetParent(parent.transform, false);
             return go.GetComponent<T>() ?? go.AddComponent<T>();
-        }
-        /// <summary>The level flow on the persistent rig, with the loading screen and preloader it loads scenes through.</summary>
-        public static Mgr_LevelFlow LevelFlow()
-        {
-            var rig = new GameObject("LevelFlowRig");
-            rig.SetActive(false);
-            var levelFlow = Child<Mgr_LevelFlow>(rig, "Mgr_LevelFlow");
-            levelFlow.sceneSkeletonPreloader = Child<SceneSkeletonPreloader>(rig, "SceneSkeletonPreloader");
-            levelFlow.sceneSkeletonPreloader.skeletonListsSO = ScriptableObject.CreateInstance<SkeletonListsSO>();
-            var loadingScreen = Child<LoadingScreen>(rig, "LoadingScreen");
-            loadingScreen.gameObject.SetActive(false);
-            loadingScreen.establishingShotImage = Child<UnityEngine.UI.RawImage>(loadingScreen.gameObject, "EstablishingShot");
-            Set(levelFlow, "pfbLoadingScreen", loadingScreen.gameObject);
-            rig.SetActive(true);
-            return levelFlow;
         }
     }
 }

@@ -25,7 +25,7 @@ namespace Tests.StoryUI
         public void AQueuedTutorialIsShownAndTheNextWaitsUntilItFinishes()
         {
             StoryUIRig.Managers();
-            var tutorials = StoryUIRig.Child<Mgr_Tutorials>(new GameObject("PersistentManagers"), "Mgr_Tutorials");
+            var tutorials = Mgr_Tutorials.Instance;
             var first = TutorialPrefab("HowToChoose");
             var second = TutorialPrefab("HowToRewind");
 
