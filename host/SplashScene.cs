@@ -61,11 +61,10 @@ namespace Host
             levelFlow.sceneSkeletonPreloader.skeletonListsSO = skeletonLists;
             var loadingScreen = new GameObject("LoadingScreen");
             loadingScreen.SetActive(false);
-            loadingScreen.transform.SetParent(rig.transform, false);
             var screen = loadingScreen.AddComponent<LoadingScreen>();
             screen.establishingShotImage = new GameObject("EstablishingShot").AddComponent<UnityEngine.UI.RawImage>();
             screen.establishingShotImage.transform.SetParent(loadingScreen.transform, false);
-            SetField(levelFlow, "pfbLoadingScreen", loadingScreen);
+            SetField(levelFlow, "pfbLoadingScreen", EngineLoop.AsPrefab(loadingScreen));
 
             var persistentAudio = Child<Mgr_AudioPersistant>("Mgr_AudioPersistant");
             persistentAudio.mainMusicCtrl1 = AudioCtrl(persistentAudio.transform, "MusicCtrl 1");

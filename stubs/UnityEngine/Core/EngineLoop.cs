@@ -133,6 +133,26 @@ namespace UnityEngine
         // ---------------- registry ----------------
 
         internal static void Register(GameObject go) => s_GameObjects.Add(go);
+
+        /// <summary>
+        /// Makes an object a prefab asset, as the project's prefab files would hold it: out of every
+        /// scene, never woken or found, and cloned by Instantiate with its own active state.
+        /// Build it inactive, then call this.
+        /// </summary>
+        public static GameObject AsPrefab(GameObject go)
+        {
+            if (go.transform.parent != null) go.transform.SetParent(null, false);
+            SceneManager.RemoveRoot(go);
+            go.m_Scene = null;
+            go.m_IsPrefab = true;
+            go.m_ActiveSelf = true;
+            return go;
+        }
+        static bool InPrefab(GameObject go)
+        {
+            Transform t = go.transform; while (t.m_Parent != null) t = t.m_Parent;
+            return t.gameObject.m_IsPrefab;
+        }
         internal static bool IsLive(Component c) =>
             !c.m_Destroyed && c.m_GameObject != null && c.IsEnabledForMessages && c.m_GameObject.activeInHierarchy;
         public static IEnumerable<GameObject> AllGameObjects() => s_GameObjects.Where(g => !g.m_Destroyed).ToArray();
@@ -140,11 +160,11 @@ namespace UnityEngine
         internal static IEnumerable<Object> FindObjects(Type type, bool includeInactive)
         {
             if (type == typeof(GameObject))
-                return s_GameObjects.Where(g => !g.m_Destroyed && (includeInactive || g.activeInHierarchy)).ToArray();
+                return s_GameObjects.Where(g => !g.m_Destroyed && !InPrefab(g) && (includeInactive || g.activeInHierarchy)).ToArray();
             if (typeof(ScriptableObject).IsAssignableFrom(type))
                 return s_ScriptableObjects.Where(s => !s.m_Destroyed && type.IsInstanceOfType(s)).ToArray();
             return s_Components.Where(c => !c.m_Destroyed && type.IsInstanceOfType(c) && c.m_GameObject != null
-                && (includeInactive || c.m_GameObject.activeInHierarchy)).ToArray();
+                && !InPrefab(c.m_GameObject) && (includeInactive || c.m_GameObject.activeInHierarchy)).ToArray();
         }
 
         static void Compact()

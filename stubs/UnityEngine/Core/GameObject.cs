@@ -13,6 +13,7 @@ namespace UnityEngine
     {
         internal readonly List<Component> m_Components = new List<Component>();
         internal bool m_ActiveSelf = true;
+        internal bool m_IsPrefab;
         internal SceneData m_Scene;
 
         public string tag { get; set; } = "Untagged";
@@ -42,7 +43,7 @@ namespace UnityEngine
             get
             {
                 if (m_Destroyed) return false;
-                for (Transform t = transform; t != null; t = t.m_Parent) if (!t.gameObject.m_ActiveSelf) return false;
+                for (Transform t = transform; t != null; t = t.m_Parent) if (!t.gameObject.m_ActiveSelf || t.gameObject.m_IsPrefab) return false;
                 return true;
             }
         }
