@@ -25,6 +25,15 @@ namespace Tests.StoryCore
             Assert.Equal(1, (int)again.Ink.InkStory.variablesState["reedPoints"]);
             Assert.True(Mgr_Saves.saveData.loadedIn);
             Assert.Empty(EngineLoop.CaughtExceptions);
+
+            // The rewind history came back with it.
+            Mgr_PlayState.Instance.CallLastChoice();
+            EngineLoop.RunFrames(2);
+            Assert.Equal("Too early.", again.SubtitleText.Trim());
+
+            Mgr_Saves.WipeGameDataSaves();
+            Assert.False(File.Exists(SaveFile));
+            Assert.Null(Mgr_Saves.saveData);
         }
 
         [Fact]
