@@ -14,8 +14,9 @@ namespace Tests.MusicGames
         {
             ReInput.Initialize(typeof(RewiredConsts.Action), typeof(RewiredConsts.Category), typeof(RewiredConsts.Player), typeof(RewiredConsts.CustomController));
             var rig = new GameObject("PersistentManagers");
-            foreach (var type in new[] { typeof(Mgr_PlayState), typeof(Scr_InputMaster), typeof(Mgr_LevelFlow) })
+            foreach (var type in new[] { typeof(GameTime), typeof(Mgr_PlayState), typeof(Scr_InputMaster), typeof(Mgr_LevelFlow) })
                 new GameObject(type.Name).transform.SetParent(rig.transform);
+            rig.transform.Find("GameTime").gameObject.AddComponent<GameTime>();
             rig.transform.Find("Mgr_PlayState").gameObject.AddComponent<Mgr_PlayState>();
             rig.transform.Find("Scr_InputMaster").gameObject.AddComponent<Scr_InputMaster>().enabled = false;
             rig.transform.Find("Mgr_LevelFlow").gameObject.AddComponent<Mgr_LevelFlow>();
