@@ -5,21 +5,15 @@ using UnityEngine;
 namespace Tests.MusicGames
 {
     /// <summary>
-    /// The managers a minigame reads (play state, input, level flow) and a minigame scene as its
+    /// The persistent rig (the host's) and a minigame scene as its
     /// scene file holds it: the views under SCENE_MASTER_Minigame and the minigame's control.
     /// </summary>
     static class MinigameScene
     {
         public static void BuildRig()
         {
-            ReInput.Initialize(typeof(RewiredConsts.Action), typeof(RewiredConsts.Category), typeof(RewiredConsts.Player), typeof(RewiredConsts.CustomController));
-            var rig = new GameObject("PersistentManagers");
-            foreach (var type in new[] { typeof(GameTime), typeof(Mgr_PlayState), typeof(Scr_InputMaster), typeof(Mgr_LevelFlow) })
-                new GameObject(type.Name).transform.SetParent(rig.transform);
-            rig.transform.Find("GameTime").gameObject.AddComponent<GameTime>();
-            rig.transform.Find("Mgr_PlayState").gameObject.AddComponent<Mgr_PlayState>();
-            rig.transform.Find("Scr_InputMaster").gameObject.AddComponent<Scr_InputMaster>().enabled = false;
-            rig.transform.Find("Mgr_LevelFlow").gameObject.AddComponent<Mgr_LevelFlow>();
+            Host.SplashScene.ConfigureProject();
+            Host.SplashScene.BuildRig();
         }
 
         public static Player Player => Scr_InputMaster.Instance.Player;
