@@ -104,7 +104,7 @@ namespace Tests.MusicRhythm
             slam.SlamVisual.transform.SetParent(prefab.transform, false);
             slam.PopAnim = Flipbook(prefab, "Pop");
             slam.lightningAnim = Off("Lightning", prefab.transform).AddComponent<LightningAnim>();
-            slam.lightningAnim.frames = new GameObject[0];
+            slam.lightningAnim.frames = new[] { new GameObject(), new GameObject(), new GameObject(), new GameObject(), new GameObject() };
             slam.FailAnimator = Child<Animator>(prefab, "Fail");
 
             var catcher = new GameObject("SlamCatcher").AddComponent<SlamCatcher>();
@@ -140,6 +140,77 @@ namespace Tests.MusicRhythm
             Assert.True(missed.Popped);
             Assert.False(missed.Success);
             Assert.Contains("[Slam 2] Miss! (no press)", Logger.log.text);
+        }
+
+        BeatCatcher Lanes(Beatmap map)
+        {
+            var wheel = Off("Wheel").AddComponent<Scr_Wheel>();
+            wheel.countdownBar = Meter(wheel.gameObject, "Countdown");
+            wheel.selectionBar = Meter(wheel.gameObject, "Selection");
+            wheel.blackSupport = Meter(wheel.gameObject, "BlackSupport").gameObject;
+            wheel.choiceMeterSupport = Meter(wheel.gameObject, "ChoiceMeterSupport").gameObject;
+            wheel.resistantIcon1 = Child<Image>(wheel.gameObject, "Resist1");
+            wheel.resistantIcon2 = Child<Image>(wheel.gameObject, "Resist2");
+
+            var prefab = Off("Beat");
+            prefab.AddComponent<RectTransform>();
+            var beat = prefab.AddComponent<BeatCatcherBeat>();
+            beat.BeatVisual = new GameObject("Visual");
+            beat.BeatVisual.transform.SetParent(prefab.transform, false);
+            beat.PopAnim = Flipbook(prefab, "Pop");
+            beat.XAnimator = Child<Animator>(prefab, "X");
+
+            var catcher = new GameObject("BeatCatcher").AddComponent<BeatCatcher>();
+            catcher.AudioClock = Clock;
+            catcher.wheel = wheel;
+            catcher.input = Child<BeatCatcherInput>(catcher.gameObject, "Input");
+            catcher.input.wheel = wheel;
+            catcher.PerformanceEffects = Effects;
+            catcher.BeatPrefab = prefab;
+            catcher.WhiteArrivalFader = Meter(catcher.gameObject, "WhiteFader");
+            catcher.HidePop = Flipbook(catcher.gameObject, "HidePop");
+            catcher.BeatTracks = new BeatTrack[3];
+            for (int i = 0; i < 3; i++)
+            {
+                var track = Child<BeatTrack>(catcher.gameObject, "Track " + i);
+                track.BeatContainer = track.gameObject;
+                track.BeatRing = Child<BeatRing>(track.gameObject, "Ring");
+                track.BeatRing.Ring = Meter(track.BeatRing.gameObject, "Circle");
+                track.BeatRing.Beam = Child<RawImage>(track.gameObject, "Beam");
+                track.BeatRing.LightningFrames = new[] { new GameObject("L0"), new GameObject("L1") };
+                track.BeatRing.LightningHolder = Child<RectTransform>(track.gameObject, "Lightning");
+                catcher.BeatTracks[i] = track;
+            }
+            EngineLoop.RunFrame();
+            StartClock();
+            catcher.BuildFromBeatmap(map);
+            catcher.Init();
+            return catcher;
+        }
+
+        /// <summary>The engine stand-in sends no FixedUpdate yet (asked of the lead), so the input's
+        /// fixed step, which smooths the stick, is sent here once a frame.</summary>
+        void RunWithFixedStep(BeatCatcherInput input, double dspTime)
+        {
+            var fixedUpdate = typeof(BeatCatcherInput).GetMethod("FixedUpdate", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            EngineLoop.RunUntil(() => { fixedUpdate.Invoke(input, null); return Clock.LooseTimer() >= dspTime; });
+        }
+
+        [Fact]
+        public void BeatCaughtInItsLaneScoresAHitAndOneInAnotherLaneAMiss()
+        {
+            var catcher = Lanes(Map("2.1.1  type: catch_<", "3.1.1  type: catch_>", "3.2.1  type: slam"));
+            Assert.Equal(2, catcher.Beats.Count);
+            Player.SetAxis("UIHorizontal", -1f);
+            RunWithFixedStep(catcher.input, catcher.Beats[0].BeatTimeDsp + 0.05);
+            Assert.Equal(0, catcher.input.SelectedIndex);
+            Assert.True(catcher.Beats[0].Popped && catcher.Beats[0].Success);
+            Assert.Equal(BeatCatcherTweaks.CatchWheelIncrease, catcher.wheel.selectionTimeFrac, 4);
+
+            RunWithFixedStep(catcher.input, catcher.Beats[1].BeatTimeDsp + 0.05);
+            Assert.True(catcher.Beats[1].Popped);
+            Assert.False(catcher.Beats[1].Success);
+            Assert.Equal(0f, catcher.wheel.selectionTimeFrac);
         }
     }
 }

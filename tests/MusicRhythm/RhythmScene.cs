@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using Rewired;
+using Xunit;
 
 namespace Tests.MusicRhythm
 {
@@ -82,6 +83,13 @@ namespace Tests.MusicRhythm
         {
             Clock.StartTime = AudioSettings.dspTime + 1.0;
             return Clock.StartTime;
+        }
+
+        public override void Dispose()
+        {
+            var caught = EngineLoop.CaughtExceptions.ToArray();
+            base.Dispose();
+            Assert.Empty(caught);
         }
 
         protected void RunUntilDsp(double dspTime) => EngineLoop.RunUntil(() => Clock.LooseTimer() >= dspTime);
