@@ -32,14 +32,21 @@ namespace Tests.MusicRhythm
             return drawer;
         }
 
-        ConstellationDrawer PlayRings(Beatmap map)
+        /// <summary>Builds and starts a catcher on the beatmap as Performance.StartAudioGameplay does.</summary>
+        T Play<T>(T catcher, Beatmap map) where T : Component
         {
-            var drawer = Drawer();
+            EngineLoop.RunFrame();
             StartClock();
-            drawer.BuildFromBeatmap(map);
-            drawer.Init();
-            return drawer;
+            switch (catcher)
+            {
+                case ConstellationDrawer d: d.BuildFromBeatmap(map); d.Init(); break;
+                case SlamCatcher s: s.BuildFromBeatmap(map); s.Init(); break;
+                case BeatCatcher b: b.BuildFromBeatmap(map); b.Init(); break;
+            }
+            return catcher;
         }
+
+        ConstellationDrawer PlayRings(Beatmap map) => Play(Drawer(), map);
 
         void PressAt(double dspTime, string action = "MGPressCross")
         {
@@ -61,14 +68,6 @@ namespace Tests.MusicRhythm
             Assert.True(missed.Popped);
             Assert.False(missed.Success);
             Assert.Contains("[QTE 2] Miss! (no press)", Logger.log.text);
-
-            // The score over every catcher: one hit of two passes half and fails the default 75%.
-            var performance = Off("Performance").AddComponent<Performance>();
-            performance.ConstellationDrawer = drawer;
-            performance.BeatCatcher = Off("BeatCatcher").AddComponent<BeatCatcher>();
-            performance.SlamCatchers = new SlamCatcher[0];
-            Assert.True(performance.GetSuccess(0.5f));
-            Assert.False(performance.GetSuccess());
         }
 
         [Theory]
@@ -95,7 +94,7 @@ namespace Tests.MusicRhythm
             Assert.EndsWith("hit ignored, way out of range.", Logger.log.text);
         }
 
-        SlamCatcher Slams(Beatmap map)
+        SlamCatcher Slams()
         {
             var prefab = Off("Slam");
             prefab.AddComponent<RectTransform>();
@@ -116,17 +115,13 @@ namespace Tests.MusicRhythm
             catcher.SlamContainer = new GameObject("Slams");
             catcher.Target = new GameObject("Target").AddComponent<Image>();
             catcher.ArrivalFrames = new[] { new GameObject("A0"), new GameObject("A1") };
-            EngineLoop.RunFrame();
-            StartClock();
-            catcher.BuildFromBeatmap(map);
-            catcher.Init();
             return catcher;
         }
 
         [Fact]
         public void SlamFlickedOnTheBeatScoresAHitAndAnUnflickedSlamAMiss()
         {
-            var catcher = Slams(Map("2.1.1  type: slam", "3.1.1  type: slam", "3.1.1  type: qte_cross"));
+            var catcher = Play(Slams(), Map("2.1.1  type: slam", "3.1.1  type: slam", "3.1.1  type: qte_cross"));
             Assert.Equal(2, catcher.Slams.Count);
             var hit = catcher.Slams[0];
             var missed = catcher.Slams[1];
@@ -142,7 +137,7 @@ namespace Tests.MusicRhythm
             Assert.Contains("[Slam 2] Miss! (no press)", Logger.log.text);
         }
 
-        BeatCatcher Lanes(Beatmap map)
+        BeatCatcher Lanes()
         {
             var wheel = Off("Wheel").AddComponent<Scr_Wheel>();
             wheel.countdownBar = Meter(wheel.gameObject, "Countdown");
@@ -181,10 +176,6 @@ namespace Tests.MusicRhythm
                 track.BeatRing.LightningHolder = Child<RectTransform>(track.gameObject, "Lightning");
                 catcher.BeatTracks[i] = track;
             }
-            EngineLoop.RunFrame();
-            StartClock();
-            catcher.BuildFromBeatmap(map);
-            catcher.Init();
             return catcher;
         }
 
@@ -199,7 +190,7 @@ namespace Tests.MusicRhythm
         [Fact]
         public void BeatCaughtInItsLaneScoresAHitAndOneInAnotherLaneAMiss()
         {
-            var catcher = Lanes(Map("2.1.1  type: catch_<", "3.1.1  type: catch_>", "3.2.1  type: slam"));
+            var catcher = Play(Lanes(), Map("2.1.1  type: catch_<", "3.1.1  type: catch_>", "3.2.1  type: slam"));
             Assert.Equal(2, catcher.Beats.Count);
             Player.SetAxis("UIHorizontal", -1f);
             RunWithFixedStep(catcher.input, catcher.Beats[0].BeatTimeDsp + 0.05);
@@ -211,6 +202,59 @@ namespace Tests.MusicRhythm
             Assert.True(catcher.Beats[1].Popped);
             Assert.False(catcher.Beats[1].Success);
             Assert.Equal(0f, catcher.wheel.selectionTimeFrac);
+        }
+
+        [Fact]
+        public void PerformancePlaysItsMarkupAgainstTheClockAndScoresTheRound()
+        {
+            var rig = new GameObject("Managers");
+            Child<Mgr_PlayState>(rig, "Mgr_PlayState");
+            Child<Scr_InputMaster>(rig, "Scr_InputMaster");
+            var go = Off("Performance");
+            var performance = go.AddComponent<Performance>();
+            performance.Markup = "2.1.1  type: qte_cross\n3.1.1  type: catch_^\n4.1.1  type: slam";
+            performance.Track = new Track { clip = AudioClip.Create("song", 48000 * 10, 2, 48000, false), bpm = 120 };
+            performance.AudioClock = Clock;
+            performance.Metronome = new GameObject("Metronome").AddComponent<Metronome>();
+            performance.MusicGameplayRoot = new GameObject("MusicGameplay");
+            performance.ConstellationDrawer = Drawer();
+            performance.BeatCatcher = Lanes();
+            performance.SlamCatchers = new[] { Slams() };
+            performance.MusicVideo = new GameObject("MusicVideo").AddComponent<MusicVideo>();
+            performance.MusicVideo.AudioClock = Clock;
+            performance.MusicVideo.ViewsWithSpines = new ViewWithSpines[0];
+            performance.BeatmapRecorder = new GameObject("BeatmapRecorder").AddComponent<BeatmapRecorder>();
+            performance.BeatmapRecorder.AudioClock = Clock;
+            performance.BeatmapRecorder.AudioLogger = Logger;
+            performance.BeatmapRendererSelectable = Off("BeatmapRenderer").AddComponent<BeatmapRendererSelectable>();
+            performance.BeatmapRendererSelectable.enabled = false;
+            performance.AudioLogger = Logger;
+            go.SetActive(true);
+            EngineLoop.RunFrame();
+
+            performance.StartAudioGameplay();
+            Assert.Equal(Mgr_PlayState.GameStates.InMinigame, Mgr_PlayState.Instance.GameState);
+            var ring = performance.ConstellationDrawer.RingQTEs[0];
+            PressAt(ring.BeatTimeDsp);
+            RunUntilDsp(Clock.GetQuantizedTime(4, 1, 1) + 0.3);
+
+            Assert.True(performance.AudioSources[0].isPlaying);
+            Assert.True(ring.Success);
+            Assert.False(performance.BeatCatcher.Beats[0].Success);
+            Assert.True(performance.SlamCatchers[0].Slams[0].Popped);
+            // One hit of three passes a third and fails the default 75%.
+            Assert.True(performance.GetSuccess(0.3f));
+            Assert.False(performance.GetSuccess());
+        }
+
+        [Fact]
+        public void RoundWithNothingToCatchFails()
+        {
+            var performance = Off("Performance").AddComponent<Performance>();
+            performance.ConstellationDrawer = Drawer();
+            performance.BeatCatcher = Lanes();
+            performance.SlamCatchers = new SlamCatcher[0];
+            Assert.False(performance.GetSuccess(0f));
         }
     }
 }
