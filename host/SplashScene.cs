@@ -18,9 +18,16 @@ namespace Host
         /// <summary>Engine-side setup Unity does from the project's settings: input actions and locales.</summary>
         public static void ConfigureProject(bool debugBuild = false)
         {
-            ReInput.Initialize(typeof(RewiredConsts.Action), typeof(RewiredConsts.Category), typeof(RewiredConsts.Player), typeof(RewiredConsts.CustomController));
+            // The input manager's data: the maps that start enabled are the ones no code enables.
+            ReInput.Initialize(typeof(RewiredConsts.Action), typeof(RewiredConsts.Category), typeof(RewiredConsts.Player), typeof(RewiredConsts.CustomController),
+                "Default", "MenuUI", "AlwaysOn", "UIAlwaysOn");
             foreach (var code in new[] { "en", "fr", "it", "de", "es", "ru", "ja" })
                 LocalizationSettings.AvailableLocales.AddLocale(Locale.CreateLocale(code));
+            // The localisation asset, with blank fonts in place of the font art.
+            var localisation = ScriptableObject.CreateInstance<LocalisationData>();
+            localisation.fntLatin = localisation.fntJapanese = localisation.fntRussian = ScriptableObject.CreateInstance<TMPro.TMP_FontAsset>();
+            localisation.latinStroke = localisation.japaneseStroke = localisation.russianStroke = localisation.fntLatin;
+            EngineLoop.ResourceObjects["Data/LocalisationData"] = localisation;
             EngineLoop.SceneBuilders[Name] = scene => { BuildRig(debugBuild); BuildSplash(); };
         }
 
@@ -47,7 +54,14 @@ namespace Host
             Child<Mgr_Settings>("Mgr_Settings");
             Child<Mgr_Saves>("Mgr_Saves");
             Child<Mgr_Tutorials>("Mgr_Tutorials");
-            Child<Scr_InputMaster>("Scr_InputMaster");
+            // Scr_GamepadManager.Instance finds the input object by the name "InputMaster".
+            var input = Child<Scr_InputMaster>("InputMaster");
+            var gamepad = input.gameObject.AddComponent<Scr_GamepadManager>();
+            SetField(gamepad, "uiHapticsManifest", ScriptableObject.CreateInstance<SO_UIHapticsManifest>());
+            Child<UnityEngine.EventSystems.EventSystem>("EventSystem");
+            // The social media sheet is data the scene points at; there are no posts here.
+            Child<Mgr_Progression>("Mgr_Progression").SocialMediaSheet = new TextAsset("");
+            Child<Mgr_Collectables>("Mgr_Collectables");
 
             var levelFlow = Child<Mgr_LevelFlow>("Mgr_LevelFlow");
             levelFlow.sceneSkeletonPreloader = Child<SceneSkeletonPreloader>("SceneSkeletonPreloader");
@@ -75,6 +89,11 @@ namespace Host
             audio.mainMusicCtrl = AudioCtrl(audio.transform, "MusicCtrl");
             audio.mainAmbienceCtrl = AudioCtrl(audio.transform, "AmbienceCtrl");
             audio.mainOneshotCtrl = AudioCtrl(audio.transform, "OneshotCtrl");
+            var lipSynch = new GameObject("LipSynchCtrl");
+            lipSynch.transform.SetParent(audio.transform, false);
+            lipSynch.AddComponent<UnityEngine.Playables.PlayableDirector>();
+            lipSynch.AddComponent<AudioSource>();
+            audio.LipSynchCtrl = lipSynch.AddComponent<Scr_LipSynch>();
 
             rig.SetActive(true);
             return rig;

@@ -55,6 +55,7 @@ namespace UnityEngine
             SceneManager.ProcessPendingOperations(true);
             PreUpdate?.Invoke();
             RunPendingStarts();
+            RunFixedSteps();
             foreach (var c in s_Components.ToArray())
                 if (c.m_Started && IsLive(c)) Send(c, "Update");
             RunPendingStarts();
@@ -86,8 +87,28 @@ namespace UnityEngine
             return condition();
         }
 
+        static float s_FixedAccumulator;
+
+        /// <summary>FixedUpdate at Time.fixedDeltaTime steps, as many as the frame's time holds.</summary>
+        static void RunFixedSteps()
+        {
+            s_FixedAccumulator += Time.deltaTime;
+            for (int steps = 0; s_FixedAccumulator >= Time.fixedDeltaTime && steps < 8; steps++)
+            {
+                s_FixedAccumulator -= Time.fixedDeltaTime;
+                Time.BeginFixedStep();
+                foreach (var c in s_Components.ToArray())
+                    if (c.m_Started && IsLive(c)) Send(c, "FixedUpdate");
+                Time.EndFixedStep();
+            }
+        }
+
         public static void Reset()
         {
+            // The world ends as when play stops: every live object gets OnDisable and OnDestroy.
+            foreach (var root in SceneManager.AllRoots()) DestroyNow(root, true);
+            foreach (var so in s_ScriptableObjects.ToArray()) if (!so.m_Destroyed) DestroyNow(so, true);
+            s_FixedAccumulator = 0;
             foreach (var go in s_GameObjects) go.m_Destroyed = true;
             foreach (var c in s_Components) c.m_Destroyed = true;
             foreach (var so in s_ScriptableObjects) so.m_Destroyed = true;

@@ -28,6 +28,10 @@ namespace UnityEngine
         public static float maximumDeltaTime { get; set; } = 0.3333333f;
         public static int captureFramerate { get; set; }
 
+        static float s_FrameDelta;
+        internal static void BeginFixedStep() { s_FrameDelta = deltaTime; deltaTime = fixedDeltaTime; }
+        internal static void EndFixedStep() { deltaTime = s_FrameDelta; }
+
         internal static void Advance(float dt)
         {
             frameCount++;
