@@ -1,9 +1,6 @@
 using System.Collections.Generic;
-using Rewired;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Localization;
-using UnityEngine.Localization.Settings;
 using UnityEngine.Playables;
 using UnityEngine.SceneManagement;
 using UnityEngine.Timeline;
@@ -40,8 +37,7 @@ namespace Tests.StoryCore
 
         public static StoryRig Build(string ink, string[] clipTags, bool resume = false)
         {
-            ReInput.Initialize(typeof(RewiredConsts.Action), typeof(RewiredConsts.Category), typeof(RewiredConsts.Player), typeof(RewiredConsts.CustomController));
-            LocalizationSettings.AvailableLocales.AddLocale(Locale.CreateLocale("en"));
+            Host.SplashScene.ConfigureProject();
             var locData = ScriptableObject.CreateInstance<LocalisationData>();
             locData.fntLatin = ScriptableObject.CreateInstance<TMP_FontAsset>();
             EngineLoop.ResourceObjects["Data/LocalisationData"] = locData;
@@ -50,37 +46,28 @@ namespace Tests.StoryCore
             Mgr_Saves.saveData = null;
             LayerEffectRenderer.activeLayerEffectRenderers.Clear();
 
-            var rig = Node(null, "PersistentManagers", false);
-            Add<GameTime>(rig, "GameTime");
-            Add<Mgr_PlayState>(rig, "Mgr_PlayState");
-            Add<Mgr_Settings>(rig, "Mgr_Settings");
-            Add<Mgr_Saves>(rig, "Mgr_Saves");
-            var gamepad = Add<Scr_InputMaster>(rig, "InputMaster").gameObject.AddComponent<Scr_GamepadManager>();
-            SetField(gamepad, "uiHapticsManifest", ScriptableObject.CreateInstance<SO_UIHapticsManifest>());
-            var levelFlow = Add<Mgr_LevelFlow>(rig, "Mgr_LevelFlow");
-            levelFlow.sceneSkeletonPreloader = Add<SceneSkeletonPreloader>(rig, "SceneSkeletonPreloader");
-            levelFlow.sceneSkeletonPreloader.skeletonListsSO = ScriptableObject.CreateInstance<SkeletonListsSO>();
-            var loadingScreen = Add<LoadingScreen>(Node(rig, "LoadingScreenRoot"), "LoadingScreen");
-            loadingScreen.establishingShotImage = Add<RawImage>(loadingScreen.transform, "EstablishingShot");
-            loadingScreen.gameObject.SetActive(false);
-            SetField(levelFlow, "pfbLoadingScreen", loadingScreen.gameObject);
-            Add<Mgr_Progression>(Node(rig, "Progression", false), "Mgr_Progression").SocialMediaSheet = new TextAsset("");
-            rig.Find("Progression").gameObject.SetActive(true);
+            // The host's persistent rig, and what the story reads beside it.
+            var rig = Host.SplashScene.BuildRig().transform;
+            var gamepad = Node(rig, "InputMaster", false);
+            SetField(gamepad.gameObject.AddComponent<Scr_GamepadManager>(), "uiHapticsManifest", ScriptableObject.CreateInstance<SO_UIHapticsManifest>());
+            gamepad.gameObject.SetActive(true);
+            var progression = Node(rig, "Mgr_Progression", false);
+            progression.gameObject.AddComponent<Mgr_Progression>().SocialMediaSheet = new TextAsset("");
+            progression.gameObject.SetActive(true);
             Add<Mgr_Collectables>(rig, "Mgr_Collectables");
             Add<UnityEngine.EventSystems.EventSystem>(rig, "EventSystem");
-            var audio = Add<Mgr_Audio>(rig, "Mgr_Audio");
-            var lipSynch = Node(audio.transform, "LipSynchCtrl").gameObject;
+            var lipSynch = Node(rig.GetComponentInChildren<Mgr_Audio>().transform, "LipSynchCtrl", false).gameObject;
             lipSynch.AddComponent<PlayableDirector>();
             lipSynch.AddComponent<AudioSource>();
-            audio.LipSynchCtrl = lipSynch.AddComponent<Scr_LipSynch>();
-            rig.gameObject.SetActive(true);
+            rig.GetComponentInChildren<Mgr_Audio>().LipSynchCtrl = lipSynch.AddComponent<Scr_LipSynch>();
+            lipSynch.SetActive(true);
             // As in the Splash scene, the story scene comes once the saves are loaded.
             Xunit.Assert.True(EngineLoop.RunUntil(() => Mgr_Saves.LoadState == Mgr_Saves.LoadStates.LoadDone, 60));
 
             var r = new StoryRig();
             EngineLoop.SceneBuilders[SceneName] = scene => BuildScene(r, ink, clipTags);
             if (resume) Mgr_Saves.StartSavedScene();
-            else levelFlow.LoadScene(SceneName);
+            else Mgr_LevelFlow.Instance.LoadScene(SceneName);
             // The loading screen goes once the scene is revealed; the story scene is then the active one.
             Xunit.Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == SceneName, 600));
             return r;
