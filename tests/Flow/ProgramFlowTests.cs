@@ -115,3 +115,44 @@ namespace Tests.Flow
         }
     }
 }
+
+namespace Tests.Flow
+{
+    public class SceneSelectTests : EngineTest
+    {
+        [Fact]
+        public void SceneSelectRouletteLoadsThePickedScene()
+        {
+            SplashScene.ConfigureProject();
+            SplashScene.BuildRig();
+            var sceneNames = ScriptableObject.CreateInstance<SO_StringList>();
+            sceneNames.list = new List<string> { "Assets/__SCENES/E1/E1_01_Morning.unity", "Assets/__SCENES/E2/E2_01_Cafe.unity" };
+            EngineLoop.ResourceObjects["Data/SceneNames"] = sceneNames;
+            EngineLoop.ResourceObjects["BasicBlackNoOutline"] = ScriptableObject.CreateInstance<UiStyle>();
+            EngineLoop.RunFrame();
+            Scr_InputMaster.Instance.EnableMap("Minigames", false);
+
+            var label = new GameObject("Label", typeof(RectTransform));
+            label.SetActive(false);
+            label.AddComponent<TMPro.TextMeshProUGUI>();
+            var holder = new GameObject("SceneSelect", typeof(RectTransform));
+            holder.SetActive(false);
+            var roulette = holder.AddComponent<UiRoulette>();
+            roulette.labelPrefab = EngineLoop.AsPrefab(label);
+            roulette.labelsContainer = new GameObject("Labels", typeof(RectTransform));
+            roulette.roundRect = new GameObject("Bubble", typeof(RectTransform)).AddComponent<RoundRectAuto>();
+            roulette.bubbleImage = roulette.roundRect.gameObject.AddComponent<ImageMaskableAutoMPB>();
+            roulette.selectedRouletteOption = 1;
+            var select = holder.AddComponent<SceneSelectRoulette>();
+            SplashScene.SetField(select, "roulette", roulette);
+            SplashScene.SetField(select, "isSettings", true);
+            SplashScene.SetField(select, "settingsBgImage", new GameObject("Bg", typeof(RectTransform)).AddComponent<UnityEngine.UI.Image>());
+            holder.SetActive(true);
+            EngineLoop.RunFrames(2);
+            Assert.Equal("E2_01_Cafe", roulette.labelTexts[roulette.selectedRouletteOption]);
+
+            ReInput.players.GetPlayer(0).Tap("MGPressCross");
+            Assert.True(EngineLoop.RunUntil(() => SceneManager.GetSceneByName("E2_01_Cafe").isLoaded, 300));
+        }
+    }
+}
