@@ -41,6 +41,7 @@ namespace Tests.StoryUI
             player.SetAxis("UIVertical", 1f);
             Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "Title", 600));
             Assert.True(credits.currentPosition >= 4000f);
+            Assert.Empty(EngineLoop.CaughtExceptions);
         }
     }
 }

@@ -12,9 +12,7 @@ namespace Tests.StoryUI
         [Fact]
         public void PauseActionOpensThePausePanelAndUnpauseClosesIt()
         {
-            // The Rewired data enables the MenuUI maps with the Default ones (nothing in the code does).
-            var player = StoryUIRig.Managers("MenuUI");
-            LayerEffectRenderer.activeLayerEffectRenderers.Clear(); // shots left by earlier tests' worlds (EngineLoop.Reset runs no OnDisable)
+            var player = StoryUIRig.Managers();
             var sceneMaster = new GameObject("SceneMaster").AddComponent<SceneMaster>();
             sceneMaster.pauseBackgroundFader = StoryUIRig.Child<WholeShotBlurAndDarkenPseudograb>(sceneMaster.gameObject, "Fader");
             sceneMaster.DialogueCanvasGroup = StoryUIRig.Child<CanvasGroup>(sceneMaster.gameObject, "Dialogue");
@@ -60,6 +58,7 @@ namespace Tests.StoryUI
             Assert.True(EngineLoop.RunUntil(() => !Mgr_PlayState.IsPaused(), 120));
             Assert.False(pause.MainPausePanel.gameObject.activeSelf);
             Assert.Equal(1f, sceneMaster.DialogueCanvasGroup.alpha);
+            Assert.Empty(EngineLoop.CaughtExceptions);
         }
     }
 }

@@ -64,6 +64,7 @@ namespace Tests.StoryUI
             Assert.True(EngineLoop.RunUntil(() => SceneManager.GetSceneByName("E2_01_Cafe").isLoaded, 600));
             Assert.True(report == null);
             Assert.Equal(2, Mgr_Progression.CurrentEpNumber);
+            Assert.Empty(EngineLoop.CaughtExceptions);
         }
     }
 }

@@ -33,12 +33,12 @@ namespace Tests.StoryUI
         public void ASocialMediaClipShowsItsPostAsAnOverlayThatTimesOut()
         {
             StoryUIRig.Managers();
+            LocalizationSettings.SelectedLocale = (UnityEngine.Localization.Locale)LocalizationSettings.AvailableLocales.GetLocale("en");
             LocalizationSettings.StringDatabase.GetTable("MISC").AddEntry("120", "Ann@ann_lee");
             LocalizationSettings.StringDatabase.GetTable("SM").AddEntry("120", "Cats are great");
-            var progression = new GameObject("Mgr_Progression");
-            progression.SetActive(false);
-            progression.AddComponent<Mgr_Progression>().SocialMediaSheet = new TextAsset("12\tAnn\t@ann_lee\t3\t4\t5\tCats are great");
-            progression.SetActive(true);
+            // The posts sheet the rig's progression manager holds, read as its Awake reads it.
+            Mgr_Progression.Instance.SocialMediaSheet = new TextAsset("12\tAnn\t@ann_lee\t3\t4\t5\tCats are great");
+            Mgr_Progression.Instance.InitialiseSocialMedia();
             var phone = new GameObject("Mgr_Phone").AddComponent<Mgr_Phone>();
             phone.socialMediaOverlayContainer = StoryUIRig.Child<RectTransform>(phone.gameObject, "Overlays");
             EngineLoop.ResourceObjects["SocialMediaOverlay"] = OverlayPrefab();
@@ -64,6 +64,7 @@ namespace Tests.StoryUI
             Assert.Contains("12", Mgr_Progression.AlreadySeenPosts);
 
             Assert.True(EngineLoop.RunUntil(() => phone.socialMediaOverlayContainer.childCount == 0, 600));
+            Assert.Empty(EngineLoop.CaughtExceptions);
         }
     }
 }

@@ -11,24 +11,12 @@ namespace Tests.StoryUI
         public static void Set(object target, string field, object value) =>
             target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
 
-        /// <summary>
-        /// The persistent rig of the Splash scene (the host's), with the gamepad manager on the input
-        /// object named "InputMaster" as Scr_GamepadManager.Instance finds it, the localisation data
-        /// the Resources folder holds, and the map categories the Rewired data starts enabled.
-        /// </summary>
-        public static Player Managers(params string[] enabledMapCategories)
+        /// <summary>The persistent rig of the Splash scene, built by the host.</summary>
+        public static Player Managers()
         {
             Host.SplashScene.ConfigureProject();
-            EngineLoop.ResourceObjects["Data/LocalisationData"] = ScriptableObject.CreateInstance<LocalisationData>();
-            var rig = Host.SplashScene.BuildRig();
-            var input = rig.GetComponentInChildren<Scr_InputMaster>().gameObject;
-            input.name = "InputMaster";
-            input.SetActive(false);
-            Set(input.AddComponent<Scr_GamepadManager>(), "uiHapticsManifest", ScriptableObject.CreateInstance<SO_UIHapticsManifest>());
-            input.SetActive(true);
-            var player = ReInput.players.GetPlayer(0);
-            foreach (var category in enabledMapCategories) player.controllers.maps.SetMapsEnabled(true, category);
-            return player;
+            Host.SplashScene.BuildRig();
+            return ReInput.players.GetPlayer(0);
         }
 
         public static T Child<T>(GameObject parent, string name) where T : Component

@@ -45,6 +45,7 @@ namespace Tests.StoryUI
             Assert.True(shown == null);
             Assert.Equal("HowToRewind(Clone)", canvas.GetChild(0).name);
             Assert.True(canvas.GetChild(0).GetComponent<Tutorial>().isEnabled);
+            Assert.Empty(EngineLoop.CaughtExceptions);
         }
     }
 }
