@@ -54,19 +54,14 @@ namespace Tests.StoryUI
 
             ReInput.players.GetPlayer(0).Tap("Advance");
             Assert.True(EngineLoop.RunUntil(() => Mgr_PlayState.InPhone(), 300));
-            Assert.True(Mgr_Phone.PhonePanel.activeSelf);
             var ann = r.Ink.phoneContact;
-            Assert.Equal("Ann", ann.contactName);
-            Assert.True(ann.gameObject.activeInHierarchy);
-            Assert.Equal("Ann", phone.contactNameText.text);
+            Assert.Equal((true, "Ann", true, "Ann"), (Mgr_Phone.PhonePanel.activeSelf, ann.contactName, ann.gameObject.activeInHierarchy, phone.contactNameText.text));
 
             // The phone passage goes on by itself to the contact's first message.
             var messages = ann.messageController.msgContainer;
             Assert.True(EngineLoop.RunUntil(() => messages.GetComponentInChildren<PhoneBubble>() != null, 300));
             var shown = messages.GetComponentInChildren<PhoneBubble>();
-            Assert.Equal("Ann", shown.Speaker);
-            Assert.Equal("Hi there!", shown.GetComponentInChildren<TextMeshProUGUI>().text);
-            Assert.Equal("e1_ann", shown.xTag);
+            Assert.Equal(("Ann", "Hi there!", "e1_ann"), (shown.Speaker, shown.GetComponentInChildren<TextMeshProUGUI>().text, shown.xTag));
             Assert.Equal("Ann", messages.Find("PhoneNameTag(Clone)").GetComponentInChildren<TextMeshProUGUI>().text);
             Assert.NotEqual("Hi there!", r.SubtitleText);
             Assert.Empty(EngineLoop.CaughtExceptions);
@@ -104,10 +99,7 @@ namespace Tests.StoryUI
 
             Assert.True(EngineLoop.RunUntil(() => overlays.childCount == 1, 120));
             var shown = overlays.GetChild(0).GetComponent<SocialMediaPost>();
-            Assert.Equal("Cats are great", shown.TextBox.text);
-            Assert.Equal("Ann", shown.DisplayName.text);
-            Assert.Equal("@ann_lee", shown.Handle.text);
-            Assert.Equal("A", shown.AvatarContainer.GetComponentInChildren<TextMeshProUGUI>().text);
+            Assert.Equal(("Cats are great", "Ann", "@ann_lee", "A"), (shown.TextBox.text, shown.DisplayName.text, shown.Handle.text, shown.AvatarContainer.GetComponentInChildren<TextMeshProUGUI>().text));
             Assert.Contains("12", Mgr_Progression.AlreadySeenPosts);
             Assert.True(EngineLoop.RunUntil(() => overlays.childCount == 0, 600));
             Assert.Empty(EngineLoop.CaughtExceptions);
@@ -124,17 +116,13 @@ namespace Tests.StoryUI
             card.Prompt = UI<RectTransform>(card, "Prompt").gameObject;
             card.Text = UI<TextMeshProUGUI>(card, "Text");
             card.FadeInCurve = card.FadeOutCurve = Linear;
-            card.OnScreenDuration = 1f;
-            card.FadeOutDuration = 0.5f;
+            (card.OnScreenDuration, card.FadeOutDuration) = (1f, 0.5f);
             var director = r.Clips.GetComponent<PlayableDirector>();
             var track = ((TimelineAsset)director.playableAsset).CreateTrack<Ink_StateTrack>(null, "Ink State");
             var clip = track.CreateClip<Ink_StateClip>();
-            clip.start = 1;
-            clip.duration = 1;
+            (clip.start, clip.duration) = (1, 1);
             var state = (Ink_StateClip)clip.asset;
-            state.template.xTag = "e1_tc";
-            state.template.speaker = "TITLECARD";
-            state.TitlecardObj.exposedName = "Titlecard";
+            (state.template.xTag, state.template.speaker, state.TitlecardObj.exposedName) = ("e1_tc", "TITLECARD", "Titlecard");
             director.SetReferenceValue("Titlecard", card.gameObject);
             director.SetGenericBinding(track, r.Ink.gameObject);
             director.RebuildGraph();

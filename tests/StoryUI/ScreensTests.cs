@@ -26,11 +26,8 @@ namespace Tests.StoryUI
             pause.MainPausePanel = UI<CanvasGroup>(pause, "Main");
             pause.IconRow = UI<RectTransform>(pause, "Icons").gameObject;
             pause.tabNameField = UI<TextMeshProUGUI>(pause, "TabName");
-            pause.SelectLegend = new GameObject("Select");
-            pause.ScrollLegend = new GameObject("Scroll");
-            pause.tabIcons = new PauseTabIcon[2];
-            pause.tabPanels = new CanvasGroup[2];
-            pause.tabScrollModes = new[] { false, true };
+            (pause.SelectLegend, pause.ScrollLegend) = (new GameObject("Select"), new GameObject("Scroll"));
+            (pause.tabIcons, pause.tabPanels, pause.tabScrollModes) = (new PauseTabIcon[2], new CanvasGroup[2], new[] { false, true });
             for (int i = 0; i < 2; i++)
             {
                 var icon = pause.tabIcons[i] = UI<Image>(pause.IconRow, "Icon" + i).gameObject.AddComponent<PauseTabIcon>();
@@ -44,21 +41,17 @@ namespace Tests.StoryUI
 
             player.Tap("Pause");
             EngineLoop.RunFrame();
-            Assert.True(Mgr_PlayState.IsPaused());
-            Assert.True(pause.MainPausePanel.gameObject.activeSelf);
-            Assert.Equal(0f, scene.DialogueCanvasGroup.alpha);
+            Assert.Equal((true, true, 0f), (Mgr_PlayState.IsPaused(), pause.MainPausePanel.gameObject.activeSelf, scene.DialogueCanvasGroup.alpha));
             EngineLoop.RunFrames(30);
             Assert.Equal(1f, pause.MainPausePanel.alpha);
 
             player.Tap("TabRight");
             EngineLoop.RunFrames(30);
-            Assert.Equal("Social", pause.tabNameField.text);
-            Assert.True(pause.ScrollLegend.activeSelf);
+            Assert.Equal(("Social", true), (pause.tabNameField.text, pause.ScrollLegend.activeSelf));
 
             player.Tap("Unpause");
             Assert.True(EngineLoop.RunUntil(() => !Mgr_PlayState.IsPaused(), 120));
-            Assert.False(pause.MainPausePanel.gameObject.activeSelf);
-            Assert.Equal(1f, scene.DialogueCanvasGroup.alpha);
+            Assert.Equal((false, 1f), (pause.MainPausePanel.gameObject.activeSelf, scene.DialogueCanvasGroup.alpha));
             Assert.Empty(EngineLoop.CaughtExceptions);
         }
 
@@ -126,8 +119,7 @@ namespace Tests.StoryUI
             credits.creditsData = new CreditsTMP.Credits { creditsGroups = new List<CreditsTMP.CreditsGroup> { new CreditsTMP.CreditsGroup {
                 title = "Writing", type = CreditsTMP.CreditsGroup.GroupType.OneColumn,
                 content = new List<CreditsTMP.CreditsContent> { new CreditsTMP.CreditsContent { name = "Ann Lee", roles = new List<string> { "Lead" } } } } } };
-            credits.delayTime = 0.5f;
-            credits.scrollSpeed = 1000f;
+            (credits.delayTime, credits.scrollSpeed) = (0.5f, 1000f);
             go.SetActive(true);
             ((RectTransform)credits.transform).sizeDelta = new Vector2(0f, 1000f);
             var screen = new GameObject("CreditsScreen").AddComponent<CreditsScreen>();
@@ -169,9 +161,7 @@ namespace Tests.StoryUI
             var canvas = GameObject.Find("Tutorial Canvas").transform;
             Assert.Equal(1, canvas.childCount);
             var shown = canvas.GetChild(0).GetComponent<Tutorial>();
-            Assert.Equal("HowToChoose(Clone)", shown.name);
-            Assert.True(shown.isEnabled);
-            Assert.Equal(1f, shown.GetComponent<CanvasGroup>().alpha);
+            Assert.Equal(("HowToChoose(Clone)", true, 1f), (shown.name, shown.isEnabled, shown.GetComponent<CanvasGroup>().alpha));
 
             shown.FinishTutorial();
             EngineLoop.RunFrames(150);
