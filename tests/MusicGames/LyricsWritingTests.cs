@@ -16,7 +16,6 @@ namespace Tests.MusicGames
         // writing scene holds them; the manager's data offers three lyrics per line.
         static LyricsWriting BuildWriting()
         {
-            EngineLoop.ResourceObjects["BasicBlackNoOutline"] = ScriptableObject.CreateInstance<UiStyle>();
             var root = new GameObject("LyricsWriting");
             root.SetActive(false);
             var multi = new GameObject("Roulettes", typeof(RectTransform));

@@ -14,6 +14,8 @@ namespace Tests.MusicGames
         {
             Host.SplashScene.ConfigureProject();
             Host.SplashScene.BuildRig();
+            // The UI style asset the roulettes load from Resources.
+            EngineLoop.ResourceObjects["BasicBlackNoOutline"] = ScriptableObject.CreateInstance<UiStyle>();
         }
 
         public static Player Player => Scr_InputMaster.Instance.Player;
