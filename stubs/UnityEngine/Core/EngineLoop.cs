@@ -55,6 +55,7 @@ namespace UnityEngine
             SceneManager.ProcessPendingOperations(true);
             PreUpdate?.Invoke();
             RunPendingStarts();
+            RunFixedSteps();
             foreach (var c in s_Components.ToArray())
                 if (c.m_Started && IsLive(c)) Send(c, "Update");
             RunPendingStarts();
@@ -86,8 +87,28 @@ namespace UnityEngine
             return condition();
         }
 
+        static float s_FixedAccumulator;
+
+        /// <summary>FixedUpdate at Time.fixedDeltaTime steps, as many as the frame's time holds.</summary>
+        static void RunFixedSteps()
+        {
+            s_FixedAccumulator += Time.deltaTime;
+            for (int steps = 0; s_FixedAccumulator >= Time.fixedDeltaTime && steps < 8; steps++)
+            {
+                s_FixedAccumulator -= Time.fixedDeltaTime;
+                Time.BeginFixedStep();
+                foreach (var c in s_Components.ToArray())
+                    if (c.m_Started && IsLive(c)) Send(c, "FixedUpdate");
+                Time.EndFixedStep();
+            }
+        }
+
         public static void Reset()
         {
+            // The world ends as when play stops: every live object gets OnDisable and OnDestroy.
+            foreach (var root in SceneManager.AllRoots()) DestroyNow(root, true);
+            foreach (var so in s_ScriptableObjects.ToArray()) if (!so.m_Destroyed) DestroyNow(so, true);
+            s_FixedAccumulator = 0;
             foreach (var go in s_GameObjects) go.m_Destroyed = true;
             foreach (var c in s_Components) c.m_Destroyed = true;
             foreach (var so in s_ScriptableObjects) so.m_Destroyed = true;
@@ -133,6 +154,26 @@ namespace UnityEngine
         // ---------------- registry ----------------
 
         internal static void Register(GameObject go) => s_GameObjects.Add(go);
+
+        /// <summary>
+        /// Makes an object a prefab asset, as the project's prefab files would hold it: out of every
+        /// scene, never woken or found, and cloned by Instantiate with its own active state.
+        /// Build it inactive, then call this.
+        /// </summary>
+        public static GameObject AsPrefab(GameObject go)
+        {
+            if (go.transform.parent != null) go.transform.SetParent(null, false);
+            SceneManager.RemoveRoot(go);
+            go.m_Scene = null;
+            go.m_IsPrefab = true;
+            go.m_ActiveSelf = true;
+            return go;
+        }
+        static bool InPrefab(GameObject go)
+        {
+            Transform t = go.transform; while (t.m_Parent != null) t = t.m_Parent;
+            return t.gameObject.m_IsPrefab;
+        }
         internal static bool IsLive(Component c) =>
             !c.m_Destroyed && c.m_GameObject != null && c.IsEnabledForMessages && c.m_GameObject.activeInHierarchy;
         public static IEnumerable<GameObject> AllGameObjects() => s_GameObjects.Where(g => !g.m_Destroyed).ToArray();
@@ -140,11 +181,11 @@ namespace UnityEngine
         internal static IEnumerable<Object> FindObjects(Type type, bool includeInactive)
         {
             if (type == typeof(GameObject))
-                return s_GameObjects.Where(g => !g.m_Destroyed && (includeInactive || g.activeInHierarchy)).ToArray();
+                return s_GameObjects.Where(g => !g.m_Destroyed && !InPrefab(g) && (includeInactive || g.activeInHierarchy)).ToArray();
             if (typeof(ScriptableObject).IsAssignableFrom(type))
                 return s_ScriptableObjects.Where(s => !s.m_Destroyed && type.IsInstanceOfType(s)).ToArray();
             return s_Components.Where(c => !c.m_Destroyed && type.IsInstanceOfType(c) && c.m_GameObject != null
-                && (includeInactive || c.m_GameObject.activeInHierarchy)).ToArray();
+                && !InPrefab(c.m_GameObject) && (includeInactive || c.m_GameObject.activeInHierarchy)).ToArray();
         }
 
         static void Compact()
