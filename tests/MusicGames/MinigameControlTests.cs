@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -40,14 +39,13 @@ namespace Tests.MusicGames
             Assert.Equal(Mgr_PlayState.GameStates.Playing, Mgr_PlayState.Instance.GameState);
             Assert.False(button.activeSelf);
             Assert.Equal(1, exits);
+            Assert.Empty(EngineLoop.CaughtExceptions);
         }
 
         [Fact]
         public void InterviewShowsItsLocationPausesToTheStoryAndFinishesOnResume()
         {
-            Directory.CreateDirectory(EngineLoop.ResourcesPath);
-            File.WriteAllText(Path.Combine(EngineLoop.ResourcesPath, "MinigameBarks.txt"),
-                "\t17\tTrish\tWhere are we?\n\tloc_cafe\tSign\tThe Cafe\n");
+            EngineLoop.ResourceObjects["MinigameBarks"] = new TextAsset("\t17\tTrish\tWhere are we?\n\tloc_cafe\tSign\tThe Cafe\n");
             MinigameScene.Register<InterviewMinigame>("E2_MG_Interview", m =>
             {
                 m.minimap = new GameObject("Minimap", typeof(Image));
@@ -72,6 +70,7 @@ namespace Tests.MusicGames
             Helper_Ink.ContainsSpecialCall("MINIGAME RESUME:E2_MG_Interview", true);
             EngineLoop.RunFrames(5);
             Assert.False(SceneManager.GetSceneByName("E2_MG_Interview").isLoaded);
+            Assert.Empty(EngineLoop.CaughtExceptions);
         }
     }
 }

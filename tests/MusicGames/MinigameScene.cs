@@ -1,21 +1,23 @@
 using System;
 using Rewired;
+using TMPro;
 using UnityEngine;
 
 namespace Tests.MusicGames
 {
     /// <summary>
-    /// The persistent rig (the host's) and a minigame scene as its
-    /// scene file holds it: the views under SCENE_MASTER_Minigame and the minigame's control.
+    /// The persistent rig (the host's) and a minigame scene as its scene file holds it: the views
+    /// under SCENE_MASTER_Minigame, the minigame's control and its UI parts.
     /// </summary>
     static class MinigameScene
     {
-        public static void BuildRig()
+        public static void BuildRig(bool withRig = true)
         {
             Host.SplashScene.ConfigureProject();
-            Host.SplashScene.BuildRig();
-            // The UI style asset the roulettes load from Resources.
+            if (withRig) Host.SplashScene.BuildRig();
+            // The UI style the roulettes load and the (empty) bark sheet the controls read.
             EngineLoop.ResourceObjects["BasicBlackNoOutline"] = ScriptableObject.CreateInstance<UiStyle>();
+            EngineLoop.ResourceObjects["MinigameBarks"] = new TextAsset("");
         }
 
         public static Player Player => Scr_InputMaster.Instance.Player;
@@ -28,7 +30,7 @@ namespace Tests.MusicGames
                 var views = new GameObject("Views");
                 views.transform.SetParent(new GameObject("SCENE_MASTER_Minigame").transform);
                 views.AddComponent<ViewController>();
-                var go = new GameObject(name);
+                var go = new GameObject(name, typeof(Canvas));
                 go.SetActive(false);
                 var control = go.AddComponent<T>();
                 setup?.Invoke(control);
@@ -41,6 +43,40 @@ namespace Tests.MusicGames
             Helper_Ink.ContainsSpecialCall(storyLine, true);
             EngineLoop.RunUntil(() => Scr_MinigameControl.Instance is T t && t.LoadFinished, 120);
             return (T)Scr_MinigameControl.Instance;
+        }
+
+        public static T Part<T>(GameObject parent, string name) where T : Component
+        {
+            var go = new GameObject(name, typeof(RectTransform));
+            go.transform.SetParent(parent.transform);
+            return go.GetComponent<T>() ?? go.AddComponent<T>();
+        }
+
+        /// <summary>A roulette with its bubble, round rect and labels, on option 0.</summary>
+        public static UiRoulette Roulette(GameObject parent, string name, params string[] texts)
+        {
+            var roulette = Part<UiRoulette>(parent, name);
+            var bubble = Part<RectTransform>(roulette.gameObject, "Bubble").gameObject;
+            roulette.roundRect = roulette.gameObject.AddComponent<RoundRectAuto>();
+            roulette.labelPrefab = Part<TextMeshProUGUI>(bubble, "Label").gameObject;
+            roulette.labelsContainer = roulette.gameObject;
+            roulette.labelTexts = texts;
+            roulette.selectedRouletteOption = 0;
+            return roulette;
+        }
+
+        /// <summary>Steps the expanded roulette down <paramref name="steps"/> times and confirms with Submit.</summary>
+        public static void Pick(int steps)
+        {
+            for (int i = 0; i < steps; i++)
+            {
+                Player.SetAxis("UIVertical", -1f);
+                EngineLoop.RunFrame();
+                Player.SetAxis("UIVertical", 0f);
+                EngineLoop.RunFrames(30);
+            }
+            Player.Tap("Submit");
+            EngineLoop.RunFrames(2);
         }
     }
 }

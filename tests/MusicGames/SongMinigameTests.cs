@@ -2,6 +2,7 @@ using System.Linq;
 using TMPro;
 using UnityEngine;
 using Xunit;
+using static Tests.MusicGames.MinigameScene;
 
 namespace Tests.MusicGames
 {
@@ -9,25 +10,6 @@ namespace Tests.MusicGames
     // on the second, and confirming plays the track of that lyric; the song's end finishes the minigame.
     public class SongMinigameTests : EngineTest
     {
-        static T Part<T>(GameObject parent, string name) where T : Component
-        {
-            var go = new GameObject(name, typeof(RectTransform));
-            go.transform.SetParent(parent.transform);
-            return go.AddComponent<T>();
-        }
-
-        static UiRoulette Roulette(GameObject parent, string name, params string[] texts)
-        {
-            var roulette = Part<UiRoulette>(parent, name);
-            Part<RectTransform>(roulette.gameObject, "Bubble");
-            roulette.roundRect = roulette.gameObject.AddComponent<RoundRectAuto>();
-            roulette.labelPrefab = new GameObject("Label", typeof(RectTransform), typeof(TextMeshProUGUI));
-            roulette.labelsContainer = roulette.gameObject;
-            roulette.labelTexts = texts;
-            roulette.selectedRouletteOption = 0;
-            return roulette;
-        }
-
         static Track Song(int bpm) => new Track { bpm = bpm, clip = AudioClip.Create("song" + bpm, 44100 * 60, 2, 44100, false) };
 
         void BuildScene(E101MusicBeta beta)
@@ -43,8 +25,7 @@ namespace Tests.MusicGames
             var lastShot = Part<View>(scene, "LastShot");
             Part<Camera>(Part<Transform>(lastShot.gameObject, "CameraController").gameObject, "Camera");
             Host.SplashScene.SetField(beta.Intro, "_shotData", new[] { new SequencedShotData { View = lastShot } });
-            var multi = new GameObject("LyricRoulettes", typeof(RectTransform));
-            multi.transform.SetParent(scene.transform);
+            var multi = Part<RectTransform>(scene, "LyricRoulettes").gameObject;
             beta.LyricChoiceA = Roulette(multi, "A", "I woke up late", "The sky was grey");
             beta.LyricChoiceB = Roulette(multi, "B", "...");
             beta.LyricMultiRoulette = multi.AddComponent<UiMultiRoulette>();
@@ -73,21 +54,15 @@ namespace Tests.MusicGames
         [Fact]
         public void PickedLyricChoosesTheTrackAndTheSongEndFinishes()
         {
-            MinigameScene.BuildRig();
-            MinigameScene.Register<E101MusicBeta>("E1_MG_Music", BuildScene);
-            var beta = MinigameScene.Enter<E101MusicBeta>("MINIGAME START:E1_MG_Music");
-            var player = MinigameScene.Player;
+            BuildRig();
+            Register<E101MusicBeta>("E1_MG_Music", BuildScene);
+            var beta = Enter<E101MusicBeta>("MINIGAME START:E1_MG_Music");
             // The roulettes keep their default UI actions (Submit, UIVertical) of the Default map.
             Scr_InputMaster.Instance.EnableMap("Default", false);
             EngineLoop.RunFrames(150);
             Assert.True(beta.LyricMultiRoulette.gameObject.activeSelf);
 
-            player.SetAxis("UIVertical", -1f);
-            EngineLoop.RunFrame();
-            player.SetAxis("UIVertical", 0f);
-            EngineLoop.RunFrames(30);
-            player.Tap("Submit");
-            EngineLoop.RunFrames(2);
+            Pick(1);
             Assert.Equal("and that was enough", beta.LyricChoiceB.Labels[0].GetComponent<TextMeshProUGUI>().text);
 
             beta.LyricsConfirmed();
@@ -98,6 +73,7 @@ namespace Tests.MusicGames
             // At 600 bpm the 28 measures after the 2 s prefetch take 11.2 s.
             EngineLoop.RunUntil(() => Scr_MinigameControl.Instance == null, 60 * 20);
             Assert.False(UnityEngine.SceneManagement.SceneManager.GetSceneByName("E1_MG_Music").isLoaded);
+            Assert.Empty(EngineLoop.CaughtExceptions);
         }
     }
 }

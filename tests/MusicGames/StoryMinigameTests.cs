@@ -51,6 +51,7 @@ namespace Tests.MusicGames
             Assert.Equal(chooseCandy ? "candy" : "soda", dictionary.StringObjectDictionary["gotTreat"]);
             Assert.Equal(1, exits);
             Assert.Equal(Mgr_PlayState.GameStates.Playing, Mgr_PlayState.Instance.GameState);
+            Assert.Empty(EngineLoop.CaughtExceptions);
         }
     }
 }
