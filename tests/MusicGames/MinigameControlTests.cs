@@ -11,11 +11,40 @@ namespace Tests.MusicGames
     // gameplay once the views are ready, and finishing, pausing or skipping hands back to the story.
     public class MinigameControlTests : EngineTest
     {
-        public MinigameControlTests() => MinigameScene.BuildRig();
+        [Fact]
+        public void MinigameFromTheStoryHandsItsResultBackAsTheStorysChoice()
+        {
+            MinigameScene.Register<MinigameStandin>("E1_MG_Standin");
+            var r = Tests.StoryCore.StoryRig.Build(@"
+Reed: Ready? # X_e1_01
+MINIGAME START:E1_MG_Standin # X_e1_mg
+* [Win] -> win
+* [Lose] -> lose
+=== win ===
+Reed: You did it! # X_e1_win
+-> END
+=== lose ===
+Reed: Next time. # X_e1_lose
+-> END
+", new[] { "e1_01", "e1_mg", "e1_mg_ch", "e1_win", "e1_lose" });
+            MinigameScene.Assets();
+            Assert.True(EngineLoop.RunUntil(() => r.SubtitleText == "Ready?", 600));
+
+            MinigameScene.Player.Tap("Advance");
+            Assert.True(EngineLoop.RunUntil(() => Scr_MinigameControl.Instance is MinigameStandin m && m.LoadFinished, 600));
+            Assert.Equal(Mgr_PlayState.GameStates.InMinigame, Mgr_PlayState.Instance.GameState);
+
+            Scr_MinigameControl.Instance.FinishMinigame(0);
+            Assert.True(EngineLoop.RunUntil(() => r.SubtitleText == "You did it!", 600));
+            EngineLoop.RunFrames(5);
+            Assert.False(SceneManager.GetSceneByName("E1_MG_Standin").isLoaded);
+            Assert.Empty(EngineLoop.CaughtExceptions);
+        }
 
         [Fact]
         public void StoryLineLoadsTheMinigameAndASkipFinishesIt()
         {
+            MinigameScene.BuildRig();
             MinigameScene.Register<MinigameStandin>("E1_MG_Standin");
             var buttonsObject = new GameObject("SkipButtons");
             var skip = buttonsObject.AddComponent<SkipMinigameButton>();
@@ -45,6 +74,7 @@ namespace Tests.MusicGames
         [Fact]
         public void InterviewShowsItsLocationPausesToTheStoryAndFinishesOnResume()
         {
+            MinigameScene.BuildRig();
             EngineLoop.ResourceObjects["MinigameBarks"] = new TextAsset("\t17\tTrish\tWhere are we?\n\tloc_cafe\tSign\tThe Cafe\n");
             MinigameScene.Register<InterviewMinigame>("E2_MG_Interview", m =>
             {

@@ -11,10 +11,15 @@ namespace Tests.MusicGames
     /// </summary>
     static class MinigameScene
     {
-        public static void BuildRig(bool withRig = true)
+        public static void BuildRig()
         {
             Host.SplashScene.ConfigureProject();
-            if (withRig) Host.SplashScene.BuildRig();
+            Host.SplashScene.BuildRig();
+            Assets();
+        }
+
+        public static void Assets()
+        {
             // The UI style the roulettes load and the (empty) bark sheet the controls read.
             EngineLoop.ResourceObjects["BasicBlackNoOutline"] = ScriptableObject.CreateInstance<UiStyle>();
             EngineLoop.ResourceObjects["MinigameBarks"] = new TextAsset("");
