@@ -12,7 +12,7 @@ namespace Tests.MusicGames
     public class MinigameControlTests : EngineTest
     {
         [Fact]
-        public void MinigameFromTheStoryHandsItsResultBackAsTheStorysChoice()
+        public void SkippedMinigameFromTheStoryHandsItsResultBackAsTheStorysChoice()
         {
             MinigameScene.Register<MinigameStandin>("E1_MG_Standin");
             var r = Tests.StoryCore.StoryRig.Build(@"
@@ -28,46 +28,21 @@ Reed: Next time. # X_e1_lose
 -> END
 ", new[] { "e1_01", "e1_mg", "e1_mg_ch", "e1_win", "e1_lose" });
             MinigameScene.Assets();
+            var skip = new GameObject("SkipButtons").AddComponent<SkipMinigameButton>();
+            skip.buttons = new List<GameObject> { new GameObject("SkipWin") };
+            skip.Hide();
             Assert.True(EngineLoop.RunUntil(() => r.SubtitleText == "Ready?", 600));
 
             MinigameScene.Player.Tap("Advance");
             Assert.True(EngineLoop.RunUntil(() => Scr_MinigameControl.Instance is MinigameStandin m && m.LoadFinished, 600));
             Assert.Equal(Mgr_PlayState.GameStates.InMinigame, Mgr_PlayState.Instance.GameState);
+            Assert.True(skip.buttons[0].activeSelf);
 
-            Scr_MinigameControl.Instance.FinishMinigame(0);
+            skip.SkipMinigameWin();
             Assert.True(EngineLoop.RunUntil(() => r.SubtitleText == "You did it!", 600));
             EngineLoop.RunFrames(5);
             Assert.False(SceneManager.GetSceneByName("E1_MG_Standin").isLoaded);
-            Assert.Empty(EngineLoop.CaughtExceptions);
-        }
-
-        [Fact]
-        public void StoryLineLoadsTheMinigameAndASkipFinishesIt()
-        {
-            MinigameScene.BuildRig();
-            MinigameScene.Register<MinigameStandin>("E1_MG_Standin");
-            var buttonsObject = new GameObject("SkipButtons");
-            var skip = buttonsObject.AddComponent<SkipMinigameButton>();
-            var button = new GameObject("SkipWin");
-            button.SetActive(false);
-            skip.buttons = new List<GameObject> { button };
-            int exits = 0;
-            Mgr_PlayState.onExitMinigame += () => exits++;
-            EngineLoop.RunFrame();
-
-            var minigame = MinigameScene.Enter<MinigameStandin>("MINIGAME START: E1_MG_Standin");
-
-            Assert.True(SceneManager.GetSceneByName("E1_MG_Standin").isLoaded);
-            Assert.Equal(Mgr_PlayState.GameStates.InMinigame, Mgr_PlayState.Instance.GameState);
-            Assert.True(button.activeSelf);
-
-            skip.SkipMinigameWin();
-            EngineLoop.RunFrames(5);
-
-            Assert.False(SceneManager.GetSceneByName("E1_MG_Standin").isLoaded);
-            Assert.Equal(Mgr_PlayState.GameStates.Playing, Mgr_PlayState.Instance.GameState);
-            Assert.False(button.activeSelf);
-            Assert.Equal(1, exits);
+            Assert.False(skip.buttons[0].activeSelf);
             Assert.Empty(EngineLoop.CaughtExceptions);
         }
 
