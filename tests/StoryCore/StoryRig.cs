@@ -38,29 +38,10 @@ namespace Tests.StoryCore
         public static StoryRig Build(string ink, string[] clipTags, bool resume = false)
         {
             Host.SplashScene.ConfigureProject();
-            var locData = ScriptableObject.CreateInstance<LocalisationData>();
-            locData.fntLatin = ScriptableObject.CreateInstance<TMP_FontAsset>();
-            EngineLoop.ResourceObjects["Data/LocalisationData"] = locData;
             // A new start of the game: the statics a process starts with.
             Mgr_Saves.LoadState = Mgr_Saves.LoadStates.NotInitialised;
             Mgr_Saves.saveData = null;
-            LayerEffectRenderer.activeLayerEffectRenderers.Clear();
-
-            // The host's persistent rig, and what the story reads beside it.
-            var rig = Host.SplashScene.BuildRig().transform;
-            var gamepad = Node(rig, "InputMaster", false);
-            SetField(gamepad.gameObject.AddComponent<Scr_GamepadManager>(), "uiHapticsManifest", ScriptableObject.CreateInstance<SO_UIHapticsManifest>());
-            gamepad.gameObject.SetActive(true);
-            var progression = Node(rig, "Mgr_Progression", false);
-            progression.gameObject.AddComponent<Mgr_Progression>().SocialMediaSheet = new TextAsset("");
-            progression.gameObject.SetActive(true);
-            Add<Mgr_Collectables>(rig, "Mgr_Collectables");
-            Add<UnityEngine.EventSystems.EventSystem>(rig, "EventSystem");
-            var lipSynch = Node(rig.GetComponentInChildren<Mgr_Audio>().transform, "LipSynchCtrl", false).gameObject;
-            lipSynch.AddComponent<PlayableDirector>();
-            lipSynch.AddComponent<AudioSource>();
-            rig.GetComponentInChildren<Mgr_Audio>().LipSynchCtrl = lipSynch.AddComponent<Scr_LipSynch>();
-            lipSynch.SetActive(true);
+            Host.SplashScene.BuildRig();
             // As in the Splash scene, the story scene comes once the saves are loaded.
             Xunit.Assert.True(EngineLoop.RunUntil(() => Mgr_Saves.LoadState == Mgr_Saves.LoadStates.LoadDone, 60));
 
