@@ -48,10 +48,10 @@ namespace Tests.MusicRhythm
 
         ConstellationDrawer PlayRings(Beatmap map) => Play(Drawer(), map);
 
-        void PressAt(double dspTime, string action = "MGPressCross")
+        void PressAt(double dspTime)
         {
             EngineLoop.RunUntil(() => Clock.LooseTimer() >= dspTime, 100000, Fine);
-            Player.Tap(action);
+            Player.Tap("MGPressCross");
             EngineLoop.RunFrame(Fine);
         }
 
@@ -71,27 +71,19 @@ namespace Tests.MusicRhythm
         }
 
         [Theory]
-        [InlineData(0.0, "Perfect", true)]
-        [InlineData(0.1, "Poor", true)]
-        [InlineData(0.16, "Barely", true)]
-        [InlineData(-0.3, "Miss!", false)]
-        [InlineData(0.3, "Miss! (no press)", false)]
-        public void RingJudgesAPressByItsOffsetFromTheBeat(double offset, string grade, bool success)
+        [InlineData(0.0, "Perfect", true, true)]
+        [InlineData(0.1, "Poor", true, true)]
+        [InlineData(0.16, "Barely", true, true)]
+        [InlineData(-0.3, "Miss!", true, false)]
+        [InlineData(0.3, "Miss! (no press)", true, false)]
+        [InlineData(-0.7, "hit ignored, way out of range.", false, false)]
+        public void RingJudgesAPressByItsOffsetFromTheBeat(double offset, string grade, bool popped, bool success)
         {
             var ring = PlayRings(Map("3.1.1  type: qte_circle")).RingQTEs[0];
             PressAt(ring.BeatTimeDsp + offset);
-            Assert.True(ring.Popped);
+            Assert.Equal(popped, ring.Popped);
             Assert.Equal(success, ring.Success);
             Assert.EndsWith(grade, Logger.log.text);
-        }
-
-        [Fact]
-        public void PressFarFromTheBeatIsIgnored()
-        {
-            var ring = PlayRings(Map("3.1.1  type: qte_cross")).RingQTEs[0];
-            PressAt(ring.BeatTimeDsp - 0.7);
-            Assert.False(ring.Popped);
-            Assert.EndsWith("hit ignored, way out of range.", Logger.log.text);
         }
 
         SlamCatcher Slams()
@@ -99,11 +91,10 @@ namespace Tests.MusicRhythm
             var prefab = Off("Slam");
             prefab.AddComponent<RectTransform>();
             var slam = prefab.AddComponent<Slam>();
-            slam.SlamVisual = new GameObject("Visual");
-            slam.SlamVisual.transform.SetParent(prefab.transform, false);
+            slam.SlamVisual = Child<Transform>(prefab, "Visual").gameObject;
             slam.PopAnim = Flipbook(prefab, "Pop");
             slam.lightningAnim = Off("Lightning", prefab.transform).AddComponent<LightningAnim>();
-            slam.lightningAnim.frames = new[] { new GameObject(), new GameObject(), new GameObject(), new GameObject(), new GameObject() };
+            slam.lightningAnim.frames = System.Array.ConvertAll(new int[5], i => new GameObject());
             slam.FailAnimator = Child<Animator>(prefab, "Fail");
 
             var catcher = new GameObject("SlamCatcher").AddComponent<SlamCatcher>();
@@ -150,8 +141,7 @@ namespace Tests.MusicRhythm
             var prefab = Off("Beat");
             prefab.AddComponent<RectTransform>();
             var beat = prefab.AddComponent<BeatCatcherBeat>();
-            beat.BeatVisual = new GameObject("Visual");
-            beat.BeatVisual.transform.SetParent(prefab.transform, false);
+            beat.BeatVisual = Child<Transform>(prefab, "Visual").gameObject;
             beat.PopAnim = Flipbook(prefab, "Pop");
             beat.XAnimator = Child<Animator>(prefab, "X");
 
@@ -207,9 +197,6 @@ namespace Tests.MusicRhythm
         [Fact]
         public void PerformancePlaysItsMarkupAgainstTheClockAndScoresTheRound()
         {
-            var rig = new GameObject("Managers");
-            Child<Mgr_PlayState>(rig, "Mgr_PlayState");
-            Child<Scr_InputMaster>(rig, "Scr_InputMaster");
             var go = Off("Performance");
             var performance = go.AddComponent<Performance>();
             performance.Markup = "2.1.1  type: qte_cross\n3.1.1  type: catch_^\n4.1.1  type: slam";

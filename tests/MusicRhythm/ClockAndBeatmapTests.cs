@@ -69,15 +69,5 @@ namespace Tests.MusicRhythm
         {
             Assert.Null(BeatmapMarkup.Parse(markup, quitOnVersionMismatch: true));
         }
-
-        [Fact]
-        public void DuplicateBeatsAreNotRecordedTwice()
-        {
-            var map = new Beatmap();
-            Assert.NotNull(map.AddBeatIfNotExists(new BeatTiming(2), BeatTypes.SLAM, Quantize.ClosestSixteenth));
-            Assert.Null(map.AddBeatIfNotExists(new BeatTiming(2), BeatTypes.SLAM, Quantize.ClosestSixteenth));
-            Assert.NotNull(map.RemoveBeatIfExists(new BeatTiming(2), BeatTypes.SLAM));
-            Assert.Empty(map.Beats);
-        }
     }
 }

@@ -7,9 +7,9 @@ using Xunit;
 namespace Tests.MusicRhythm
 {
     /// <summary>
-    /// A rhythm minigame scene's shared pieces, built as the scene holds them: the audio clock, the
-    /// on-screen log, the performance effects over the views, the pad feedback manager, and the
-    /// player with the Minigames map on (as Performance's EnableMap("Minigames") leaves it).
+    /// A rhythm minigame scene over the game's persistent rig, with the Minigames map on as
+    /// Performance leaves it, and the scene's shared pieces: the audio clock, the on-screen log,
+    /// the performance effects over the views and the pad feedback manager.
     /// </summary>
     public abstract class RhythmScene : EngineTest
     {
@@ -20,9 +20,11 @@ namespace Tests.MusicRhythm
 
         protected RhythmScene()
         {
-            ReInput.Initialize(typeof(RewiredConsts.Action), typeof(RewiredConsts.Category), typeof(RewiredConsts.Player), typeof(RewiredConsts.CustomController), "Default", "Minigames");
+            Host.SplashScene.ConfigureProject();
+            Host.SplashScene.BuildRig();
+            EngineLoop.RunFrame();
+            Scr_InputMaster.Instance.EnableMap("Minigames", false);
             Player = ReInput.players.GetPlayer(0);
-            new GameObject("GameTime").AddComponent<GameTime>();
             Clock = new GameObject("AudioClock").AddComponent<AudioClock>();
             Clock.bpm = 120;
 
