@@ -178,7 +178,7 @@ public class MusicVideo : MonoBehaviour {
 			}
 		}
 		if (lastViewChange != null) {
-			lastViewChange.OldView = ViewController.CurrentView?.GetComponent<View>();
+			lastViewChange.OldView = ViewController.CurrentView != null ? ViewController.CurrentView.GetComponent<View>() : null;
 			ViewController.SetViewIfNotAlready(lastViewChange.View, lastViewChange.SwayDistMult, lastViewChange.SwaySpdMult);
 			OnSetView?.Invoke(lastViewChange);
 			// Forces an immediate skeleton update in the new view so it doesn't show one stale

@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Tests.MusicRhythm
@@ -68,6 +69,41 @@ namespace Tests.MusicRhythm
         public void MarkupWithoutUsableBeatsGivesNoBeatmap(string markup)
         {
             Assert.Null(BeatmapMarkup.Parse(markup, quitOnVersionMismatch: true));
+        }
+
+        [Fact]
+        public void MusicVideoChangesViewOnItsBeats()
+        {
+            var controller = new GameObject("ViewController").AddComponent<ViewController>();
+            View MakeView(int id)
+            {
+                var view = Child<View>(controller.gameObject, "V" + id + "_Shot");
+                view.ID = id;
+                Child<Transform>(view.gameObject, "CameraController").gameObject.AddComponent<Camera>().orthographicSize = 5;
+                return view;
+            }
+            var a = MakeView(1);
+            var b = MakeView(2);
+            var video = Off("MusicVideo").AddComponent<MusicVideo>();
+            video.ViewController = controller;
+            video.AudioClock = Clock;
+            video.ViewsWithSpines = new[] { new ViewWithSpines { View = a, Spines = new Spine.Unity.SkeletonAnimation[0] }, new ViewWithSpines { View = b, Spines = new Spine.Unity.SkeletonAnimation[0] } };
+            var label = Off("Label");
+            label.AddComponent<Text>();
+            label.AddComponent<MusicVideoAnimationLabel>().MusicVideo = video;
+            label.SetActive(true);
+            video.gameObject.SetActive(true);
+            EngineLoop.RunFrame();
+
+            double start = StartClock();
+            video.BuildFromBeatmap(BeatmapMarkup.Parse("1.1.1  type: mv_view  view: V1\n2.1.1  type: mv_view  view: V2"));
+            video.Setup();
+            RunUntilDsp(start + 0.1);
+            Assert.Same(a.gameObject, ViewController.CurrentView);
+            RunUntilDsp(start + 2.1);
+            Assert.Same(b.gameObject, ViewController.CurrentView);
+            Assert.False(a.Cam.enabled);
+            Assert.Equal("[1 (5) -> 2 (5)]", label.GetComponent<Text>().text);
         }
     }
 }
