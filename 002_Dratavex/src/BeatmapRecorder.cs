@@ -62,12 +62,12 @@ public class BeatmapRecorder : MonoBehaviour
         if (RecordingControls && AudioClock.Started)
         {
             // Switch quantization with shoulder buttons
-            if (rewired.GetButtonDown("MgShoulderRight"))
+            if (rewired.GetButtonDown("MGShoulderRight"))
             {
                 QuantizeOptionIndex = (QuantizeOptionIndex + 1) % QuantizeOptions.Length;
                 AudioLogger.Log($"QuantizeMode: {QuantizeMode}");
             }
-            else if (rewired.GetButtonDown("MgShoulderLeft"))
+            else if (rewired.GetButtonDown("MGShoulderLeft"))
             {
                 // Adding Length before the modulo keeps the index non-negative when stepping back
                 // from 0.
