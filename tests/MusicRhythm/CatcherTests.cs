@@ -169,26 +169,18 @@ namespace Tests.MusicRhythm
             return catcher;
         }
 
-        /// <summary>The engine stand-in sends no FixedUpdate yet (asked of the lead), so the input's
-        /// fixed step, which smooths the stick, is sent here once a frame.</summary>
-        void RunWithFixedStep(BeatCatcherInput input, double dspTime)
-        {
-            var fixedUpdate = typeof(BeatCatcherInput).GetMethod("FixedUpdate", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
-            EngineLoop.RunUntil(() => { fixedUpdate.Invoke(input, null); return Clock.LooseTimer() >= dspTime; });
-        }
-
         [Fact]
         public void BeatCaughtInItsLaneScoresAHitAndOneInAnotherLaneAMiss()
         {
             var catcher = Play(Lanes(), Map("2.1.1  type: catch_<", "3.1.1  type: catch_>", "3.2.1  type: slam"));
             Assert.Equal(2, catcher.Beats.Count);
             Player.SetAxis("UIHorizontal", -1f);
-            RunWithFixedStep(catcher.input, catcher.Beats[0].BeatTimeDsp + 0.05);
+            RunUntilDsp(catcher.Beats[0].BeatTimeDsp + 0.05);
             Assert.Equal(0, catcher.input.SelectedIndex);
             Assert.True(catcher.Beats[0].Popped && catcher.Beats[0].Success);
             Assert.Equal(BeatCatcherTweaks.CatchWheelIncrease, catcher.wheel.selectionTimeFrac, 4);
 
-            RunWithFixedStep(catcher.input, catcher.Beats[1].BeatTimeDsp + 0.05);
+            RunUntilDsp(catcher.Beats[1].BeatTimeDsp + 0.05);
             Assert.True(catcher.Beats[1].Popped);
             Assert.False(catcher.Beats[1].Success);
             Assert.Equal(0f, catcher.wheel.selectionTimeFrac);
