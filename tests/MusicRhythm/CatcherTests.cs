@@ -6,8 +6,6 @@ namespace Tests.MusicRhythm
 {
     public class CatcherTests : RhythmScene
     {
-        const float Fine = 1f / 600f;
-
         Beatmap Map(params string[] lines) => BeatmapMarkup.Parse(string.Join("\n", lines));
 
         ConstellationDrawer Drawer()
@@ -48,28 +46,6 @@ namespace Tests.MusicRhythm
 
         ConstellationDrawer PlayRings(Beatmap map) => Play(Drawer(), map);
 
-        void PressAt(double dspTime)
-        {
-            EngineLoop.RunUntil(() => Clock.LooseTimer() >= dspTime, 100000, Fine);
-            Player.Tap("MGPressCross");
-            EngineLoop.RunFrame(Fine);
-        }
-
-        [Fact]
-        public void RingPressedOnTheBeatScoresAHitAndAnUnpressedRingAMiss()
-        {
-            var drawer = PlayRings(Map("2.1.1  type: qte_cross", "3.1.1  type: qte_cross"));
-            var hit = drawer.RingQTEs[0];
-            var missed = drawer.RingQTEs[1];
-            PressAt(hit.BeatTimeDsp);
-            RunUntilDsp(missed.BeatTimeDsp + QTETweaks.W5 + 0.05);
-
-            Assert.True(hit.Popped && hit.Success);
-            Assert.True(missed.Popped);
-            Assert.False(missed.Success);
-            Assert.Contains("[QTE 2] Miss! (no press)", Logger.log.text);
-        }
-
         [Theory]
         [InlineData(0.0, "Perfect", true, true)]
         [InlineData(0.1, "Poor", true, true)]
@@ -77,7 +53,7 @@ namespace Tests.MusicRhythm
         [InlineData(-0.3, "Miss!", true, false)]
         [InlineData(0.3, "Miss! (no press)", true, false)]
         [InlineData(-0.7, "hit ignored, way out of range.", false, false)]
-        public void RingJudgesAPressByItsOffsetFromTheBeat(double offset, string grade, bool popped, bool success)
+        public void RingPressedNearItsBeatScoresAHitAndOneMissedAMiss(double offset, string grade, bool popped, bool success)
         {
             var ring = PlayRings(Map("3.1.1  type: qte_circle")).RingQTEs[0];
             PressAt(ring.BeatTimeDsp + offset);

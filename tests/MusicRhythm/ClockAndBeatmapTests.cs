@@ -27,19 +27,23 @@ namespace Tests.MusicRhythm
         }
 
         [Fact]
-        public void CalibrationFoldsTheMeanOfAgreeingSamplesOnly()
+        public void CalibrationSceneFoldsTheMeanOffsetOfThePressesIntoItsCorrection()
         {
-            var calibration = new AudioCalibrationData(4);
-            Assert.False(calibration.AddSample(0.04));
-            Assert.False(calibration.AddSample(0.05));
-            Assert.False(calibration.AddSample(0.06));
-            Assert.True(calibration.AddSample(0.05));
-            Assert.Equal(0.05, calibration.Correction, 6);
+            var go = Off("CalibrationTest");
+            var test = go.AddComponent<CalibrationTest>();
+            test.audioClock = Clock;
+            test.metronome = new GameObject("Metronome").AddComponent<Metronome>();
+            test.debugOffset = Child<Text>(go, "Offset");
+            test.debugImage = Child<Image>(go, "Image");
+            go.SetActive(true);
+            // One press a bar, 40 ms after each downbeat, for the 12 samples of its window.
+            for (int bar = 2; bar <= 13; bar++) PressAt(Clock.GetQuantizedTime(bar, 1, 1) + 0.04);
+            Assert.InRange(test.calibration.Correction, 0.04, 0.045);
 
             // A window that spreads wider than the threshold leaves the correction alone.
-            foreach (var s in new[] { 0.0, 0.2, 0.0 }) calibration.AddSample(s);
-            Assert.False(calibration.AddSample(0.2));
-            Assert.Equal(0.05, calibration.Correction, 6);
+            for (int i = 0; i < 11; i++) test.calibration.AddSample(i % 2 * 0.2);
+            Assert.False(test.calibration.AddSample(0.2));
+            Assert.InRange(test.calibration.Correction, 0.04, 0.045);
         }
 
         const string Markup = "Beatmap\nversion: 8.26.2022\n2.1.3  type: slam\n\n[group: 2]\n\n3.2.1  type: qte_cross  row: 4\n\n4.1.1  type: mv_view  view: Front View\n";

@@ -94,6 +94,16 @@ namespace Tests.MusicRhythm
             Assert.Empty(caught);
         }
 
+        protected const float Fine = 1f / 600f;
+
+        /// <summary>Presses cross on the first frame at or after the DSP time (frames of 1/600 s).</summary>
+        protected void PressAt(double dspTime)
+        {
+            EngineLoop.RunUntil(() => Clock.LooseTimer() >= dspTime, 100000, Fine);
+            Player.Tap("MGPressCross");
+            EngineLoop.RunFrame(Fine);
+        }
+
         protected void RunUntilDsp(double dspTime) => EngineLoop.RunUntil(() => Clock.LooseTimer() >= dspTime);
     }
 }
