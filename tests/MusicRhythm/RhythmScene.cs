@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using UnityEngine.UI;
 using Rewired;
@@ -38,7 +37,7 @@ namespace Tests.MusicRhythm
             Effects.ChromaticAberration = views.AddComponent<WholeShotChromaticAberrationPseudograb>();
 
             var input = Off("InputMaster");
-            SetField(input.AddComponent<Scr_GamepadManager>(), "uiHapticsManifest", ScriptableObject.CreateInstance<SO_UIHapticsManifest>());
+            Host.SplashScene.SetField(input.AddComponent<Scr_GamepadManager>(), "uiHapticsManifest", ScriptableObject.CreateInstance<SO_UIHapticsManifest>());
             input.SetActive(true);
         }
 
@@ -76,9 +75,6 @@ namespace Tests.MusicRhythm
             book.framesW = 1;
             return book;
         }
-
-        protected static void SetField(object target, string field, object value) =>
-            target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
 
         /// <summary>Starts the clock a second from now, as Performance schedules the song.</summary>
         protected double StartClock()
