@@ -12,10 +12,14 @@ namespace Tests.MusicRhythm
             int beats = 0, bars = 0;
             Clock.OnBeat += c => beats++;
             Clock.OnMeasure += c => bars++;
+            Clock.Metronome = new GameObject("Metronome").AddComponent<Metronome>();
+            Clock.RunMetronone = true;
             double start = StartClock();
             EngineLoop.RunFrames(10);
             Assert.False(Clock.Started);
             Assert.Equal(0, beats);
+            Assert.True(Clock.Metronome.Running);
+            Assert.Equal(120, Clock.Metronome.bpm);
 
             // 120 bpm in 4/4: a bar lasts 2 s, so 2.05 s after the start the clock is in bar 2.
             RunUntilDsp(start + 2.05);
