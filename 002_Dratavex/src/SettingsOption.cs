@@ -7,4 +7,9 @@ public class SettingsOption<T>
     /// value is saved only if Unity can serialize type T.
     /// </summary>
     public T value;
+
+    public string GetTranslation()
+    {
+        return LocalisationManager.Instance.GetString("Tooltips_Settings", name);
+    }
 }

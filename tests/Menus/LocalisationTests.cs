@@ -1,0 +1,66 @@
+using TMPro;
+using UnityEngine;
+using UnityEngine.Localization.Settings;
+using Xunit;
+
+namespace Tests.Menus
+{
+    public class LocalisationTests : MenusTest
+    {
+        LocalisationData data;
+
+        public LocalisationTests()
+        {
+            data = ScriptableObject.CreateInstance<LocalisationData>();
+            data.fntLatin = ScriptableObject.CreateInstance<TMP_FontAsset>();
+            data.fntJapanese = ScriptableObject.CreateInstance<TMP_FontAsset>();
+            EngineLoop.ResourceObjects["Data/LocalisationData"] = data;
+            var db = LocalizationSettings.StringDatabase;
+            db.GetTable("UI", LocalizationSettings.AvailableLocales.GetLocale("en")).AddEntry("apply", "Apply");
+            db.GetTable("UI", LocalizationSettings.AvailableLocales.GetLocale("ja")).AddEntry("apply", "適用");
+        }
+
+        [Fact]
+        public void ALanguageSwitchChangesTheTranslatedStringsAndTheFont()
+        {
+            BuildRig();
+            var text = Child<TextMeshProUGUI>(null, "ApplyPrompt");
+            var localiser = text.gameObject.AddComponent<PlatformDependantStringLocaliser>();
+            localiser.textBox = text;
+            localiser.Dictionary = "UI";
+            localiser.StandaloneLocKey = "apply";
+            localiser.PS4LocKey = localiser.PS5LocKey = "apply_ps";
+            EngineLoop.RunFrame();
+            Assert.Equal("Apply", text.text);
+            Assert.Same(data.fntLatin, LocalisationManager.currentFont);
+
+            LocalisationManager.Instance.SetLanguage(LocalisationManager.Language.ja);
+
+            Assert.Equal("適用", text.text);
+            Assert.Same(data.fntJapanese, LocalisationManager.currentFont);
+            Assert.Same(data.fntJapanese, LocalisationManager.Instance.GetCurrentUiFont());
+            Assert.Equal(LocalisationManager.Language.ja, Mgr_Settings.Language);
+        }
+
+        [Theory]
+        [InlineData("xx")]
+        [InlineData("JA")]
+        public void AnUnknownLanguageKeyInTheSavedSettingsLeavesTheLanguage(string key)
+        {
+            Mgr_Settings.Language = LocalisationManager.Language.en;
+            string[] fields = Mgr_Saves.PackageSettingsIntoString().Split(',');
+            fields[0] = key;
+            System.IO.Directory.CreateDirectory(System.IO.Path.Combine(EngineLoop.DataPath, "saves"));
+            System.IO.File.WriteAllText(System.IO.Path.Combine(EngineLoop.DataPath, "saves", "settings.txt"), string.Join(",", fields));
+            Assert.Same(data.fntLatin, LocalisationManager.currentFont);
+
+            BuildRig();
+            Assert.True(EngineLoop.RunUntil(() => Mgr_Saves.LoadState == Mgr_Saves.LoadStates.LoadDone, 20));
+
+            Assert.Equal(LocalisationManager.Language.Unknown, Mgr_Settings.Language);
+            Assert.True(LocalisationManager.Instance.IsSettingsLanguageLoaded);
+            Assert.Equal("en", LocalizationSettings.SelectedLocale.Identifier.Code);
+            Assert.Null(LocalisationManager.GetLanguageFromHumanReadableString("Klingon"));
+        }
+    }
+}
