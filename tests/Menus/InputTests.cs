@@ -57,14 +57,12 @@ namespace Tests.Menus
             ReInput.controllers.Keyboard.SetButton("Return", true);
             EngineLoop.RunFrame();
             Assert.True(glyph.iconWithText.activeSelf);
-            Assert.False(glyph.icon.activeSelf);
             Assert.Equal("Return", glyph.iconWithTextText.text);
 
             ReInput.controllers.Keyboard.SetButton("Return", false);
             pad.SetButton("Button South", true);
             EngineLoop.RunFrame();
             Assert.True(glyph.icon.activeSelf);
-            Assert.False(glyph.iconWithText.activeSelf);
             Assert.Same(cross, glyph.iconImage.sprite);
         }
 

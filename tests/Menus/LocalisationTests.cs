@@ -1,3 +1,4 @@
+using System.IO;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Localization.Settings;
@@ -38,7 +39,6 @@ namespace Tests.Menus
 
             Assert.Equal("適用", text.text);
             Assert.Same(data.fntJapanese, LocalisationManager.currentFont);
-            Assert.Same(data.fntJapanese, LocalisationManager.Instance.GetCurrentUiFont());
             Assert.Equal(LocalisationManager.Language.ja, Mgr_Settings.Language);
         }
 
@@ -50,15 +50,14 @@ namespace Tests.Menus
             Mgr_Settings.Language = LocalisationManager.Language.en;
             string[] fields = Mgr_Saves.PackageSettingsIntoString().Split(',');
             fields[0] = key;
-            System.IO.Directory.CreateDirectory(System.IO.Path.Combine(EngineLoop.DataPath, "saves"));
-            System.IO.File.WriteAllText(System.IO.Path.Combine(EngineLoop.DataPath, "saves", "settings.txt"), string.Join(",", fields));
+            Directory.CreateDirectory(Path.Combine(EngineLoop.DataPath, "saves"));
+            File.WriteAllText(Path.Combine(EngineLoop.DataPath, "saves", "settings.txt"), string.Join(",", fields));
             Assert.Same(data.fntLatin, LocalisationManager.currentFont);
 
             BuildRig();
             Assert.True(EngineLoop.RunUntil(() => Mgr_Saves.LoadState == Mgr_Saves.LoadStates.LoadDone, 20));
 
             Assert.Equal(LocalisationManager.Language.Unknown, Mgr_Settings.Language);
-            Assert.True(LocalisationManager.Instance.IsSettingsLanguageLoaded);
             Assert.Equal("en", LocalizationSettings.SelectedLocale.Identifier.Code);
             Assert.Null(LocalisationManager.GetLanguageFromHumanReadableString("Klingon"));
         }

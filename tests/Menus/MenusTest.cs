@@ -65,7 +65,6 @@ namespace Tests.Menus
             return go.AddComponent<T>();
         }
 
-        /// <summary>Sets a serialized field as the scene file would.</summary>
         protected static void Set(object target, string field, object value)
         {
             for (var t = target.GetType(); t != null; t = t.BaseType)

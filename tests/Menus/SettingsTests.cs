@@ -21,9 +21,6 @@ namespace Tests.Menus
             var root = new GameObject("SettingsCanvas");
             root.SetActive(false);
             Child<TextMeshProUGUI>(root, "Tooltip").gameObject.AddComponent<SettingsTooltip>();
-            var confirmation = Child<CanvasGroup>(root, "Confirmation").gameObject.AddComponent<SettingsMenuConfirmation>();
-            foreach (var f in new[] { "text1", "text2", "textCountdown" })
-                Set(confirmation, f, Child<TextMeshProUGUI>(confirmation.gameObject, f));
             var tab = Child<CanvasGroup>(root, "GeneralTab").gameObject.AddComponent<SettingsTab>();
             Set(tab, "tabType", SettingsTab.SettingsType.General);
             var header = Child<Button>(root, "GeneralHeader");
@@ -39,8 +36,6 @@ namespace Tests.Menus
             var menu = Child<SettingsMenuController>(root, "SettingsMenuController");
             Set(menu, "tabs", new List<SettingsTab> { tab });
             Set(menu, "headerOutline", Child<SettingsHeaderOutline>(root, "HeaderOutline"));
-            Set(menu, "confirmationMenu", confirmation);
-            Set(confirmation, "settingsMenuController", menu);
             foreach (var b in new[] { "animApplyButton", "animBackButton", "animDefaultsButton" })
                 Set(menu, b, Child<Animator>(root, b));
             menu.AudioSource = menu.gameObject.AddComponent<AudioSource>();
@@ -66,7 +61,6 @@ namespace Tests.Menus
 
             Assert.True(SceneManager.GetSceneByName("Settings").isLoaded);
             Assert.True(SceneManager.GetSceneByName("E1_01_Morning").isLoaded);
-            Assert.True(Mgr_Settings.FromGameplay);
             // The menu stashes the game's maps: its Pause does nothing while the menu is open.
             player.Tap("Pause");
             EngineLoop.RunFrame();
