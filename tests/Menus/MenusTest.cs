@@ -18,16 +18,30 @@ namespace Tests.Menus
         protected SO_UIHapticsManifest haptics;
         protected Player player => input.Player;
 
+        static readonly FieldInfo localisation = typeof(LocalisationManager).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static);
+        readonly string settingsBefore = Mgr_Saves.PackageSettingsIntoString();
+
         protected MenusTest()
         {
             ReInput.Initialize(typeof(RewiredConsts.Action), typeof(RewiredConsts.Category), typeof(RewiredConsts.Player), typeof(RewiredConsts.CustomController));
             foreach (var code in new[] { "en", "ja" })
                 LocalizationSettings.AvailableLocales.AddLocale(Locale.CreateLocale(code));
             // The game's statics outlive a test, as they outlive a scene.
-            typeof(LocalisationManager).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            localisation.SetValue(null, null);
             Mgr_Settings.Language = LocalisationManager.Language.en;
             Mgr_Settings.ToggleHaptics = Mgr_Settings.Autoplay = true;
             LocalisationManager.currentFont = null;
+        }
+
+        /// <summary>Leaves the game's static settings and language as the test found them.</summary>
+        public override void Dispose()
+        {
+            if (localisation.GetValue(null) is LocalisationManager manager)
+                Mgr_Saves.SettingsLoadedFromDisk -= manager.OnSettingsLoaded;
+            localisation.SetValue(null, null);
+            LocalisationManager.currentFont = null;
+            Mgr_Saves.ReceiveSettingsData(settingsBefore);
+            base.Dispose();
         }
 
         protected void BuildRig()
