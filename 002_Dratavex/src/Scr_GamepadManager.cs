@@ -126,7 +126,8 @@ public class Scr_GamepadManager : MonoBehaviour
             PlayTvAudio(feedback.tvAudio, speedMult, volMult);
         }
 
-        if (!hapticsEnabled)
+        // The saved setting (and the older settings row) only sets Mgr_Settings.ToggleHaptics.
+        if (!hapticsEnabled || !Mgr_Settings.ToggleHaptics)
         {
             return;
         }

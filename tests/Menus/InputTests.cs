@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using Rewired;
 using TMPro;
 using UnityEngine;
@@ -64,6 +65,23 @@ namespace Tests.Menus
             EngineLoop.RunFrame();
             Assert.True(glyph.icon.activeSelf);
             Assert.Same(cross, glyph.iconImage.sprite);
+        }
+
+        [Fact]
+        public void HapticsTurnedOffInTheSavedSettingsKeepThePadStill()
+        {
+            Mgr_Settings.ToggleHaptics = false;
+            string settings = Mgr_Saves.PackageSettingsIntoString();
+            Mgr_Settings.ToggleHaptics = true;
+            Directory.CreateDirectory(Path.Combine(EngineLoop.DataPath, "saves"));
+            File.WriteAllText(Path.Combine(EngineLoop.DataPath, "saves", "settings.txt"), settings);
+            BuildRig();
+            var pad = ReInput.ConnectJoystick("DualSense");
+            EngineLoop.RunUntil(() => Mgr_Saves.LoadState == Mgr_Saves.LoadStates.LoadDone, 20);
+
+            gamepad.PlayGamepadFeedback(Scr_GamepadManager.SettingsChangeTab);
+            EngineLoop.RunFrame();
+            Assert.Equal(0f, pad.leftMotorLevel + pad.rightMotorLevel);
         }
 
         [Theory]
