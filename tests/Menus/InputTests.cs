@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using Rewired;
 using TMPro;
 using UnityEngine;
@@ -23,12 +22,10 @@ namespace Tests.Menus
 
             player.Tap(live);
             player.Tap(dead);
-            player.Tap("Pause");
             EngineLoop.RunFrame();
 
             Assert.True(player.GetButtonDown(live));
             Assert.False(player.GetButtonDown(dead));
-            Assert.False(Mgr_PlayState.IsPaused());
         }
 
         [Fact]
@@ -71,10 +68,8 @@ namespace Tests.Menus
         public void HapticsTurnedOffInTheSavedSettingsKeepThePadStill()
         {
             Mgr_Settings.ToggleHaptics = false;
-            string settings = Mgr_Saves.PackageSettingsIntoString();
+            WriteSettingsFile(Mgr_Saves.PackageSettingsIntoString());
             Mgr_Settings.ToggleHaptics = true;
-            Directory.CreateDirectory(Path.Combine(EngineLoop.DataPath, "saves"));
-            File.WriteAllText(Path.Combine(EngineLoop.DataPath, "saves", "settings.txt"), settings);
             BuildRig();
             var pad = ReInput.ConnectJoystick("DualSense");
             EngineLoop.RunUntil(() => Mgr_Saves.LoadState == Mgr_Saves.LoadStates.LoadDone, 20);

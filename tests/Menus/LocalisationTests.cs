@@ -1,4 +1,3 @@
-using System.IO;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Localization.Settings;
@@ -50,8 +49,7 @@ namespace Tests.Menus
             Mgr_Settings.Language = LocalisationManager.Language.en;
             string[] fields = Mgr_Saves.PackageSettingsIntoString().Split(',');
             fields[0] = key;
-            Directory.CreateDirectory(Path.Combine(EngineLoop.DataPath, "saves"));
-            File.WriteAllText(Path.Combine(EngineLoop.DataPath, "saves", "settings.txt"), string.Join(",", fields));
+            WriteSettingsFile(string.Join(",", fields));
             Assert.Same(data.fntLatin, LocalisationManager.currentFont);
 
             BuildRig();

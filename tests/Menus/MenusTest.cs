@@ -72,6 +72,12 @@ namespace Tests.Menus
             return f;
         }
 
+        protected static void WriteSettingsFile(string settings)
+        {
+            System.IO.Directory.CreateDirectory(EngineLoop.DataPath + "/saves");
+            System.IO.File.WriteAllText(EngineLoop.DataPath + "/saves/settings.txt", settings);
+        }
+
         protected static T Child<T>(GameObject parent, string name) where T : Component
         {
             var go = new GameObject(name);

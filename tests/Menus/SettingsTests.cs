@@ -121,7 +121,6 @@ namespace Tests.Menus
         [Fact]
         public void ASettingsStringWithAWrongFieldKeepsTheFieldsBeforeIt()
         {
-            BuildRig();
             Mgr_Settings.MasterVolume = 0.25f;
             string[] fields = Mgr_Saves.PackageSettingsIntoString().Split(',');
             Mgr_Settings.MasterVolume = 1f;
