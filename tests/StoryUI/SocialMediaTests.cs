@@ -35,10 +35,9 @@ namespace Tests.StoryUI
             StoryUIRig.Managers();
             LocalizationSettings.StringDatabase.GetTable("MISC").AddEntry("120", "Ann@ann_lee");
             LocalizationSettings.StringDatabase.GetTable("SM").AddEntry("120", "Cats are great");
-            var progression = new GameObject("Mgr_Progression");
-            progression.SetActive(false);
-            progression.AddComponent<Mgr_Progression>().SocialMediaSheet = new TextAsset("12\tAnn\t@ann_lee\t3\t4\t5\tCats are great");
-            progression.SetActive(true);
+            var progression = Object.FindObjectOfType<Mgr_Progression>();
+            progression.SocialMediaSheet = new TextAsset("12\tAnn\t@ann_lee\t3\t4\t5\tCats are great");
+            progression.Awake();
             var phone = new GameObject("Mgr_Phone").AddComponent<Mgr_Phone>();
             phone.socialMediaOverlayContainer = StoryUIRig.Child<RectTransform>(phone.gameObject, "Overlays");
             EngineLoop.ResourceObjects["SocialMediaOverlay"] = OverlayPrefab();

@@ -20,12 +20,7 @@ namespace Tests.StoryUI
         {
             Host.SplashScene.ConfigureProject();
             EngineLoop.ResourceObjects["Data/LocalisationData"] = ScriptableObject.CreateInstance<LocalisationData>();
-            var rig = Host.SplashScene.BuildRig();
-            var input = rig.GetComponentInChildren<Scr_InputMaster>().gameObject;
-            input.name = "InputMaster";
-            input.SetActive(false);
-            Set(input.AddComponent<Scr_GamepadManager>(), "uiHapticsManifest", ScriptableObject.CreateInstance<SO_UIHapticsManifest>());
-            input.SetActive(true);
+            Host.SplashScene.BuildRig();
             var player = ReInput.players.GetPlayer(0);
             foreach (var category in enabledMapCategories) player.controllers.maps.SetMapsEnabled(true, category);
             return player;

@@ -18,7 +18,7 @@ namespace Tests.Tools
             var recorderObject = Off("BeatmapRecorder", editor.transform);
             editor.ShowWhenEditing = new GameObject[0];
             editor.ShowWhenDeveloping = new[] { recorderObject };
-            SetField(editor, "<Developing>k__BackingField", true);
+            Host.SplashScene.SetField(editor, "<Developing>k__BackingField", true);
             var recorder = recorderObject.AddComponent<BeatmapRecorder>();
             recorder.AudioClock = Clock;
             recorder.AudioLogger = Logger;
