@@ -37,7 +37,7 @@ namespace Tests.MusicRhythm
             Effects.ChromaticAberration = views.AddComponent<WholeShotChromaticAberrationPseudograb>();
 
             var input = Off("InputMaster");
-            Host.SplashScene.SetField(input.AddComponent<Scr_GamepadManager>(), "uiHapticsManifest", ScriptableObject.CreateInstance<SO_UIHapticsManifest>());
+            SetField(input.AddComponent<Scr_GamepadManager>(), "uiHapticsManifest", ScriptableObject.CreateInstance<SO_UIHapticsManifest>());
             input.SetActive(true);
         }
 
@@ -75,6 +75,8 @@ namespace Tests.MusicRhythm
             book.framesW = 1;
             return book;
         }
+
+        protected static void SetField(object target, string field, object value) => Host.SplashScene.SetField(target, field, value);
 
         /// <summary>Starts the clock a second from now, as Performance schedules the song.</summary>
         protected double StartClock()
