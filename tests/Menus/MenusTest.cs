@@ -1,21 +1,14 @@
 using System.Reflection;
 using Rewired;
 using UnityEngine;
-using UnityEngine.EventSystems;
-using UnityEngine.Localization;
-using UnityEngine.Localization.Settings;
 
 namespace Tests.Menus
 {
-    /// <summary>
-    /// The persistent managers the menu, localisation, input and haptics jobs read, under one parent
-    /// as the Splash scene holds them; the input rig is the "InputMaster" object Scr_GamepadManager finds.
-    /// </summary>
+    /// <summary>The running game's rig, as the Splash scene holds it, for the menu, language, input and haptics jobs.</summary>
     public abstract class MenusTest : EngineTest
     {
         protected Scr_InputMaster input;
         protected Scr_GamepadManager gamepad;
-        protected SO_UIHapticsManifest haptics;
         protected Player player => input.Player;
 
         static readonly FieldInfo localisation = typeof(LocalisationManager).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static);
@@ -23,9 +16,7 @@ namespace Tests.Menus
 
         protected MenusTest()
         {
-            ReInput.Initialize(typeof(RewiredConsts.Action), typeof(RewiredConsts.Category), typeof(RewiredConsts.Player), typeof(RewiredConsts.CustomController));
-            foreach (var code in new[] { "en", "ja" })
-                LocalizationSettings.AvailableLocales.AddLocale(Locale.CreateLocale(code));
+            Host.SplashScene.ConfigureProject();
             // The game's statics outlive a test, as they outlive a scene.
             localisation.SetValue(null, null);
             Mgr_Settings.Language = LocalisationManager.Language.en;
@@ -44,22 +35,17 @@ namespace Tests.Menus
             base.Dispose();
         }
 
+        /// <summary>The Splash scene's rig, its haptics manifest holding the settings rumbles.</summary>
         protected void BuildRig()
         {
-            var rig = new GameObject("PersistentManagers");
-            rig.SetActive(false);
-            Child<Mgr_PlayState>(rig, "Mgr_PlayState");
-            Child<Mgr_Settings>(rig, "Mgr_Settings");
-            Child<Mgr_Saves>(rig, "Mgr_Saves");
-            Child<EventSystem>(rig, "EventSystem");
-            input = Child<Scr_InputMaster>(rig, "InputMaster");
-            gamepad = input.gameObject.AddComponent<Scr_GamepadManager>();
-            haptics = ScriptableObject.CreateInstance<SO_UIHapticsManifest>();
+            Host.SplashScene.BuildRig();
+            input = Scr_InputMaster.Instance;
+            gamepad = input.GetComponent<Scr_GamepadManager>();
+            var haptics = (SO_UIHapticsManifest)typeof(Scr_GamepadManager).GetField("uiHapticsManifest", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(gamepad);
             haptics.settingsChangeTab = Feedback(1f, 1f);
             haptics.settingsListLeft = Feedback(1f, 0f);
             haptics.settingsListRight = Feedback(0f, 1f);
-            Set(gamepad, "uiHapticsManifest", haptics);
-            rig.SetActive(true);
+            typeof(Scr_GamepadManager).GetMethod("Awake", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(gamepad, null);
             EngineLoop.RunFrame();
         }
 

@@ -87,6 +87,12 @@ namespace RewiredConsts {
         [Rewired.Dev.ActionIdFieldInfo(categoryName = "Debug", friendlyName = "start profiler logging")]
         public const int Debug_DebugProfile = 90;
 
+        [Rewired.Dev.ActionIdFieldInfo(categoryName = "Dialogue", friendlyName = "ChoiceHorizontal")]
+        public const int Dialogue_ChoiceHorizontal = 8;
+
+        [Rewired.Dev.ActionIdFieldInfo(categoryName = "Dialogue", friendlyName = "ChoiceVertical")]
+        public const int Dialogue_ChoiceVertical = 9;
+
         [Rewired.Dev.ActionIdFieldInfo(categoryName = "Dialogue", friendlyName = "Channel-")]
         public const int Dialogue_Channel_ = 55;
 
