@@ -1,6 +1,7 @@
 using TMPro;
 using UnityEngine;
 using UnityEngine.Localization.Settings;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Tests.Menus
@@ -34,8 +35,22 @@ namespace Tests.Menus
             Assert.Equal("Apply", text.text);
             Assert.Same(data.fntLatin, LocalisationManager.currentFont);
 
-            LocalisationManager.Instance.SetLanguage(LocalisationManager.Language.ja);
+            // The settings scene's language row, one step left of Japanese.
+            LocalisationManager.Instance.SetLanguage(LocalisationManager.Language.ru);
+            var row = new GameObject("Language");
+            row.SetActive(false);
+            var list = row.AddComponent<SettingsItemList>();
+            list.listType = SettingsItemList.ListType.Language;
+            Set(list, "textLabel", Child<TextMeshProUGUI>(row, "Value"));
+            Set(list, "imgLeftButton", Child<Image>(row, "Left"));
+            Set(list, "imgRightButton", Child<Image>(row, "Right"));
+            row.SetActive(true);
+            EngineLoop.RunFrame();
+            Assert.Equal("Russian", list.GetComponentInChildren<TextMeshProUGUI>().text);
 
+            list.UiPressArrow(false);
+
+            Assert.Equal("Japanese", list.GetComponentInChildren<TextMeshProUGUI>().text);
             Assert.Equal("適用", text.text);
             Assert.Same(data.fntJapanese, LocalisationManager.currentFont);
             Assert.Equal(LocalisationManager.Language.ja, Mgr_Settings.Language);
