@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -12,42 +11,46 @@ namespace Tests.MusicGames
     // gameplay once the views are ready, and finishing, pausing or skipping hands back to the story.
     public class MinigameControlTests : EngineTest
     {
-        public MinigameControlTests() => MinigameScene.BuildRig();
-
         [Fact]
-        public void StoryLineLoadsTheMinigameAndASkipFinishesIt()
+        public void SkippedMinigameFromTheStoryHandsItsResultBackAsTheStorysChoice()
         {
             MinigameScene.Register<MinigameStandin>("E1_MG_Standin");
-            var buttonsObject = new GameObject("SkipButtons");
-            var skip = buttonsObject.AddComponent<SkipMinigameButton>();
-            var button = new GameObject("SkipWin");
-            button.SetActive(false);
-            skip.buttons = new List<GameObject> { button };
-            int exits = 0;
-            Mgr_PlayState.onExitMinigame += () => exits++;
-            EngineLoop.RunFrame();
+            var r = Tests.StoryCore.StoryRig.Build(@"
+Reed: Ready? # X_e1_01
+MINIGAME START:E1_MG_Standin # X_e1_mg
+* [Win] -> win
+* [Lose] -> lose
+=== win ===
+Reed: You did it! # X_e1_win
+-> END
+=== lose ===
+Reed: Next time. # X_e1_lose
+-> END
+", new[] { "e1_01", "e1_mg", "e1_mg_ch", "e1_win", "e1_lose" });
+            MinigameScene.Assets();
+            var skip = new GameObject("SkipButtons").AddComponent<SkipMinigameButton>();
+            skip.buttons = new List<GameObject> { new GameObject("SkipWin") };
+            skip.Hide();
+            Assert.True(EngineLoop.RunUntil(() => r.SubtitleText == "Ready?", 600));
 
-            var minigame = MinigameScene.Enter<MinigameStandin>("MINIGAME START: E1_MG_Standin");
-
-            Assert.True(SceneManager.GetSceneByName("E1_MG_Standin").isLoaded);
+            MinigameScene.Player.Tap("Advance");
+            Assert.True(EngineLoop.RunUntil(() => Scr_MinigameControl.Instance is MinigameStandin m && m.LoadFinished, 600));
             Assert.Equal(Mgr_PlayState.GameStates.InMinigame, Mgr_PlayState.Instance.GameState);
-            Assert.True(button.activeSelf);
+            Assert.True(skip.buttons[0].activeSelf);
 
             skip.SkipMinigameWin();
+            Assert.True(EngineLoop.RunUntil(() => r.SubtitleText == "You did it!", 600));
             EngineLoop.RunFrames(5);
-
             Assert.False(SceneManager.GetSceneByName("E1_MG_Standin").isLoaded);
-            Assert.Equal(Mgr_PlayState.GameStates.Playing, Mgr_PlayState.Instance.GameState);
-            Assert.False(button.activeSelf);
-            Assert.Equal(1, exits);
+            Assert.False(skip.buttons[0].activeSelf);
+            Assert.Empty(EngineLoop.CaughtExceptions);
         }
 
         [Fact]
         public void InterviewShowsItsLocationPausesToTheStoryAndFinishesOnResume()
         {
-            Directory.CreateDirectory(EngineLoop.ResourcesPath);
-            File.WriteAllText(Path.Combine(EngineLoop.ResourcesPath, "MinigameBarks.txt"),
-                "\t17\tTrish\tWhere are we?\n\tloc_cafe\tSign\tThe Cafe\n");
+            MinigameScene.BuildRig();
+            EngineLoop.ResourceObjects["MinigameBarks"] = new TextAsset("\t17\tTrish\tWhere are we?\n\tloc_cafe\tSign\tThe Cafe\n");
             MinigameScene.Register<InterviewMinigame>("E2_MG_Interview", m =>
             {
                 m.minimap = new GameObject("Minimap", typeof(Image));
@@ -72,6 +75,7 @@ namespace Tests.MusicGames
             Helper_Ink.ContainsSpecialCall("MINIGAME RESUME:E2_MG_Interview", true);
             EngineLoop.RunFrames(5);
             Assert.False(SceneManager.GetSceneByName("E2_MG_Interview").isLoaded);
+            Assert.Empty(EngineLoop.CaughtExceptions);
         }
     }
 }

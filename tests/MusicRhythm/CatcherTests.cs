@@ -6,8 +6,6 @@ namespace Tests.MusicRhythm
 {
     public class CatcherTests : RhythmScene
     {
-        const float Fine = 1f / 600f;
-
         Beatmap Map(params string[] lines) => BeatmapMarkup.Parse(string.Join("\n", lines));
 
         ConstellationDrawer Drawer()
@@ -48,50 +46,20 @@ namespace Tests.MusicRhythm
 
         ConstellationDrawer PlayRings(Beatmap map) => Play(Drawer(), map);
 
-        void PressAt(double dspTime, string action = "MGPressCross")
-        {
-            EngineLoop.RunUntil(() => Clock.LooseTimer() >= dspTime, 100000, Fine);
-            Player.Tap(action);
-            EngineLoop.RunFrame(Fine);
-        }
-
-        [Fact]
-        public void RingPressedOnTheBeatScoresAHitAndAnUnpressedRingAMiss()
-        {
-            var drawer = PlayRings(Map("2.1.1  type: qte_cross", "3.1.1  type: qte_cross"));
-            var hit = drawer.RingQTEs[0];
-            var missed = drawer.RingQTEs[1];
-            PressAt(hit.BeatTimeDsp);
-            RunUntilDsp(missed.BeatTimeDsp + QTETweaks.W5 + 0.05);
-
-            Assert.True(hit.Popped && hit.Success);
-            Assert.True(missed.Popped);
-            Assert.False(missed.Success);
-            Assert.Contains("[QTE 2] Miss! (no press)", Logger.log.text);
-        }
-
         [Theory]
-        [InlineData(0.0, "Perfect", true)]
-        [InlineData(0.1, "Poor", true)]
-        [InlineData(0.16, "Barely", true)]
-        [InlineData(-0.3, "Miss!", false)]
-        [InlineData(0.3, "Miss! (no press)", false)]
-        public void RingJudgesAPressByItsOffsetFromTheBeat(double offset, string grade, bool success)
+        [InlineData(0.0, "Perfect", true, true)]
+        [InlineData(0.1, "Poor", true, true)]
+        [InlineData(0.16, "Barely", true, true)]
+        [InlineData(-0.3, "Miss!", true, false)]
+        [InlineData(0.3, "Miss! (no press)", true, false)]
+        [InlineData(-0.7, "hit ignored, way out of range.", false, false)]
+        public void RingPressedNearItsBeatScoresAHitAndOneMissedAMiss(double offset, string grade, bool popped, bool success)
         {
             var ring = PlayRings(Map("3.1.1  type: qte_circle")).RingQTEs[0];
             PressAt(ring.BeatTimeDsp + offset);
-            Assert.True(ring.Popped);
+            Assert.Equal(popped, ring.Popped);
             Assert.Equal(success, ring.Success);
             Assert.EndsWith(grade, Logger.log.text);
-        }
-
-        [Fact]
-        public void PressFarFromTheBeatIsIgnored()
-        {
-            var ring = PlayRings(Map("3.1.1  type: qte_cross")).RingQTEs[0];
-            PressAt(ring.BeatTimeDsp - 0.7);
-            Assert.False(ring.Popped);
-            Assert.EndsWith("hit ignored, way out of range.", Logger.log.text);
         }
 
         SlamCatcher Slams()
@@ -99,11 +67,10 @@ namespace Tests.MusicRhythm
             var prefab = Off("Slam");
             prefab.AddComponent<RectTransform>();
             var slam = prefab.AddComponent<Slam>();
-            slam.SlamVisual = new GameObject("Visual");
-            slam.SlamVisual.transform.SetParent(prefab.transform, false);
+            slam.SlamVisual = Child<Transform>(prefab, "Visual").gameObject;
             slam.PopAnim = Flipbook(prefab, "Pop");
             slam.lightningAnim = Off("Lightning", prefab.transform).AddComponent<LightningAnim>();
-            slam.lightningAnim.frames = new[] { new GameObject(), new GameObject(), new GameObject(), new GameObject(), new GameObject() };
+            slam.lightningAnim.frames = System.Array.ConvertAll(new int[5], i => new GameObject());
             slam.FailAnimator = Child<Animator>(prefab, "Fail");
 
             var catcher = new GameObject("SlamCatcher").AddComponent<SlamCatcher>();
@@ -150,8 +117,7 @@ namespace Tests.MusicRhythm
             var prefab = Off("Beat");
             prefab.AddComponent<RectTransform>();
             var beat = prefab.AddComponent<BeatCatcherBeat>();
-            beat.BeatVisual = new GameObject("Visual");
-            beat.BeatVisual.transform.SetParent(prefab.transform, false);
+            beat.BeatVisual = Child<Transform>(prefab, "Visual").gameObject;
             beat.PopAnim = Flipbook(prefab, "Pop");
             beat.XAnimator = Child<Animator>(prefab, "X");
 
@@ -179,26 +145,18 @@ namespace Tests.MusicRhythm
             return catcher;
         }
 
-        /// <summary>The engine stand-in sends no FixedUpdate yet (asked of the lead), so the input's
-        /// fixed step, which smooths the stick, is sent here once a frame.</summary>
-        void RunWithFixedStep(BeatCatcherInput input, double dspTime)
-        {
-            var fixedUpdate = typeof(BeatCatcherInput).GetMethod("FixedUpdate", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
-            EngineLoop.RunUntil(() => { fixedUpdate.Invoke(input, null); return Clock.LooseTimer() >= dspTime; });
-        }
-
         [Fact]
         public void BeatCaughtInItsLaneScoresAHitAndOneInAnotherLaneAMiss()
         {
             var catcher = Play(Lanes(), Map("2.1.1  type: catch_<", "3.1.1  type: catch_>", "3.2.1  type: slam"));
             Assert.Equal(2, catcher.Beats.Count);
             Player.SetAxis("UIHorizontal", -1f);
-            RunWithFixedStep(catcher.input, catcher.Beats[0].BeatTimeDsp + 0.05);
+            RunUntilDsp(catcher.Beats[0].BeatTimeDsp + 0.05);
             Assert.Equal(0, catcher.input.SelectedIndex);
             Assert.True(catcher.Beats[0].Popped && catcher.Beats[0].Success);
             Assert.Equal(BeatCatcherTweaks.CatchWheelIncrease, catcher.wheel.selectionTimeFrac, 4);
 
-            RunWithFixedStep(catcher.input, catcher.Beats[1].BeatTimeDsp + 0.05);
+            RunUntilDsp(catcher.Beats[1].BeatTimeDsp + 0.05);
             Assert.True(catcher.Beats[1].Popped);
             Assert.False(catcher.Beats[1].Success);
             Assert.Equal(0f, catcher.wheel.selectionTimeFrac);
@@ -207,9 +165,6 @@ namespace Tests.MusicRhythm
         [Fact]
         public void PerformancePlaysItsMarkupAgainstTheClockAndScoresTheRound()
         {
-            var rig = new GameObject("Managers");
-            Child<Mgr_PlayState>(rig, "Mgr_PlayState");
-            Child<Scr_InputMaster>(rig, "Scr_InputMaster");
             var go = Off("Performance");
             var performance = go.AddComponent<Performance>();
             performance.Markup = "2.1.1  type: qte_cross\n3.1.1  type: catch_^\n4.1.1  type: slam";

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using UnityEngine.UI;
 using Rewired;
@@ -7,9 +6,9 @@ using Xunit;
 namespace Tests.MusicRhythm
 {
     /// <summary>
-    /// A rhythm minigame scene's shared pieces, built as the scene holds them: the audio clock, the
-    /// on-screen log, the performance effects over the views, the pad feedback manager, and the
-    /// player with the Minigames map on (as Performance's EnableMap("Minigames") leaves it).
+    /// A rhythm minigame scene over the game's persistent rig, with the Minigames map on as
+    /// Performance leaves it, and the scene's shared pieces: the audio clock, the on-screen log,
+    /// the performance effects over the views and the pad feedback manager.
     /// </summary>
     public abstract class RhythmScene : EngineTest
     {
@@ -20,9 +19,11 @@ namespace Tests.MusicRhythm
 
         protected RhythmScene()
         {
-            ReInput.Initialize(typeof(RewiredConsts.Action), typeof(RewiredConsts.Category), typeof(RewiredConsts.Player), typeof(RewiredConsts.CustomController), "Default", "Minigames");
+            Host.SplashScene.ConfigureProject();
+            Host.SplashScene.BuildRig();
+            EngineLoop.RunFrame();
+            Scr_InputMaster.Instance.EnableMap("Minigames", false);
             Player = ReInput.players.GetPlayer(0);
-            new GameObject("GameTime").AddComponent<GameTime>();
             Clock = new GameObject("AudioClock").AddComponent<AudioClock>();
             Clock.bpm = 120;
 
@@ -36,7 +37,7 @@ namespace Tests.MusicRhythm
             Effects.ChromaticAberration = views.AddComponent<WholeShotChromaticAberrationPseudograb>();
 
             var input = Off("InputMaster");
-            SetField(input.AddComponent<Scr_GamepadManager>(), "uiHapticsManifest", ScriptableObject.CreateInstance<SO_UIHapticsManifest>());
+            Host.SplashScene.SetField(input.AddComponent<Scr_GamepadManager>(), "uiHapticsManifest", ScriptableObject.CreateInstance<SO_UIHapticsManifest>());
             input.SetActive(true);
         }
 
@@ -75,9 +76,6 @@ namespace Tests.MusicRhythm
             return book;
         }
 
-        protected static void SetField(object target, string field, object value) =>
-            target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
-
         /// <summary>Starts the clock a second from now, as Performance schedules the song.</summary>
         protected double StartClock()
         {
@@ -90,6 +88,16 @@ namespace Tests.MusicRhythm
             var caught = EngineLoop.CaughtExceptions.ToArray();
             base.Dispose();
             Assert.Empty(caught);
+        }
+
+        protected const float Fine = 1f / 600f;
+
+        /// <summary>Presses cross on the first frame at or after the DSP time (frames of 1/600 s).</summary>
+        protected void PressAt(double dspTime)
+        {
+            EngineLoop.RunUntil(() => Clock.LooseTimer() >= dspTime, 100000, Fine);
+            Player.Tap("MGPressCross");
+            EngineLoop.RunFrame(Fine);
         }
 
         protected void RunUntilDsp(double dspTime) => EngineLoop.RunUntil(() => Clock.LooseTimer() >= dspTime);
