@@ -106,7 +106,7 @@ public class SelectableElement : Interactable, IPointerEnterHandler, IPointerExi
 
 	public virtual void OnSelected() {
 		if (selectAudio != null)
-			Audio.PlayUiSound(selectAudio.name, sfxVol);
+			Mgr_Audio.Instance.mainOneshotCtrl.sourceA.PlayOneShot(selectAudio, sfxVol);
 	}
 
 	public void Deselect() {
@@ -136,7 +136,7 @@ public class SelectableElement : Interactable, IPointerEnterHandler, IPointerExi
 
 	public virtual void OnSubmit() {
 		if (submitAudio != null)
-			Audio.PlayUiSound(submitAudio.name, sfxVol);
+			Mgr_Audio.Instance.mainOneshotCtrl.sourceA.PlayOneShot(submitAudio, sfxVol);
 	}
 
 	public static Reasonator ignoreHoverReasons = new Reasonator();
@@ -179,7 +179,7 @@ public class SelectableElement : Interactable, IPointerEnterHandler, IPointerExi
 
 			// Plays only when hover starts, never when it ends.
 			if (hovering && interactable && selectAudio != null)
-				Audio.PlayUiSound(selectAudio.name, sfxVol);
+				Mgr_Audio.Instance.mainOneshotCtrl.sourceA.PlayOneShot(selectAudio, sfxVol);
 		}
 	}
 

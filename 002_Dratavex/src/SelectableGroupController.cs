@@ -157,9 +157,8 @@ public class SelectableGroupController : MonoBehaviour {
 	}
 
 	public void SelectElement(int index) {
-		// The sound plays even when the index is unchanged, and the name access needs
-		// selectionChangedAudio assigned.
-		Audio.PlayUiSound(selectionChangedAudio.name, sfxVol);
+		// The sound plays even when the index is unchanged.
+		Mgr_Audio.Instance.mainOneshotCtrl.sourceA.PlayOneShot(selectionChangedAudio, sfxVol);
 
 		if (index != selectedElementIndex) {
 			int prevElement = selectedElementIndex;
@@ -180,7 +179,7 @@ public class SelectableGroupController : MonoBehaviour {
 	/// Same as SelectElement, except the new element is selected without its own select sound.
 	/// </summary>
 	public void SelectElementNoNotify(int index) {
-		Audio.PlayUiSound(selectionChangedAudio.name, sfxVol);
+		Mgr_Audio.Instance.mainOneshotCtrl.sourceA.PlayOneShot(selectionChangedAudio, sfxVol);
 
 		if (index != selectedElementIndex) {
 			int prevElement = selectedElementIndex;
