@@ -98,7 +98,7 @@ public class ElementListPage : MenuPage
         base.Start();
 
         // Marks the starting element selected; indices 0 and current may be the same element.
-        this.OnSelectionChanged(0, this.elementController.currentSelectionIndex);
+        this.OnSelectionChanged(0, this.elementController.selectedElementIndex);
         this.CenterScrollRectToSelectedElement();
 
         this.player = ReInput.players.GetPlayer(0);
@@ -133,17 +133,17 @@ public class ElementListPage : MenuPage
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public void SetElements(SelectableElement[] selectables)
     {
-        this.elementController.SetElements(selectables);
+        this.elementController.SetSelectableList(selectables);
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public virtual void OnSelectionChanged(int previousIndex, int currentIndex)
     {
         // Both indices must lie within selectableElements or the lookup throws.
-        var previousElement = this.elementController.selectableElements[previousIndex];
-        var currentElement = this.elementController.selectableElements[currentIndex];
-        if (previousElement != null) previousElement.SetState(SelectableElement.State.Normal);
-        if (currentElement != null) currentElement.SetState(SelectableElement.State.Selected);
+        var previousElement = this.elementController.elements[previousIndex];
+        var currentElement = this.elementController.elements[currentIndex];
+        if (previousElement != null) previousElement.Deselect();
+        if (currentElement != null) currentElement.Select();
     }
 
     #endregion
@@ -156,18 +156,18 @@ public class ElementListPage : MenuPage
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public void CenterScrollRectToSelectedElement()
     {
-        var allElements = this.elementController.selectableElements;
+        var allElements = this.elementController.elements;
         var anchoredPosition = this.scrollRect.content.anchoredPosition;
 
         // Tweens in terms of the viewport centre so the selected element ends up mid-view.
         var tweenFrom = anchoredPosition.y + this.scrollRect.viewport.sizeDelta.y * 0.5f;
         // get focused item
         var focalPoint =
-            allElements[this.elementController.currentSelectionIndex].selectableTransform.anchoredPosition.y;
+            allElements[this.elementController.selectedElementIndex].rectTransform.anchoredPosition.y;
 
         var tweenTo = focalPoint;
         // custom: handle case where there is not enough items to scroll down
-        if (this.elementController.currentSelectionIndex <= (this.scrollRect.viewport.rect.height * 0.5f) /
+        if (this.elementController.selectedElementIndex <= (this.scrollRect.viewport.rect.height * 0.5f) /
             this.tickGap)
             tweenTo = 0f;
 
@@ -406,8 +406,8 @@ public class ElementListPage : MenuPage
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public int FindFirstActiveItem()
     {
-        var firstActiveListItem = this.elementController.selectableElements
-            .FindIndex(x => x.selectableTransform.gameObject.activeInHierarchy);
+        var firstActiveListItem = this.elementController.elements
+            .FindIndex(x => x.rectTransform.gameObject.activeInHierarchy);
         if (firstActiveListItem < 0)
         {
             var stringBuilder = StringBuilderPool.Get();

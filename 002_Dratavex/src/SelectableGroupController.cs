@@ -194,6 +194,34 @@ public class SelectableGroupController : MonoBehaviour {
 		}
 	}
 
+	/// <summary>
+	/// Returns the selection to the first element without sound or notification.
+	/// </summary>
+	public void ResetIndex() {
+		_selectedElementIndex = 0;
+	}
+
+	/// <summary>
+	/// True when the selection changed since the last call.
+	/// </summary>
+	public bool Refresh() {
+		bool changed = _lastRefreshedIndex != _selectedElementIndex;
+		_lastRefreshedIndex = _selectedElementIndex;
+		return changed;
+	}
+
+	public int _lastRefreshedIndex = -1;
+
+	/// <summary>
+	/// Moves the selection by that many interactable elements, forwards for a positive count.
+	/// </summary>
+	public void StepTowards(int steps) {
+		for (int i = 0; i < Mathf.Abs(steps); i++) {
+			if (steps > 0) SelectNextElement();
+			else SelectPreviousElement();
+		}
+	}
+
 	public virtual void OnSelectionChanged(int previousIndex, int newIndex) {
 		if (onSelectionChanged != null)
 			onSelectionChanged(previousIndex, newIndex);
