@@ -157,9 +157,8 @@ public class SelectableGroupController : MonoBehaviour {
 	}
 
 	public void SelectElement(int index) {
-		// The sound plays even when the index is unchanged, and the name access needs
-		// selectionChangedAudio assigned.
-		Audio.PlayUiSound(selectionChangedAudio.name, sfxVol);
+		// The sound plays even when the index is unchanged.
+		Mgr_Audio.Instance.mainOneshotCtrl.sourceA.PlayOneShot(selectionChangedAudio, sfxVol);
 
 		if (index != selectedElementIndex) {
 			int prevElement = selectedElementIndex;
@@ -180,7 +179,7 @@ public class SelectableGroupController : MonoBehaviour {
 	/// Same as SelectElement, except the new element is selected without its own select sound.
 	/// </summary>
 	public void SelectElementNoNotify(int index) {
-		Audio.PlayUiSound(selectionChangedAudio.name, sfxVol);
+		Mgr_Audio.Instance.mainOneshotCtrl.sourceA.PlayOneShot(selectionChangedAudio, sfxVol);
 
 		if (index != selectedElementIndex) {
 			int prevElement = selectedElementIndex;
@@ -192,6 +191,34 @@ public class SelectableGroupController : MonoBehaviour {
 			if (lastElement != null) lastElement.Deselect();
 
 			if (GetSelectedElement() != null) GetSelectedElement().SelectNoNotify();
+		}
+	}
+
+	/// <summary>
+	/// Returns the selection to the first element without sound or notification.
+	/// </summary>
+	public void ResetIndex() {
+		_selectedElementIndex = 0;
+	}
+
+	/// <summary>
+	/// True when the selection changed since the last call.
+	/// </summary>
+	public bool Refresh() {
+		bool changed = _lastRefreshedIndex != _selectedElementIndex;
+		_lastRefreshedIndex = _selectedElementIndex;
+		return changed;
+	}
+
+	public int _lastRefreshedIndex = -1;
+
+	/// <summary>
+	/// Moves the selection by that many interactable elements, forwards for a positive count.
+	/// </summary>
+	public void StepTowards(int steps) {
+		for (int i = 0; i < Mathf.Abs(steps); i++) {
+			if (steps > 0) SelectNextElement();
+			else SelectPreviousElement();
 		}
 	}
 
