@@ -117,7 +117,7 @@ public abstract class SelravexPlayerBot : AutopilotAgentBase
             while (inkStory == null) {
                 // Gives up quietly after the wait; the check below then reports the failure.
                 if (Time.time - startTime > MAX_INK_WAIT_TIME) {
-                    yield break;
+                    break;
                 }
                 // Ink references
                 if (inkMain == null) {

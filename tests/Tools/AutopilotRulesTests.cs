@@ -49,5 +49,23 @@ namespace Tests.Tools
             }
             finally { Autopilot.onAutopilotFinished = null; Autopilot.ShutDownOnFinish = false; }
         }
-    }
+    
+        [Fact]
+        public void AStorySceneWithoutInkFailsTheRunAfterTheWait()
+        {
+            ReInput.Initialize(typeof(RewiredConsts.Action), typeof(RewiredConsts.Category), typeof(RewiredConsts.Player), typeof(RewiredConsts.CustomController));
+            Directory.CreateDirectory(DataDir);
+            Autopilot.OutputFile = Path.Combine(DataDir, "Autopilot.log");
+            UnityEngine.SceneManagement.SceneManager.LoadScene("E1_99_Empty");
+            EngineLoop.RunFrame();
+            try
+            {
+                new GameObject("Autopilot").AddComponent<AutopilotController>().StartPlayerBot<RandomWalkthroughBot>(shutDownOnFinish: true);
+                Assert.True(EngineLoop.RunUntil(() => EngineLoop.QuitRequested, 1200));
+                Assert.Equal("Autopilot failure: 'Autopilot fail! Could not find Ink references in scene 'E1_99_Empty.''", File.ReadAllText(Autopilot.OutputFile).Trim());
+                Assert.Equal(1, EngineLoop.ExitCode);
+            }
+            finally { Autopilot.ShutDownOnFinish = false; }
+        }
+}
 }
