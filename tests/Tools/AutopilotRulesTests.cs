@@ -13,13 +13,10 @@ namespace Tests.Tools
         [InlineData(false)]
         public void TheControllerStaysOnlyInADebugBuild(bool debugBuild)
         {
-            var managers = new GameObject("Managers");
-            managers.SetActive(false);
-            managers.AddComponent<Mgr_Build>().IsDebugBuild = debugBuild;
-            managers.AddComponent<AutopilotController>();
-            managers.SetActive(true);
+            Host.SplashScene.ConfigureProject();
+            Host.SplashScene.BuildRig(debugBuild);
             EngineLoop.RunFrames(2);
-            Assert.Equal(debugBuild, managers != null);
+            Assert.Equal(debugBuild, Object.FindObjectOfType<AutopilotController>() != null);
         }
 
         [Theory]

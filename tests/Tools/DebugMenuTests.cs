@@ -39,7 +39,7 @@ namespace Tests.Tools
             box.SetActive(false);
             var toggle = new GameObject("DebugMenu").AddComponent<DebugMenuToggle>();
             toggle.debugGameobjects = new[] { box };
-            typeof(DebugMenuToggle).GetField("mainMenuSelectableObj", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(toggle, mainMenu);
+            Host.SplashScene.SetField(toggle, "mainMenuSelectableObj", mainMenu);
             EngineLoop.RunFrame();
             events.SetSelectedGameObject(gameButton);
             Assert.Equal((true, false), Reads(player));
@@ -61,17 +61,8 @@ namespace Tests.Tools
         [InlineData(false)]
         public void DebugPanelsShowTheSceneOnlyInADebugBuild(bool debugBuild)
         {
-            ReInput.Initialize(typeof(RewiredConsts.Action), typeof(RewiredConsts.Category), typeof(RewiredConsts.Player), typeof(RewiredConsts.CustomController));
-            var managers = new GameObject("Managers");
-            managers.SetActive(false);
-            foreach (var type in new[] { typeof(Mgr_Build), typeof(Mgr_PlayState), typeof(Scr_InputMaster) })
-            {
-                var child = new GameObject(type.Name);
-                child.transform.SetParent(managers.transform);
-                child.AddComponent(type);
-            }
-            managers.GetComponentInChildren<Mgr_Build>(true).IsDebugBuild = debugBuild;
-            managers.SetActive(true);
+            Host.SplashScene.ConfigureProject();
+            Host.SplashScene.BuildRig(debugBuild);
 
             var debugCanvas = new GameObject("DebugCanvas");
             debugCanvas.SetActive(false);
@@ -81,7 +72,7 @@ namespace Tests.Tools
             panels.transform.SetParent(debugCanvas.transform);
             new GameObject("MainDebugMenu").transform.SetParent(panels.transform);
             new GameObject("JumpToKnot").transform.SetParent(panels.transform);
-            typeof(Mgr_DebugTools).GetField("debugPanelsRoot", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(tools, panels);
+            Host.SplashScene.SetField(tools, "debugPanelsRoot", panels);
             debugCanvas.SetActive(true);
             EngineLoop.RunFrame();
 
