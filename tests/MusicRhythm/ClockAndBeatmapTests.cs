@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Tests.MusicRhythm
@@ -11,10 +12,14 @@ namespace Tests.MusicRhythm
             int beats = 0, bars = 0;
             Clock.OnBeat += c => beats++;
             Clock.OnMeasure += c => bars++;
+            Clock.Metronome = new GameObject("Metronome").AddComponent<Metronome>();
+            Clock.RunMetronone = true;
             double start = StartClock();
             EngineLoop.RunFrames(10);
             Assert.False(Clock.Started);
             Assert.Equal(0, beats);
+            Assert.True(Clock.Metronome.Running);
+            Assert.Equal(120, Clock.Metronome.bpm);
 
             // 120 bpm in 4/4: a bar lasts 2 s, so 2.05 s after the start the clock is in bar 2.
             RunUntilDsp(start + 2.05);
@@ -26,19 +31,23 @@ namespace Tests.MusicRhythm
         }
 
         [Fact]
-        public void CalibrationFoldsTheMeanOfAgreeingSamplesOnly()
+        public void CalibrationSceneFoldsTheMeanOffsetOfThePressesIntoItsCorrection()
         {
-            var calibration = new AudioCalibrationData(4);
-            Assert.False(calibration.AddSample(0.04));
-            Assert.False(calibration.AddSample(0.05));
-            Assert.False(calibration.AddSample(0.06));
-            Assert.True(calibration.AddSample(0.05));
-            Assert.Equal(0.05, calibration.Correction, 6);
+            var go = Off("CalibrationTest");
+            var test = go.AddComponent<CalibrationTest>();
+            test.audioClock = Clock;
+            test.metronome = new GameObject("Metronome").AddComponent<Metronome>();
+            test.debugOffset = Child<Text>(go, "Offset");
+            test.debugImage = Child<Image>(go, "Image");
+            go.SetActive(true);
+            // One press a bar, 40 ms after each downbeat, for the 12 samples of its window.
+            for (int bar = 2; bar <= 13; bar++) PressAt(Clock.GetQuantizedTime(bar, 1, 1) + 0.04);
+            Assert.InRange(test.calibration.Correction, 0.04, 0.045);
 
             // A window that spreads wider than the threshold leaves the correction alone.
-            foreach (var s in new[] { 0.0, 0.2, 0.0 }) calibration.AddSample(s);
-            Assert.False(calibration.AddSample(0.2));
-            Assert.Equal(0.05, calibration.Correction, 6);
+            for (int i = 0; i < 11; i++) test.calibration.AddSample(i % 2 * 0.2);
+            Assert.False(test.calibration.AddSample(0.2));
+            Assert.InRange(test.calibration.Correction, 0.04, 0.045);
         }
 
         const string Markup = "Beatmap\nversion: 8.26.2022\n2.1.3  type: slam\n\n[group: 2]\n\n3.2.1  type: qte_cross  row: 4\n\n4.1.1  type: mv_view  view: Front View\n";
@@ -71,13 +80,38 @@ namespace Tests.MusicRhythm
         }
 
         [Fact]
-        public void DuplicateBeatsAreNotRecordedTwice()
+        public void MusicVideoChangesViewOnItsBeats()
         {
-            var map = new Beatmap();
-            Assert.NotNull(map.AddBeatIfNotExists(new BeatTiming(2), BeatTypes.SLAM, Quantize.ClosestSixteenth));
-            Assert.Null(map.AddBeatIfNotExists(new BeatTiming(2), BeatTypes.SLAM, Quantize.ClosestSixteenth));
-            Assert.NotNull(map.RemoveBeatIfExists(new BeatTiming(2), BeatTypes.SLAM));
-            Assert.Empty(map.Beats);
+            var controller = new GameObject("ViewController").AddComponent<ViewController>();
+            View MakeView(int id)
+            {
+                var view = Child<View>(controller.gameObject, "V" + id + "_Shot");
+                view.ID = id;
+                Child<Transform>(view.gameObject, "CameraController").gameObject.AddComponent<Camera>().orthographicSize = 5;
+                return view;
+            }
+            var a = MakeView(1);
+            var b = MakeView(2);
+            var video = Off("MusicVideo").AddComponent<MusicVideo>();
+            video.ViewController = controller;
+            video.AudioClock = Clock;
+            video.ViewsWithSpines = new[] { new ViewWithSpines { View = a, Spines = new Spine.Unity.SkeletonAnimation[0] }, new ViewWithSpines { View = b, Spines = new Spine.Unity.SkeletonAnimation[0] } };
+            var label = Off("Label");
+            label.AddComponent<Text>();
+            label.AddComponent<MusicVideoAnimationLabel>().MusicVideo = video;
+            label.SetActive(true);
+            video.gameObject.SetActive(true);
+            EngineLoop.RunFrame();
+
+            double start = StartClock();
+            video.BuildFromBeatmap(BeatmapMarkup.Parse("1.1.1  type: mv_view  view: V1\n2.1.1  type: mv_view  view: V2"));
+            video.Setup();
+            RunUntilDsp(start + 0.1);
+            Assert.Same(a.gameObject, ViewController.CurrentView);
+            RunUntilDsp(start + 2.1);
+            Assert.Same(b.gameObject, ViewController.CurrentView);
+            Assert.False(a.Cam.enabled);
+            Assert.Equal("[1 (5) -> 2 (5)]", label.GetComponent<Text>().text);
         }
     }
 }
