@@ -12,13 +12,14 @@ namespace Tests.Tools
         /// </summary>
         [Theory]
         [InlineData(false, 2, 1, 1, Quantize.ClosestBeat)]
+        [InlineData(true, 2, 1, 2, Quantize.ClosestSixteenth)]
         public void APressRecordedInTheEditorLandsInTheBeatmapAtItsTime(bool shoulderLeft, int measure, int beat, int sixteenth, Quantize mode)
         {
             var editor = Off("BeatmapEditor").AddComponent<BeatmapEditorController>();
             var recorderObject = Off("BeatmapRecorder", editor.transform);
             editor.ShowWhenEditing = new GameObject[0];
             editor.ShowWhenDeveloping = new[] { recorderObject };
-            SetField(editor, "<Developing>k__BackingField", true);
+            Host.SplashScene.SetField(editor, "<Developing>k__BackingField", true);
             var recorder = recorderObject.AddComponent<BeatmapRecorder>();
             recorder.AudioClock = Clock;
             recorder.AudioLogger = Logger;
@@ -31,7 +32,7 @@ namespace Tests.Tools
 
             StartClock();
             EngineLoop.RunUntil(() => Clock.Started, 1000);
-            if (shoulderLeft) { Player.Tap("MgShoulderLeft"); EngineLoop.RunFrame(); }
+            if (shoulderLeft) { Player.Tap("MGShoulderLeft"); EngineLoop.RunFrame(); }
             double sixteenthLength = AudioClock.GetBeatLength(Clock.bpm) / 4;
             EngineLoop.RunUntil(() => Clock.LooseTimer() >= Clock.GetQuantizedTime(2, 1, 1) + sixteenthLength, 100000, 0.002f);
             Player.Tap("MGPressCross");
