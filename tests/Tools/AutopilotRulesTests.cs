@@ -5,20 +5,9 @@ using Xunit;
 
 namespace Tests.Tools
 {
-    /// <summary>Job 32: what the autopilot's run rests on: the debug-build gate and the result that ends the run.</summary>
+    /// <summary>Job 32: what the autopilot's run rests on: the result that ends the run.</summary>
     public class AutopilotRulesTests : EngineTest
     {
-        [Theory]
-        [InlineData(true)]
-        [InlineData(false)]
-        public void TheControllerStaysOnlyInADebugBuild(bool debugBuild)
-        {
-            Host.SplashScene.ConfigureProject();
-            Host.SplashScene.BuildRig(debugBuild);
-            EngineLoop.RunFrames(2);
-            Assert.Equal(debugBuild, Object.FindObjectOfType<AutopilotController>() != null);
-        }
-
         [Theory]
         [InlineData(true, 0, "Autopilot success!")]
         [InlineData(false, 1, "Autopilot failure: 'stuck'")]

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Tests.Tools
 {
-    /// <summary>Job 31: the debug menu (Ctrl/Cmd+Shift+D) and the debug-build gate.</summary>
+    /// <summary>Jobs 31 and 32: the debug menu (Ctrl/Cmd+Shift+D), the debug-build gate, the version line.</summary>
     public class DebugMenuTests : EngineTest
     {
         static void PressCtrlShiftD(KeyCode ctrl)
@@ -59,7 +59,7 @@ namespace Tests.Tools
         [Theory]
         [InlineData(true)]
         [InlineData(false)]
-        public void DebugPanelsShowTheSceneOnlyInADebugBuild(bool debugBuild)
+        public void DebugPanelsAndTheAutopilotStayOnlyInADebugBuild(bool debugBuild)
         {
             Host.SplashScene.ConfigureProject();
             Host.SplashScene.BuildRig(debugBuild);
@@ -77,6 +77,7 @@ namespace Tests.Tools
             EngineLoop.RunFrame();
 
             Assert.Equal(debugBuild, debugCanvas != null);
+            Assert.Equal(debugBuild, Object.FindObjectOfType<AutopilotController>() != null);
             if (debugBuild)
             {
                 Assert.True(panels.transform.Find("MainDebugMenu").gameObject.activeSelf);
