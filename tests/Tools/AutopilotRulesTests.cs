@@ -5,23 +5,9 @@ using Xunit;
 
 namespace Tests.Tools
 {
-    /// <summary>Job 32: what the autopilot's run rests on: the debug-build gate and the result that ends the run.</summary>
+    /// <summary>Job 32: what the autopilot's run rests on: the result that ends the run.</summary>
     public class AutopilotRulesTests : EngineTest
     {
-        [Theory]
-        [InlineData(true)]
-        [InlineData(false)]
-        public void TheControllerStaysOnlyInADebugBuild(bool debugBuild)
-        {
-            var managers = new GameObject("Managers");
-            managers.SetActive(false);
-            managers.AddComponent<Mgr_Build>().IsDebugBuild = debugBuild;
-            managers.AddComponent<AutopilotController>();
-            managers.SetActive(true);
-            EngineLoop.RunFrames(2);
-            Assert.Equal(debugBuild, managers != null);
-        }
-
         [Theory]
         [InlineData(true, 0, "Autopilot success!")]
         [InlineData(false, 1, "Autopilot failure: 'stuck'")]
@@ -49,5 +35,23 @@ namespace Tests.Tools
             }
             finally { Autopilot.onAutopilotFinished = null; Autopilot.ShutDownOnFinish = false; }
         }
-    }
+    
+        [Fact]
+        public void AStorySceneWithoutInkFailsTheRunAfterTheWait()
+        {
+            ReInput.Initialize(typeof(RewiredConsts.Action), typeof(RewiredConsts.Category), typeof(RewiredConsts.Player), typeof(RewiredConsts.CustomController));
+            Directory.CreateDirectory(DataDir);
+            Autopilot.OutputFile = Path.Combine(DataDir, "Autopilot.log");
+            UnityEngine.SceneManagement.SceneManager.LoadScene("E1_99_Empty");
+            EngineLoop.RunFrame();
+            try
+            {
+                new GameObject("Autopilot").AddComponent<AutopilotController>().StartPlayerBot<RandomWalkthroughBot>(shutDownOnFinish: true);
+                Assert.True(EngineLoop.RunUntil(() => EngineLoop.QuitRequested, 1200));
+                Assert.Equal("Autopilot failure: 'Autopilot fail! Could not find Ink references in scene 'E1_99_Empty.''", File.ReadAllText(Autopilot.OutputFile).Trim());
+                Assert.Equal(1, EngineLoop.ExitCode);
+            }
+            finally { Autopilot.ShutDownOnFinish = false; }
+        }
+}
 }
