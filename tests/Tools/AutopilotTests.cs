@@ -12,7 +12,7 @@ namespace Tests.Tools
     {
         public AutopilotTests()
         {
-            ReInput.Initialize(typeof(RewiredConsts.Action), typeof(RewiredConsts.Category), typeof(RewiredConsts.Player), typeof(RewiredConsts.CustomController));
+            Host.SplashScene.ConfigureProject();
             Directory.CreateDirectory(DataDir);
             Autopilot.OutputFile = Path.Combine(DataDir, "Autopilot.log");
         }
@@ -24,18 +24,12 @@ namespace Tests.Tools
             base.Dispose();
         }
 
-        /// <summary>The Rewired data's bindings of the bots' custom controller.</summary>
+        /// <summary>The Rewired data's bindings of the bots' custom controller that a dialogue uses.</summary>
         static void BindTestingController()
         {
-            foreach (var category in new[] { "Default", "Dialogue" })
-            {
-                ReInput.Bind(ControllerType.Custom, category, "ButtonSouth", category == "Default" ? "Submit" : "Advance");
-                ReInput.Bind(ControllerType.Custom, category, "ButtonEast", "ClosePhone");
-                ReInput.Bind(ControllerType.Custom, category, "JoystickX", "ChoiceHorizontal");
-                ReInput.Bind(ControllerType.Custom, category, "JoystickY", "ChoiceVertical");
-                ReInput.Bind(ControllerType.Custom, category, "Left Trigger", "ResistButton1");
-                ReInput.Bind(ControllerType.Custom, category, "Right Trigger", "ResistButton2");
-            }
+            ReInput.Bind(ControllerType.Custom, "Dialogue", "ButtonSouth", "Advance");
+            ReInput.Bind(ControllerType.Custom, "Dialogue", "JoystickX", "ChoiceHorizontal");
+            ReInput.Bind(ControllerType.Custom, "Dialogue", "JoystickY", "ChoiceVertical");
         }
 
         [Fact]

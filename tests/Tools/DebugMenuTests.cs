@@ -29,7 +29,7 @@ namespace Tests.Tools
         [InlineData(KeyCode.LeftCommand)]
         public void CtrlShiftDOpensTheDebugBoxesOnDebugMapsAndClosesThemBack(KeyCode ctrl)
         {
-            ReInput.Initialize(typeof(RewiredConsts.Action), typeof(RewiredConsts.Category), typeof(RewiredConsts.Player), typeof(RewiredConsts.CustomController));
+            Host.SplashScene.ConfigureProject();
             var player = ReInput.players.GetPlayer(0);
             var events = new GameObject("EventSystem").AddComponent<EventSystem>();
             var gameButton = new GameObject("GameButton");
