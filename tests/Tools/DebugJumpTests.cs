@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests.Tools
 {
-    /// <summary>Job 31: the debug panel's knot jump (Scr_DebugState lists the knots, Helper_JumpKnot jumps).</summary>
+    /// <summary>Job 31: the debug jumps: to a knot (Scr_DebugState lists them, Helper_JumpKnot jumps), to a scene (Helper_JumpTo).</summary>
     public class DebugJumpTests : EngineTest
     {
         const string Story = @"
@@ -69,5 +69,20 @@ Fang: The park. # X_k_park
             Assert.Equal(0, (int)r.Ink.InkStory.variablesState["visits"]);
             Assert.Empty(EngineLoop.CaughtExceptions);
         }
-    }
+    
+        [Fact]
+        public void ASceneButtonWipesTheSaveAndLoadsTheSceneItIsNamedAfter()
+        {
+            Host.SplashScene.ConfigureProject();
+            Host.SplashScene.BuildRig();
+            Assert.True(EngineLoop.RunUntil(() => Mgr_Saves.LoadState == Mgr_Saves.LoadStates.LoadDone, 60));
+            string save = System.IO.Path.Combine(Application.dataPath, "saves", "data.txt");
+            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(save));
+            System.IO.File.WriteAllText(save, "{}");
+
+            new GameObject("E3_02_Night").AddComponent<Helper_JumpTo>().JumpTo();
+            Assert.False(System.IO.File.Exists(save));
+            Assert.True(EngineLoop.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetSceneByName("E3_02_Night").isLoaded, 300));
+        }
+}
 }
