@@ -74,6 +74,7 @@ Fang: The park. # X_k_park
         public void ASceneButtonWipesTheSaveAndLoadsTheSceneItIsNamedAfter()
         {
             Host.SplashScene.ConfigureProject();
+            Mgr_Saves.LoadState = Mgr_Saves.LoadStates.NotInitialised;
             Host.SplashScene.BuildRig();
             Assert.True(EngineLoop.RunUntil(() => Mgr_Saves.LoadState == Mgr_Saves.LoadStates.LoadDone, 60));
             string save = System.IO.Path.Combine(Application.dataPath, "saves", "data.txt");
