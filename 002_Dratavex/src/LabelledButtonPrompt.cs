@@ -19,7 +19,7 @@ public class LabelledButtonPrompt : MonoBehaviour
     public void OnEnable()
     {
         // Subscribes before refreshing so a language change between the two is not missed.
-        LanguageManager.instance.onLanguageChanged += this.RefreshLabel;
+        LocalisationManager.Instance.LanguageChanged += this.RefreshLabel;
         this.RefreshLabel();
     }
 
@@ -27,7 +27,7 @@ public class LabelledButtonPrompt : MonoBehaviour
     public void OnDisable()
     {
         // The manager may already be destroyed during shutdown, so it is null-checked.
-        if (LanguageManager.instance != null) LanguageManager.instance.onLanguageChanged -= this.RefreshLabel;
+        if (LocalisationManager.Instance != null) LocalisationManager.Instance.LanguageChanged -= this.RefreshLabel;
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
@@ -41,7 +41,7 @@ public class LabelledButtonPrompt : MonoBehaviour
         // An empty override falls back to the help_actions key.
         this._localisationKey =
             !string.IsNullOrEmpty(this.localisationOverride) ? this.localisationOverride : "help_actions";
-        var str = "<style=HelpText>" + LanguageManager.instance.GetString(this._localisationKey);
+        var str = "<style=HelpText>" + LocalisationManager.Instance.GetString("Tooltips_Settings", this._localisationKey);
         this.SetLabel(str);
     }
 

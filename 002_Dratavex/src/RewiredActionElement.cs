@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Rewired;
 using UnityEngine;
 using UnityEngine.UI;
@@ -27,6 +28,11 @@ public abstract class RewiredActionElement : MonoBehaviour
     /// Function callback. Attach it in Unity's editor for event.
     /// </summary>
     [SerializeField] public UnityEvent onActionChangedEvent;
+
+    /// <summary>
+    /// The bindings of the action: controller type, element and axis range.
+    /// </summary>
+    public List<RewiredActionElementPair> pairs = new List<RewiredActionElementPair>();
 
     /// <summary>
     /// Rewired player.
