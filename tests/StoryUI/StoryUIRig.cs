@@ -4,33 +4,38 @@ using UnityEngine;
 
 namespace Tests.StoryUI
 {
-    /// <summary>The objects the story's UI reads from the persistent rig and the scene, made as the scenes hold them.</summary>
+    /// <summary>The persistent rig, and UI objects and prefabs made as the scenes and Resources hold them.</summary>
     static class StoryUIRig
     {
+        public static Player Managers()
+        {
+            Host.SplashScene.ConfigureProject();
+            Host.SplashScene.BuildRig();
+            return ReInput.players.GetPlayer(0);
+        }
+
         /// <summary>Sets a serialized field as the scene file would.</summary>
         public static void Set(object target, string field, object value) =>
             target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
 
-        /// <summary>
-        /// The persistent rig of the Splash scene (the host's), with the gamepad manager on the input
-        /// object named "InputMaster" as Scr_GamepadManager.Instance finds it, the localisation data
-        /// the Resources folder holds, and the map categories the Rewired data starts enabled.
-        /// </summary>
-        public static Player Managers(params string[] enabledMapCategories)
-        {
-            Host.SplashScene.ConfigureProject();
-            EngineLoop.ResourceObjects["Data/LocalisationData"] = ScriptableObject.CreateInstance<LocalisationData>();
-            Host.SplashScene.BuildRig();
-            var player = ReInput.players.GetPlayer(0);
-            foreach (var category in enabledMapCategories) player.controllers.maps.SetMapsEnabled(true, category);
-            return player;
-        }
-
-        public static T Child<T>(GameObject parent, string name) where T : Component
+        public static T UI<T>(Component parent, string name) where T : Component => UI<T>(parent ? parent.gameObject : null, name);
+        public static T UI<T>(GameObject parent, string name) where T : Component
         {
             var go = new GameObject(name, typeof(RectTransform));
-            go.transform.SetParent(parent.transform, false);
+            if (parent) go.transform.SetParent(parent.transform, false);
             return go.GetComponent<T>() ?? go.AddComponent<T>();
+        }
+
+        public static AnimationCurve Linear => AnimationCurve.Linear(0f, 0f, 1f, 1f);
+
+        static GameObject assets;
+        /// <summary>A prefab: kept under an inactive holder like an asset outside the scene; with a path, in Resources.</summary>
+        public static GameObject Prefab(string name, string resourcePath = null)
+        {
+            if (!assets) { assets = new GameObject("Assets"); assets.SetActive(false); }
+            var go = UI<RectTransform>(assets, name).gameObject;
+            if (resourcePath != null) EngineLoop.ResourceObjects[resourcePath] = go;
+            return go;
         }
     }
 }
