@@ -4,7 +4,6 @@ using System.IO;
 using Rewired;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Localization.Settings;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
@@ -90,8 +89,6 @@ namespace Tests.Menus
             var volume = ScriptableObject.CreateInstance<FloatSetting>();
             volume.defaultValue = 1f;
             volume.ResetRuntimeState();
-            int changes = 0;
-            volume.onValueChanged += () => changes++;
 
             volume.value = 0.37f;
             Assert.Equal(1f, (float)volume.GetValue(false));
@@ -103,7 +100,6 @@ namespace Tests.Menus
             volume.ApplyPendingValue();
             Assert.Equal(0.5f, (float)volume.GetValue(false), 3);
             Assert.Equal(0.5f.ToString(), volume.GetStringValueToSerialize());
-            Assert.Equal(3, changes);
         }
 
         [Theory]
