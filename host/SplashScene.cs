@@ -46,6 +46,8 @@ namespace Host
                 return go.AddComponent<T>();
             }
 
+            // The Splash scene's text reads the localisation first, before the saved settings load.
+            LocalisationManager.Instance.ToString();
             Child<GameTime>("GameTime");
             // A debug build's scene turns isDebugBuild on; the debug tools and the autopilot need it.
             Child<Mgr_Build>("Mgr_Build").IsDebugBuild = debugBuild;
