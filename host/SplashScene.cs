@@ -21,6 +21,11 @@ namespace Host
             // The input manager's data: the maps that start enabled are the ones no code enables.
             ReInput.Initialize(typeof(RewiredConsts.Action), typeof(RewiredConsts.Category), typeof(RewiredConsts.Player), typeof(RewiredConsts.CustomController),
                 "Default", "MenuUI", "AlwaysOn", "UIAlwaysOn");
+            // The bots' custom controller ("Testing") drives the dialogue and menus like a pad.
+            foreach (var category in new[] { "Default", "Dialogue" })
+                ReInput.Bind(ControllerType.Custom, category, "ButtonSouth", category == "Default" ? "Submit" : "Advance");
+            ReInput.Bind(ControllerType.Custom, "Dialogue", "JoystickX", "ChoiceHorizontal");
+            ReInput.Bind(ControllerType.Custom, "Dialogue", "JoystickY", "ChoiceVertical");
             foreach (var code in new[] { "en", "fr", "it", "de", "es", "ru", "ja" })
                 LocalizationSettings.AvailableLocales.AddLocale(Locale.CreateLocale(code));
             // The localisation asset, with blank fonts in place of the font art.

@@ -24,14 +24,6 @@ namespace Tests.Tools
             base.Dispose();
         }
 
-        /// <summary>The Rewired data's bindings of the bots' custom controller that a dialogue uses.</summary>
-        static void BindTestingController()
-        {
-            ReInput.Bind(ControllerType.Custom, "Dialogue", "ButtonSouth", "Advance");
-            ReInput.Bind(ControllerType.Custom, "Dialogue", "JoystickX", "ChoiceHorizontal");
-            ReInput.Bind(ControllerType.Custom, "Dialogue", "JoystickY", "ChoiceVertical");
-        }
-
         [Fact]
         public void TheWalkthroughBotPicksChoicesUntilTheStoryEnds()
         {
@@ -39,7 +31,6 @@ namespace Tests.Tools
             System.Action<Scene, LoadSceneMode> start = (scene, mode) =>
             {
                 if (scene.name != StoryRig.SceneName || bot != null) return;
-                BindTestingController();
                 bot = new GameObject("Autopilot").AddComponent<AutopilotController>().StartPlayerBot<RandomWalkthroughBot>(shutDownOnFinish: false);
             };
             SceneManager.sceneLoaded += start;
