@@ -22,14 +22,19 @@ public class E307Songwriting : Scr_MinigameControl
 
     public override void ChooseRandomEnding()
     {
+        FinishMinigame(-1);
     }
 
     protected override void BeginGameplay()
     {
+        SetupLyricsWriting();
+        StartCoroutine(ShowLyricsWriting());
     }
 
     public void SetupLyricsWriting()
     {
+        LyricsWriting.OnLyricsConfirmed = HandleLyricsConfirmed;
+        LyricsWriting.Construct();
     }
 
     /// <summary>
@@ -37,10 +42,13 @@ public class E307Songwriting : Scr_MinigameControl
     /// </summary>
     public IEnumerator ShowLyricsWriting()
     {
-        return default(IEnumerator);
+        yield return null;
+        LyricsWriting.gameObject.SetActive(true);
     }
 
     public void HandleLyricsConfirmed()
     {
+        LyricsWriting.LyricsManager.SaveChoicesToInk(_inkVariablePrefix);
+        FinishMinigame();
     }
 }

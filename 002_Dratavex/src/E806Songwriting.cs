@@ -43,22 +43,41 @@ public class E806Songwriting : Scr_MinigameControl
 
     public override void ChooseRandomEnding()
     {
+        FinishMinigame(-1);
     }
 
     protected override void BeginGameplay()
     {
+        RefreshShuffledBarkQueue();
+        SetupLyricsWriting();
     }
 
     public void RefreshShuffledBarkQueue()
     {
+        _barkQueue = new List<string>(_naomiRespondBarkIDs);
+        Dratavex.Lists<string>.FisherYatesShuffle(_barkQueue);
     }
 
     public void SetupLyricsWriting()
     {
+        LyricsWriting.OnLyricSelected = HandleLyricSelected;
+        LyricsWriting.OnConfirmButtonPressed = HandleConfirmButtonPressed;
+        LyricsWriting.Construct();
+        LyricsWriting.gameObject.SetActive(true);
     }
 
+    /// <summary>
+    /// Naomi answers each pick with the next bark of the shuffled queue.
+    /// </summary>
     public void HandleLyricSelected(int groupIndex, int lyricIndex)
     {
+        if (_barkQueue.Count == 0)
+            RefreshShuffledBarkQueue();
+        if (_barkAndWipeCoroutine != null)
+            StopCoroutine(_barkAndWipeCoroutine);
+        _barkAndWipeCoroutine = BarkAndWipe(_barkQueue[0]);
+        _barkQueue.RemoveAt(0);
+        StartCoroutine(_barkAndWipeCoroutine);
     }
 
     /// <summary>
@@ -66,14 +85,25 @@ public class E806Songwriting : Scr_MinigameControl
     /// </summary>
     public IEnumerator BarkAndWipe(string barkId, float wipeDelay = 1.683334f)
     {
-        return default(IEnumerator);
+        CallBark(barkId);
+        yield return new Dratavex.PausableWaitForSeconds(wipeDelay);
+        WipeBark();
     }
 
+    /// <summary>
+    /// Takes over the confirm: the lyric preview fades out and the writing ends without waiting
+    /// for the clip.
+    /// </summary>
     public void HandleConfirmButtonPressed()
     {
+        fadeLyricCoroutine = Dratavex.Audio.StartFadeNaive(LyricsWriting.lyricSource, LyricsWriting.AudioFadeDuration);
+        StartCoroutine(fadeLyricCoroutine);
+        HandleLyricsConfirmed();
     }
 
     public void HandleLyricsConfirmed()
     {
+        LyricsWriting.LyricsManager.SaveChoicesToInk(_inkVariablePrefix);
+        FinishMinigame();
     }
 }

@@ -25,13 +25,25 @@ public class GenericMusicMinigame : Scr_MinigameControl
 
     public override void ChooseRandomEnding()
     {
+        FinishMinigame(-1);
     }
 
     protected override void BeginGameplay()
     {
+        _finished = false;
+        Performance.StartAudioGameplay();
     }
 
+    /// <summary>
+    /// The performance ends once its song has played out; a source that has stopped reports time 0,
+    /// so a started clock with a silent song counts as the end too.
+    /// </summary>
     protected override void MinigameUpdate()
     {
+        if (!_finished && (Performance.SongFinished || Performance.AudioClock.Started && !Performance.AudioSources[0].isPlaying))
+        {
+            _finished = true;
+            FinishMinigame();
+        }
     }
 }

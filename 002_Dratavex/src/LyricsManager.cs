@@ -46,10 +46,12 @@ public class LyricsManager : MonoBehaviour
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void SaveChoicesToInk(string inkVariablePrefix, int offset = 0)
     {
+        // The story keeps each line's index in its group (as ApplyChoicesFromInk reads it back), not
+        // the index in the shuffled list the roulettes offer.
         for (int i = 0; i < LyricsData.LyricsLength; i++)
         {
             InkMaster.ActiveInstance.InkStory.variablesState[inkVariablePrefix + $"lyricdata_{i}"] =
-                SelectedLyricsIndices[i + offset];
+                System.Array.IndexOf(LyricsData.LyricsGroups[i].Lyrics, LyricsData.ListOfLyrics[i][SelectedLyricsIndices[i + offset]]);
         }
     }
 

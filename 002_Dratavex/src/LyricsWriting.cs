@@ -79,6 +79,10 @@ public class LyricsWriting : MonoBehaviour
 
         // These use plain assignment rather than +=, so any listener set earlier is replaced.
         LyricMultiRoulette.onSelect = HandleLyricSelected;
+        // Each roulette offers its line's lyrics in the order LyricsManager holds them.
+        for (int i = 0; i < LyricMultiRoulette.ConnectedRoulettesCount; i++)
+            LyricMultiRoulette.ConnectedRoulettes[i].labelTexts = LyricsManager.LyricsData.ListOfLyrics[i]
+                .ConvertAll(l => TranslateLabels ? LocalisationManager.TranslateDialogue(l.Text) : l.Text).ToArray();
         LyricMultiRoulette.Initialize();
         ConfirmButton.OnPressed = HandleLyricsConfirmed;
     }
