@@ -5,6 +5,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Host.SplashScene;
 
 namespace Tests.Menus
 {
@@ -38,9 +39,9 @@ namespace Tests.Menus
             int south = player.controllers.maps.GetFirstElementMapWithAction(pad, "Submit", true).elementIdentifierId;
             var cross = Sprite.Create(new Texture2D(8, 8), new Rect(0, 0, 8, 8), Vector2.zero);
             var bank = ScriptableObject.CreateInstance<GlyphBank>();
-            Set(bank, "hardwareName", "DualShock 4");
-            Set(bank, "mappings", new List<GlyphBank.GlyphMapping> { new GlyphBank.GlyphMapping { elementIdentifierId = south, sprite = cross } });
-            Set(input, "glyphBanks", new List<GlyphBank> { bank });
+            SetField(bank, "hardwareName", "DualShock 4");
+            SetField(bank, "mappings", new List<GlyphBank.GlyphMapping> { new GlyphBank.GlyphMapping { elementIdentifierId = south, sprite = cross } });
+            SetField(input, "glyphBanks", new List<GlyphBank> { bank });
 
             var prompt = new GameObject("SubmitPrompt");
             prompt.SetActive(false);
@@ -49,7 +50,7 @@ namespace Tests.Menus
             glyph.icon = glyph.iconImage.gameObject;
             glyph.iconWithTextText = Child<TextMeshProUGUI>(prompt, "Key");
             glyph.iconWithText = glyph.iconWithTextText.gameObject;
-            Set(glyph, "rewiredAction", "Submit");
+            SetField(glyph, "rewiredAction", "Submit");
             prompt.SetActive(true);
 
             ReInput.controllers.Keyboard.SetButton("Return", true);
@@ -92,8 +93,8 @@ namespace Tests.Menus
             var slider = Child<Slider>(row, "Slider");
             slider.maxValue = 10f;
             slider.value = 5f;
-            Set(item, "settingWidget", slider.gameObject);
-            Set(item, "textLabel", Child<TextMeshProUGUI>(row, "Value"));
+            SetField(item, "settingWidget", slider.gameObject);
+            SetField(item, "textLabel", Child<TextMeshProUGUI>(row, "Value"));
             Child<TextMeshProUGUI>(null, "Tooltip").gameObject.AddComponent<SettingsTooltip>();
             row.SetActive(true);
             EngineLoop.RunFrame();

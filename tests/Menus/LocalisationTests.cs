@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.Localization.Settings;
 using UnityEngine.UI;
 using Xunit;
+using static Host.SplashScene;
 
 namespace Tests.Menus
 {
@@ -41,9 +42,9 @@ namespace Tests.Menus
             row.SetActive(false);
             var list = row.AddComponent<SettingsItemList>();
             list.listType = SettingsItemList.ListType.Language;
-            Set(list, "textLabel", Child<TextMeshProUGUI>(row, "Value"));
-            Set(list, "imgLeftButton", Child<Image>(row, "Left"));
-            Set(list, "imgRightButton", Child<Image>(row, "Right"));
+            SetField(list, "textLabel", Child<TextMeshProUGUI>(row, "Value"));
+            SetField(list, "imgLeftButton", Child<Image>(row, "Left"));
+            SetField(list, "imgRightButton", Child<Image>(row, "Right"));
             row.SetActive(true);
             EngineLoop.RunFrame();
             Assert.Equal("Russian", list.GetComponentInChildren<TextMeshProUGUI>().text);

@@ -7,6 +7,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static Host.SplashScene;
 
 namespace Tests.Menus
 {
@@ -21,22 +22,22 @@ namespace Tests.Menus
             root.SetActive(false);
             Child<TextMeshProUGUI>(root, "Tooltip").gameObject.AddComponent<SettingsTooltip>();
             var tab = Child<CanvasGroup>(root, "GeneralTab").gameObject.AddComponent<SettingsTab>();
-            Set(tab, "tabType", SettingsTab.SettingsType.General);
+            SetField(tab, "tabType", SettingsTab.SettingsType.General);
             var header = Child<Button>(root, "GeneralHeader");
             header.gameObject.AddComponent<Animator>();
-            Set(tab, "tabTitleButton", header);
+            SetField(tab, "tabTitleButton", header);
             var toggle = Child<SettingsItemToggle>(tab.gameObject, "Haptics");
             var widget = Child<Slider>(toggle.gameObject, "Switch");
             widget.value = 1f;
-            Set(toggle, "locNameIndex", "Disable Haptics");
-            Set(toggle, "settingWidget", widget.gameObject);
-            Set(toggle, "textLabel", Child<TextMeshProUGUI>(toggle.gameObject, "Label"));
-            Set(tab, "settingsItems", new List<SettingsItem> { toggle });
+            SetField(toggle, "locNameIndex", "Disable Haptics");
+            SetField(toggle, "settingWidget", widget.gameObject);
+            SetField(toggle, "textLabel", Child<TextMeshProUGUI>(toggle.gameObject, "Label"));
+            SetField(tab, "settingsItems", new List<SettingsItem> { toggle });
             var menu = Child<SettingsMenuController>(root, "SettingsMenuController");
-            Set(menu, "tabs", new List<SettingsTab> { tab });
-            Set(menu, "headerOutline", Child<SettingsHeaderOutline>(root, "HeaderOutline"));
+            SetField(menu, "tabs", new List<SettingsTab> { tab });
+            SetField(menu, "headerOutline", Child<SettingsHeaderOutline>(root, "HeaderOutline"));
             foreach (var b in new[] { "animApplyButton", "animBackButton", "animDefaultsButton" })
-                Set(menu, b, Child<Animator>(root, b));
+                SetField(menu, b, Child<Animator>(root, b));
             menu.AudioSource = menu.gameObject.AddComponent<AudioSource>();
             root.SetActive(true);
             return toggle;

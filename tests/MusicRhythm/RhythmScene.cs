@@ -36,9 +36,6 @@ namespace Tests.MusicRhythm
             Effects.ViewController = views.AddComponent<ViewController>();
             Effects.ChromaticAberration = views.AddComponent<WholeShotChromaticAberrationPseudograb>();
 
-            var input = Off("InputMaster");
-            SetField(input.AddComponent<Scr_GamepadManager>(), "uiHapticsManifest", ScriptableObject.CreateInstance<SO_UIHapticsManifest>());
-            input.SetActive(true);
         }
 
         protected static GameObject Off(string name, Transform parent = null)
@@ -76,7 +73,6 @@ namespace Tests.MusicRhythm
             return book;
         }
 
-        protected static void SetField(object target, string field, object value) => Host.SplashScene.SetField(target, field, value);
 
         /// <summary>Starts the clock a second from now, as Performance schedules the song.</summary>
         protected double StartClock()

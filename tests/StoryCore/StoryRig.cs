@@ -5,6 +5,7 @@ using UnityEngine.Playables;
 using UnityEngine.SceneManagement;
 using UnityEngine.Timeline;
 using UnityEngine.UI;
+using static Host.SplashScene;
 
 namespace Tests.StoryCore
 {
@@ -136,7 +137,5 @@ namespace Tests.StoryCore
             choices.gameObject.SetActive(true);
         }
 
-        public static void SetField(object target, string field, object value) =>
-            target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
     }
 }

@@ -9,6 +9,7 @@ using UnityEngine.Timeline;
 using UnityEngine.UI;
 using Xunit;
 using static Tests.StoryUI.StoryUIRig;
+using static Host.SplashScene;
 
 namespace Tests.StoryUI
 {
@@ -81,7 +82,7 @@ namespace Tests.StoryUI
             var overlays = phone.socialMediaOverlayContainer = UI<RectTransform>(phone, "Overlays");
             var prefab = Prefab("SocialMediaOverlay", "SocialMediaOverlay");
             var post = prefab.AddComponent<SocialMediaPost>();
-            foreach (var field in new[] { "DisplayName", "Handle", "Likes", "Replies", "Retweets", "TextBox" }) Set(post, field, UI<TextMeshProUGUI>(prefab, field));
+            foreach (var field in new[] { "DisplayName", "Handle", "Likes", "Replies", "Retweets", "TextBox" }) SetField(post, field, UI<TextMeshProUGUI>(prefab, field));
             post.AvatarContainer = UI<RectTransform>(prefab, "Avatar");
             UI<Button>(prefab, "Button");
             var overlay = prefab.AddComponent<SocialMediaOverlay>();

@@ -3,6 +3,7 @@ using TMPro;
 using UnityEngine;
 using Xunit;
 using static Tests.StoryUI.StoryUIRig;
+using static Host.SplashScene;
 
 namespace Tests.StoryUI
 {
@@ -55,7 +56,7 @@ namespace Tests.StoryUI
             Assert.InRange(post.Replies, 0, post.Likes - 1);
             Assert.InRange(post.Retweets, 0, post.Likes - 1);
             var shown = new GameObject("Post").AddComponent<SocialMediaPost>();
-            foreach (var field in new[] { "Likes", "Replies", "Retweets" }) Set(shown, field, UI<TextMeshProUGUI>(shown, field));
+            foreach (var field in new[] { "Likes", "Replies", "Retweets" }) SetField(shown, field, UI<TextMeshProUGUI>(shown, field));
             shown.PassStats(999, 1000, 25999);
             Assert.Equal(("999", "1k", "25k"), (shown.Replies.text, shown.Retweets.text, shown.Likes.text));
         }

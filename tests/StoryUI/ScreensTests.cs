@@ -5,6 +5,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using static Tests.StoryUI.StoryUIRig;
+using static Host.SplashScene;
 
 namespace Tests.StoryUI
 {
@@ -144,9 +145,9 @@ namespace Tests.StoryUI
         {
             var go = Prefab(name);
             var tutorial = go.AddComponent<Tutorial>();
-            foreach (var button in new[] { "leftButton", "rightButton", "continueButton" }) Set(tutorial, button, UI<CanvasGroup>(go, button));
-            Set(tutorial, "canvasGroup", go.AddComponent<CanvasGroup>());
-            Set(tutorial, "pages", new List<CanvasGroup> { UI<CanvasGroup>(go, "Page") });
+            foreach (var button in new[] { "leftButton", "rightButton", "continueButton" }) SetField(tutorial, button, UI<CanvasGroup>(go, button));
+            SetField(tutorial, "canvasGroup", go.AddComponent<CanvasGroup>());
+            SetField(tutorial, "pages", new List<CanvasGroup> { UI<CanvasGroup>(go, "Page") });
             return go;
         }
 

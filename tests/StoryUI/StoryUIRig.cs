@@ -14,10 +14,6 @@ namespace Tests.StoryUI
             return ReInput.players.GetPlayer(0);
         }
 
-        /// <summary>Sets a serialized field as the scene file would.</summary>
-        public static void Set(object target, string field, object value) =>
-            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
-
         public static T UI<T>(Component parent, string name) where T : Component => UI<T>(parent ? parent.gameObject : null, name);
         public static T UI<T>(GameObject parent, string name) where T : Component
         {
