@@ -41,7 +41,6 @@ namespace UnityEngine
             if (position.HasValue) clone.transform.position = position.Value;
             if (rotation.HasValue) clone.transform.rotation = rotation.Value;
             clone.SetActive(active);
-            if (!active) clone.m_ActiveSelf = false;
             return original is GameObject ? clone : map[original];
         }
 
