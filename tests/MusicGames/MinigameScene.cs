@@ -50,6 +50,16 @@ namespace Tests.MusicGames
             return (T)Scr_MinigameControl.Instance;
         }
 
+        /// <summary>A performance's beat catcher with the wheel and faders it reads, under an offscreen parent.</summary>
+        public static BeatCatcher Catcher(GameObject offscreen)
+        {
+            var catcher = Part<BeatCatcher>(offscreen, "BeatCatcher");
+            catcher.wheel = Part<Scr_Wheel>(offscreen, "Wheel");
+            catcher.HidePop = Part<ImageFlipbook>(offscreen, "HidePop");
+            catcher.WhiteArrivalFader = Part<CircleMeter>(offscreen, "Fader");
+            return catcher;
+        }
+
         public static T Part<T>(GameObject parent, string name) where T : Component
         {
             var go = new GameObject(name, typeof(RectTransform));

@@ -45,10 +45,7 @@ namespace Tests.MusicGames
             performance.MusicVideo = Part<MusicVideo>(offscreen, "MusicVideo");
             performance.MusicVideo.AudioClock = performance.AudioClock;
             performance.ConstellationDrawer = Part<ConstellationDrawer>(offscreen, "Constellation");
-            var catcher = performance.BeatCatcher = Part<BeatCatcher>(offscreen, "BeatCatcher");
-            catcher.wheel = Part<Scr_Wheel>(offscreen, "Wheel");
-            catcher.HidePop = Part<ImageFlipbook>(offscreen, "HidePop");
-            catcher.WhiteArrivalFader = Part<CircleMeter>(offscreen, "Fader");
+            performance.BeatCatcher = Catcher(offscreen);
         }
 
         [Fact]

@@ -115,10 +115,7 @@ Reed: That's our song. # X_e3_02
                 performance.MusicVideo = Part<MusicVideo>(offscreen, "MusicVideo");
                 performance.MusicVideo.AudioClock = performance.AudioClock;
                 performance.ConstellationDrawer = Part<ConstellationDrawer>(offscreen, "Constellation");
-                var catcher = performance.BeatCatcher = Part<BeatCatcher>(offscreen, "BeatCatcher");
-                catcher.wheel = Part<Scr_Wheel>(offscreen, "Wheel");
-                catcher.HidePop = Part<ImageFlipbook>(offscreen, "HidePop");
-                catcher.WhiteArrivalFader = Part<CircleMeter>(offscreen, "Fader");
+                performance.BeatCatcher = Catcher(offscreen);
                 performance.BeatmapRecorder = Part<BeatmapRecorder>(offscreen, "Recorder");
                 performance.BeatmapRendererSelectable = Part<BeatmapRendererSelectable>(offscreen, "Renderer");
                 performance.AudioLogger = Part<AudioLogger>(offscreen, "Logger");
