@@ -407,7 +407,8 @@ public class Scr_InputMaster : MonoBehaviour
             }
         }
 
-        if (pause)
+        // Only a scene with a pause panel pauses: on the title nothing could unpause.
+        if (pause && FindObjectOfType<PausePanelCtrl>() != null)
         {
             if (!Mgr_PlayState.Instance)
                 Debug.Log("playstate instance missinhg 10 ");

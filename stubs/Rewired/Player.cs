@@ -1,6 +1,6 @@
 // Stand-in for Rewired's Player: reads actions by id or name from its controllers' enabled maps and
-// from values the host or a test sets on it; an action reads only while a map of its category is
-// enabled for the player. Values are computed once per frame (ReInput), so Down/Up last one frame.
+// from values the host or a test sets on it; an action reads only while an enabled map of the player
+// carries it (ReInput.Carries). Values are computed once per frame (ReInput), so Down/Up last one frame.
 using System;
 using System.Collections.Generic;
 
@@ -99,11 +99,12 @@ namespace Rewired
             foreach (var a in taps) Combine(a, 1f);
             taps.Clear();
 
-            // Gate: an action whose category has no enabled map reads as zero.
-            var keys = new List<int>(cur.Keys);
-            foreach (var a in keys)
+            // Gate: an action that no enabled map carries reads as zero.
+            foreach (var a in new List<int>(cur.Keys))
             {
-                if (!enabledCategories.Contains(ReInput.ActionCategoryId(a))) cur.Remove(a);
+                bool carried = false;
+                foreach (var c in enabledCategories) carried |= ReInput.Carries(c, a);
+                if (!carried) cur.Remove(a);
             }
         }
 

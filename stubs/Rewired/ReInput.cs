@@ -23,6 +23,7 @@ namespace Rewired
         private static readonly List<InputMapCategory> categories = new List<InputMapCategory>();
         private static readonly List<CustomControllerDef> customDefs = new List<CustomControllerDef>();
         private static readonly List<Binding> bindings = new List<Binding>();
+        private static readonly HashSet<(int categoryId, int actionId)> carried = new HashSet<(int, int)>();
         private static readonly Dictionary<(ControllerType, string), int> elementIds = new Dictionary<(ControllerType, string), int>();
         private static readonly HashSet<string> startEnabled = new HashSet<string>();
         private static readonly HashSet<string> warned = new HashSet<string>();
@@ -125,9 +126,31 @@ namespace Rewired
             if (cat < 0 || act < 0) return;
             var b = new Binding { type = controllerType, categoryId = cat, elementId = ElementId(controllerType, elementName), elementName = elementName, actionId = act, axisRange = axisRange, pole = axisContribution };
             bindings.Add(b);
+            carried.Add((cat, act));
             foreach (var p in AllPlayers)
                 foreach (var m in p.controllers.maps.all)
                     if (m.categoryId == cat && m.controllerType == controllerType) AddElementMap(m, b);
+        }
+
+        /// <summary>
+        /// Stand-in: the maps of a category carry these actions besides their own category's (the
+        /// Rewired data binds them there), so each reads while such a map is enabled. A category or an
+        /// action that the constants lack is added to the data. Call it before the players exist.
+        /// </summary>
+        public static void Carry(string categoryName, params string[] actionNames)
+        {
+            int cat = CategoryIdOrAdd(categoryName);
+            foreach (var actionName in actionNames)
+            {
+                var a = actions.Find(x => x.name == actionName);
+                if (a == null)
+                {
+                    a = new ActionInfo { id = 0, name = actionName, categoryId = cat };
+                    foreach (var x in actions) if (x.id >= a.id) a.id = x.id + 1;
+                    actions.Add(a);
+                }
+                carried.Add((cat, a.id));
+            }
         }
 
         /// <summary>Stand-in: connects a joystick and assigns it to the first player (not the System player).</summary>
@@ -164,7 +187,9 @@ namespace Rewired
             return -1;
         }
 
-        internal static int ActionCategoryId(int actionId) => actions.Find(x => x.id == actionId)?.categoryId ?? -1;
+        /// <summary>Whether the maps of a category carry an action: one of its own, or one the data binds there.</summary>
+        internal static bool Carries(int categoryId, int actionId) =>
+            actions.Find(x => x.id == actionId)?.categoryId == categoryId || carried.Contains((categoryId, actionId));
 
         internal static int CategoryId(string categoryName)
         {
@@ -287,7 +312,7 @@ namespace Rewired
 
         private static void Clear()
         {
-            actions.Clear(); categories.Clear(); customDefs.Clear(); bindings.Clear(); elementIds.Clear();
+            actions.Clear(); categories.Clear(); customDefs.Clear(); bindings.Clear(); carried.Clear(); elementIds.Clear();
             startEnabled.Clear(); warned.Clear(); playerDefs.Clear(); playerList.Clear(); joysticks.Clear();
             customControllers.Clear(); keyboard = null; mouse = null; lastActive = null;
             created = false; isReady = false; nextMapId = nextJoystickId = nextCustomId = 0;

@@ -74,6 +74,10 @@ namespace Tests.Flow
             SceneManager.LoadScene("Title");
             EngineLoop.RunFrames(2);
             Assert.Equal(0f, title.screens[1].alpha);
+            // The title holds no pause panel: Pause leaves the game running.
+            ReInput.players.GetPlayer(0).Tap("Pause");
+            EngineLoop.RunFrame();
+            Assert.False(Mgr_PlayState.IsPaused());
 
             title.NextScreen();
             float secondPanel = 0f;

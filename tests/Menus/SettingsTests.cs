@@ -64,9 +64,12 @@ namespace Tests.Menus
             // The menu stashes the game's maps: its Pause does nothing while the menu is open.
             player.Tap("Pause");
             EngineLoop.RunFrame();
-            Assert.False(Mgr_PlayState.IsPaused());
+            Assert.False(player.GetButtonDown("Pause"));
 
-            toggle.UiSliderClicked();
+            // The pad: the switch has the focus, SettingsLeft turns it off, Cancel leaves the menu.
+            UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(toggle.GetComponentInChildren<Slider>().gameObject);
+            EngineLoop.RunFrame();
+            player.Tap("SettingsLeft");
             EngineLoop.RunFrames(2);
 
             Assert.False(Mgr_Settings.ToggleHaptics);
@@ -75,13 +78,13 @@ namespace Tests.Menus
             // The switch's own rumble comes after haptics were turned off.
             Assert.Equal(0f, pad.leftMotorLevel);
 
-            Mgr_Settings.Instance.ExitSettingsMenu();
+            player.Tap("Cancel");
             EngineLoop.RunFrames(3);
 
             Assert.False(SceneManager.GetSceneByName("Settings").isLoaded);
             player.Tap("Pause");
             EngineLoop.RunFrame();
-            Assert.True(Mgr_PlayState.IsPaused());
+            Assert.True(player.GetButtonDown("Pause"));
         }
 
         [Fact]

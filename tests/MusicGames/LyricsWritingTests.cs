@@ -46,7 +46,6 @@ namespace Tests.MusicGames
         public void RoulettePicksBuildTheVerseAndConfirmEndsTheWriting()
         {
             BuildRig();
-            Scr_InputMaster.Instance.EnableMap("Default", true);
             var writing = BuildWriting();
             EngineLoop.RunFrame();
             int confirmed = 0;

@@ -54,8 +54,6 @@ namespace Tests.MusicGames
             BuildRig();
             Register<E101MusicBeta>("E1_MG_Music", BuildScene);
             var beta = Enter<E101MusicBeta>("MINIGAME START:E1_MG_Music");
-            // The roulettes keep their default UI actions (Submit, UIVertical) of the Default map.
-            Scr_InputMaster.Instance.EnableMap("Default", false);
             EngineLoop.RunFrames(150);
             Assert.True(beta.LyricMultiRoulette.gameObject.activeSelf);
 

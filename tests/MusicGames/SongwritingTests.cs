@@ -81,7 +81,6 @@ Reed: That's our song. # X_e3_02
             });
             var r = Enter("E3_MG_Songwriting");
             var e307 = (E307Songwriting)Scr_MinigameControl.Instance;
-            Scr_InputMaster.Instance.EnableMap("Default", false);
             EngineLoop.RunFrames(5);
             Assert.True(e307.LyricsWriting.gameObject.activeSelf);
 

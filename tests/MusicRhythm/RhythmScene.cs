@@ -6,8 +6,8 @@ using Xunit;
 namespace Tests.MusicRhythm
 {
     /// <summary>
-    /// A rhythm minigame scene over the game's persistent rig, with the Minigames map on as
-    /// Performance leaves it, and the scene's shared pieces: the audio clock, the on-screen log,
+    /// A rhythm minigame scene over the game's persistent rig, with the Minigames maps alone on as
+    /// a minigame that has begun its gameplay leaves them, and the scene's shared pieces: the audio clock, the on-screen log,
     /// the performance effects over the views and the pad feedback manager.
     /// </summary>
     public abstract class RhythmScene : EngineTest
@@ -22,7 +22,7 @@ namespace Tests.MusicRhythm
             Host.SplashScene.ConfigureProject();
             Host.SplashScene.BuildRig();
             EngineLoop.RunFrame();
-            Scr_InputMaster.Instance.EnableMap("Minigames", false);
+            Mgr_PlayState.Instance.EnterMinigameComplete();
             Player = ReInput.players.GetPlayer(0);
             Clock = new GameObject("AudioClock").AddComponent<AudioClock>();
             Clock.bpm = 120;

@@ -18,26 +18,34 @@ namespace Tests.StoryUI
         public void PauseActionOpensThePausePanelAndUnpauseClosesIt()
         {
             var player = Managers();
-            var scene = new GameObject("SceneMaster").AddComponent<SceneMaster>();
-            scene.pauseBackgroundFader = UI<WholeShotBlurAndDarkenPseudograb>(scene, "Fader");
-            scene.DialogueCanvasGroup = UI<CanvasGroup>(scene, "Dialogue");
-            var phone = new GameObject("Mgr_Phone").AddComponent<Mgr_Phone>();
-            phone.PhoneCanvasGroup = UI<CanvasGroup>(phone, "Phone");
-            var pause = UI<Canvas>((GameObject)null, "PausePanel").gameObject.AddComponent<PausePanelCtrl>();
-            pause.MainPausePanel = UI<CanvasGroup>(pause, "Main");
-            pause.IconRow = UI<RectTransform>(pause, "Icons").gameObject;
-            pause.tabNameField = UI<TextMeshProUGUI>(pause, "TabName");
-            (pause.SelectLegend, pause.ScrollLegend) = (new GameObject("Select"), new GameObject("Scroll"));
-            (pause.tabIcons, pause.tabPanels, pause.tabScrollModes) = (new PauseTabIcon[2], new CanvasGroup[2], new[] { false, true });
-            for (int i = 0; i < 2; i++)
+            SceneMaster scene = null;
+            PausePanelCtrl pause = null;
+            // The story scene, loaded as the game loads it: its input is the Dialogue maps alone.
+            EngineLoop.SceneBuilders["E1_01_Morning"] = _ =>
             {
-                var icon = pause.tabIcons[i] = UI<Image>(pause.IconRow, "Icon" + i).gameObject.AddComponent<PauseTabIcon>();
-                icon.myRoundRect = icon.gameObject.AddComponent<RoundRectAuto>();
-                icon.myNotifDot = new GameObject("Dot");
-                pause.tabPanels[i] = UI<CanvasGroup>(pause.MainPausePanel, "Tab" + i);
-                pause.tabPanels[i].gameObject.AddComponent<QuietTab>().gameObject.SetActive(false);
-            }
-            pause.MainPausePanel.gameObject.SetActive(false);
+                scene = new GameObject("SceneMaster").AddComponent<SceneMaster>();
+                scene.pauseBackgroundFader = UI<WholeShotBlurAndDarkenPseudograb>(scene, "Fader");
+                scene.DialogueCanvasGroup = UI<CanvasGroup>(scene, "Dialogue");
+                var phone = new GameObject("Mgr_Phone").AddComponent<Mgr_Phone>();
+                phone.PhoneCanvasGroup = UI<CanvasGroup>(phone, "Phone");
+                pause = UI<Canvas>((GameObject)null, "PausePanel").gameObject.AddComponent<PausePanelCtrl>();
+                pause.MainPausePanel = UI<CanvasGroup>(pause, "Main");
+                pause.IconRow = UI<RectTransform>(pause, "Icons").gameObject;
+                pause.tabNameField = UI<TextMeshProUGUI>(pause, "TabName");
+                (pause.SelectLegend, pause.ScrollLegend) = (new GameObject("Select"), new GameObject("Scroll"));
+                (pause.tabIcons, pause.tabPanels, pause.tabScrollModes) = (new PauseTabIcon[2], new CanvasGroup[2], new[] { false, true });
+                for (int i = 0; i < 2; i++)
+                {
+                    var icon = pause.tabIcons[i] = UI<Image>(pause.IconRow, "Icon" + i).gameObject.AddComponent<PauseTabIcon>();
+                    icon.myRoundRect = icon.gameObject.AddComponent<RoundRectAuto>();
+                    icon.myNotifDot = new GameObject("Dot");
+                    pause.tabPanels[i] = UI<CanvasGroup>(pause.MainPausePanel, "Tab" + i);
+                    pause.tabPanels[i].gameObject.AddComponent<QuietTab>().gameObject.SetActive(false);
+                }
+                pause.MainPausePanel.gameObject.SetActive(false);
+            };
+            Mgr_LevelFlow.Instance.LoadScene("E1_01_Morning");
+            Assert.True(EngineLoop.RunUntil(() => pause != null, 300));
             EngineLoop.RunFrames(2);
 
             player.Tap("Pause");
