@@ -68,15 +68,19 @@ public class E502Thoughtswriting : Scr_MinigameControl
 
     public override void ChooseRandomEnding()
     {
+        FinishMinigame(-1);
     }
 
     protected override void BeginGameplay()
     {
+        StartCoroutine(StartThoughtsWriting());
     }
 
     public IEnumerator StartThoughtsWriting()
     {
-        return default(IEnumerator);
+        yield return null;
+        _canvasGroup = GetComponent<CanvasGroup>();
+        GoToChoice(ThoughtsData.ThoughtChoiceGroups[0].ChoiceName);
     }
 
     /// <summary>
@@ -84,10 +88,20 @@ public class E502Thoughtswriting : Scr_MinigameControl
     /// </summary>
     public void GoToChoice(string choiceName, float indentX = 0f)
     {
+        _currentChoiceGroupIndex = System.Array.FindIndex(ThoughtsData.ThoughtChoiceGroups, g => g.ChoiceName == choiceName);
+        MakeRoulette(ThoughtsData.ThoughtChoiceGroups[_currentChoiceGroupIndex], indentX);
     }
 
     public void MakeRoulette(ThoughtChoiceGroup choiceGroup, float indentX = 0f)
     {
+        UiRoulette roulette = Instantiate(ThoughtsRoulettePrefab, RouletteParent).GetComponent<UiRoulette>();
+        roulette.GetComponent<RectTransform>().anchoredPosition = new Vector2(indentX, RoulettePositionsY[_currentChoiceGroupIndex]);
+        roulette.labelTexts = System.Array.ConvertAll(choiceGroup.Choices, c => TranslateLabels ? Localise(c.Choice.InkTag) : c.Choice.Text);
+        roulette.focused = true;
+        roulette.onRouletteOptionSelect = HandleChoiceSelected;
+        roulette.Initialise();
+        foreach (RectTransform label in roulette.labelTransforms)
+            label.sizeDelta = new Vector2(RouletteLabelWidthOverride, label.sizeDelta.y);
     }
 
     /// <summary>
@@ -95,11 +109,13 @@ public class E502Thoughtswriting : Scr_MinigameControl
     /// </summary>
     public string Localise(string tag)
     {
-        return null;
+        var op = LocalizationSettings.StringDatabase.GetLocalizedStringAsync("EP" + Mgr_Progression.CurrentEpNumber, tag.Trim());
+        return op.IsDone ? op.Result : null;
     }
 
     public void HandleChoiceSelected(UiRoulette roulette)
     {
+        StartCoroutine(ShowTexts(roulette));
     }
 
     /// <summary>
@@ -107,11 +123,32 @@ public class E502Thoughtswriting : Scr_MinigameControl
     /// </summary>
     public IEnumerator ShowTexts(UiRoulette roulette)
     {
-        return default(IEnumerator);
+        Thought thought = ThoughtsData.ThoughtChoiceGroups[_currentChoiceGroupIndex].Choices[roulette.selectedRouletteOption];
+        // The lines fade in one after another, each under the last; the next choice waits for the
+        // last fade.
+        float delay = LyricsFadeInInitialDelay;
+        Coroutine fade = null;
+        foreach (ThoughtText line in thought.Lines)
+        {
+            RectTransform text = Instantiate(LyricsTextPrefab, TextFieldsParent).GetComponent<RectTransform>();
+            text.anchoredPosition = new Vector2(LyricsIndentX, _currentPositionY);
+            text.GetComponent<TextMeshProUGUI>().SetText(TranslateLabels ? Localise(line.InkTag) : line.Text);
+            fade = StartCoroutine(Dratavex.CoroutineAnimations.FullFadeAllChildrenRectTransform(false, text, LyricsFadeInDuration, AnimationCurve.Linear(0f, 0f, 1f, 1f), delay, true));
+            _currentPositionY -= LyricSpacingY;
+            delay += LyricsFadeInSpacingDelay;
+        }
+        _currentPositionY -= GroupSpacingY;
+        yield return fade;
+
+        if (string.IsNullOrEmpty(thought.JumpToChoice))
+            yield return FadeOutAndEnd();
+        else
+            GoToChoice(thought.JumpToChoice);
     }
 
     public IEnumerator FadeOutAndEnd()
     {
-        return default(IEnumerator);
+        yield return Dratavex.CoroutineAnimations.FadeCanvasGroup(true, _canvasGroup, LyricsFadeOutDuration, pausable: true);
+        FinishMinigame();
     }
 }

@@ -52,7 +52,7 @@ Reed: That's our song. # X_e3_02
             return go;
         }
 
-        static StoryRig Enter(string minigame)
+        internal static StoryRig Enter(string minigame)
         {
             var r = StoryRig.Build(string.Format(Story, minigame), new[] { "e3_01", "e3_mg", "e3_02" });
             Assets();

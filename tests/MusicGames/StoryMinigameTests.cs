@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -51,6 +52,53 @@ namespace Tests.MusicGames
             Assert.Equal(chooseCandy ? "candy" : "soda", dictionary.StringObjectDictionary["gotTreat"]);
             Assert.Equal(1, exits);
             Assert.Equal(Mgr_PlayState.GameStates.Playing, Mgr_PlayState.Instance.GameState);
+            Assert.Empty(EngineLoop.CaughtExceptions);
+        }
+
+        // E502's thoughts writing: each pick on a group's roulette writes that thought's lines one
+        // under another and offers the group it jumps to; the last pick ends the minigame.
+        [Fact]
+        public void ThoughtsWritingPicksWriteTheLinesAndTheLastEndsIt()
+        {
+            static Thought Option(string choice, string jump, params string[] lines) => new Thought
+            {
+                Choice = new ThoughtText { Text = choice }, JumpToChoice = jump,
+                Lines = System.Array.ConvertAll(lines, l => new ThoughtText { Text = l })
+            };
+            MinigameScene.Register<E502Thoughtswriting>("E5_MG_Thoughts", e =>
+            {
+                e.gameObject.AddComponent<CanvasGroup>();
+                e.ThoughtsData = new ThoughtsData { ThoughtChoiceGroups = new[] {
+                    new ThoughtChoiceGroup { ChoiceName = "start", Choices = new[] { Option("Tired", "why", "I'm so tired", "of all this"), Option("Fine", "") } },
+                    new ThoughtChoiceGroup { ChoiceName = "why", Choices = new[] { Option("Work", "", "Too much work"), Option("Sleep", "", "Not enough sleep") } } } };
+                e.RoulettePositionsY = new[] { 0f, -300f };
+                e.RouletteParent = e.TextFieldsParent = e.transform;
+                e.LyricSpacingY = 50;
+                e.LyricsFadeInDuration = e.LyricsFadeOutDuration = 0.5f;
+                var prefabs = new GameObject("Prefabs", typeof(RectTransform));
+                prefabs.SetActive(false);
+                var roulette = MinigameScene.Roulette(prefabs, "ThoughtsRoulette");
+                roulette.bubbleImage = roulette.gameObject.AddComponent<ImageMaskableAutoMPB>();
+                e.ThoughtsRoulettePrefab = EngineLoop.AsPrefab(roulette.gameObject);
+                e.LyricsTextPrefab = EngineLoop.AsPrefab(MinigameScene.Part<TextMeshProUGUI>(prefabs, "Lyric").gameObject);
+            });
+            var r = SongwritingTests.Enter("E5_MG_Thoughts");
+            var e502 = (E502Thoughtswriting)Scr_MinigameControl.Instance;
+            UiRoulette Offered() => e502.GetComponentInChildren<UiRoulette>();
+            string[] Written() => System.Array.ConvertAll(e502.GetComponentsInChildren<TextMeshProUGUI>(), t => t.text + "@" + t.rectTransform.anchoredPosition.y);
+
+            Assert.True(EngineLoop.RunUntil(() => Offered() != null, 10));
+            Assert.Equal(new[] { "Tired", "Fine" }, Offered().labelTexts);
+            MinigameScene.Player.Tap("MGPressCross");
+            Assert.True(EngineLoop.RunUntil(() => Offered()?.labelTexts[0] == "Work", 120));
+            Assert.Equal(-300f, Offered().GetComponent<RectTransform>().anchoredPosition.y);
+            Offered().MoveDown();
+            EngineLoop.RunFrames(30);
+            MinigameScene.Player.Tap("MGPressCross");
+            EngineLoop.RunFrames(20);
+            Assert.Equal(new[] { "I'm so tired@0", "of all this@-50", "Not enough sleep@-100" }, Written());
+
+            Assert.True(EngineLoop.RunUntil(() => r.SubtitleText == "That's our song.", 600));
             Assert.Empty(EngineLoop.CaughtExceptions);
         }
     }
