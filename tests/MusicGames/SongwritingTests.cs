@@ -52,9 +52,9 @@ Reed: That's our song. # X_e3_02
             return go;
         }
 
-        internal static StoryRig Enter(string minigame)
+        internal static StoryRig Enter(string minigame, string story = Story)
         {
-            var r = StoryRig.Build(string.Format(Story, minigame), new[] { "e3_01", "e3_mg", "e3_02" });
+            var r = StoryRig.Build(string.Format(story, minigame), new[] { "e3_01", "e3_mg", "e3_02" });
             Assets();
             Assert.True(EngineLoop.RunUntil(() => r.SubtitleText == "Ready?", 600));
             Player.Tap("Advance");

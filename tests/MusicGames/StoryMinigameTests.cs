@@ -1,8 +1,11 @@
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Tests.MusicGames.MinigameScene;
 
 namespace Tests.MusicGames
 {
@@ -99,6 +102,67 @@ namespace Tests.MusicGames
             Assert.Equal(new[] { "I'm so tired@0", "of all this@-50", "Not enough sleep@-100" }, Written());
 
             Assert.True(EngineLoop.RunUntil(() => r.SubtitleText == "That's our song.", 600));
+            Assert.Empty(EngineLoop.CaughtExceptions);
+        }
+
+        // The spice drawer, played with the pad: the stick moves the focus to the next jar (its
+        // trigger highlights it), MGPressCross opens its preview and again picks it for the story.
+        [Fact]
+        public void SpicePickedWithThePadReachesTheStory()
+        {
+            Register<SpicesMinigame>("E2_MG_Spices", e =>
+            {
+                e.gameObject.name = "Controller";
+                var view = Part<View>(GameObject.Find("SCENE_MASTER_Minigame/Views"), "V1_Shot");
+                view.StartEnabled = true;
+                Part<Camera>(Part<Transform>(view.gameObject, "CameraController").gameObject, "Camera");
+                e.SelectionIcon = new GameObject("SelectionIcon");
+                e.animationCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+                e.PreviewPane = Part<RectTransform>(e.gameObject, "Preview");
+                Part<Image>(e.PreviewPane.gameObject, "CondimentImage");
+                var pick = Part<Button>(e.PreviewPane.gameObject, "Pick");
+                pick.gameObject.AddComponent<EventTrigger>();
+                pick.gameObject.AddComponent<RewiredInputButton>().RewiredActionName = "MGPressCross";
+                pick.onClick.AddListener(e.SelectCondiment);
+                e.PreviewPane.gameObject.SetActive(false);
+                e.DrawerPane = Part<RectTransform>(e.gameObject, "Drawer");
+                foreach (var name in new[] { "paprika", "cumin" })
+                {
+                    var image = Part<Image>(e.DrawerPane.gameObject, name);
+                    image.sprite = Sprite.Create(new Texture2D(8, 8), new Rect(0, 0, 8, 8), new Vector2(0.5f, 0.5f));
+                    var trigger = image.gameObject.AddComponent<EventTrigger>();
+                    var button = image.gameObject.AddComponent<UiSelectable4WayButton>();
+                    (button.roundRect, button.label, button.startFocused) = (Part<RoundRectAuto>(image.gameObject, "Bubble"), Part<TextMeshProUGUI>(image.gameObject, "Label"), name == "paprika");
+                    var condiment = image.gameObject.AddComponent<Condiment>();
+                    foreach (var (type, call) in new (EventTriggerType, System.Action<Condiment>)[] {
+                        (EventTriggerType.PointerEnter, e.HighlightCondiment),
+                        (EventTriggerType.PointerExit, e.UnhighlightCondiment),
+                        (EventTriggerType.PointerDown, e.PreviewObject) })
+                    {
+                        var entry = new EventTrigger.Entry { eventID = type };
+                        entry.callback.AddListener(_ => call(condiment));
+                        trigger.triggers.Add(entry);
+                    }
+                    e.spices.Add(condiment);
+                }
+                e.spices[0].GetComponent<UiSelectable4WayButton>().rightSelection = e.spices[1].GetComponent<UiSelectable4WayButton>();
+            });
+            var r = SongwritingTests.Enter("E2_MG_Spices", "VAR spiceChoice = \"\"\nReed: Ready? # X_e3_01\nMINIGAME START:{0} # X_e3_mg\nReed: Which spice?\nReed: That's our song. # X_e3_02\n-> END\n");
+            var spices = (SpicesMinigame)Scr_MinigameControl.Instance;
+            EngineLoop.RunFrames(2);
+
+            Player.SetAxis("UIHorizontal", 1f);
+            EngineLoop.RunFrames(2);
+            Player.SetAxis("UIHorizontal", 0f);
+            EngineLoop.RunFrames(2);
+            Assert.Equal(spices.spices[1].gameObject, EventSystem.current.currentSelectedGameObject);
+            Player.Tap("MGPressCross");
+            EngineLoop.RunFrames(2);
+            Assert.True(spices.PreviewPane.gameObject.activeSelf);
+            Player.Tap("MGPressCross");
+
+            Assert.True(EngineLoop.RunUntil(() => r.SubtitleText == "That's our song.", 600));
+            Assert.Equal("cumin", r.Ink.InkStory.variablesState["spiceChoice"]);
             Assert.Empty(EngineLoop.CaughtExceptions);
         }
     }

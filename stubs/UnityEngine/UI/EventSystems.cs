@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.EventSystems: UIBehaviour, EventSystem (current, selection with OnSelect
-// sent), event data, handler interfaces, ExecuteEvents.Execute (reaches the handlers on a GameObject), EventTrigger.
+// sent), event data, handler interfaces, ExecuteEvents.Execute (reaches the handlers on a GameObject), EventTrigger with its entries.
 // Nothing is raycast: a host or test sends pointer events with ExecuteEvents.Execute or calls the handlers.
 using System.Collections.Generic;
 
@@ -97,12 +97,32 @@ namespace UnityEngine.EventSystems
         }
     }
 
-    // Its trigger entries are scene data (none exist here), so the handlers have nothing to call.
+    public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp }
+
+    // Its entries are scene data: each pointer handler runs the callbacks of the entries of its type.
     public class EventTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler, IPointerUpHandler
     {
-        public virtual void OnPointerEnter(PointerEventData eventData) { }
-        public virtual void OnPointerExit(PointerEventData eventData) { }
-        public virtual void OnPointerDown(PointerEventData eventData) { }
-        public virtual void OnPointerUp(PointerEventData eventData) { }
+        [System.Serializable]
+        public class TriggerEvent : Events.UnityEvent<BaseEventData> { }
+
+        [System.Serializable]
+        public class Entry
+        {
+            public EventTriggerType eventID = EventTriggerType.PointerEnter;
+            public TriggerEvent callback = new TriggerEvent();
+        }
+
+        public List<Entry> triggers = new List<Entry>();
+
+        void Execute(EventTriggerType id, BaseEventData eventData)
+        {
+            foreach (var entry in triggers.ToArray())
+                if (entry.eventID == id) entry.callback.Invoke(eventData);
+        }
+
+        public virtual void OnPointerEnter(PointerEventData eventData) { Execute(EventTriggerType.PointerEnter, eventData); }
+        public virtual void OnPointerExit(PointerEventData eventData) { Execute(EventTriggerType.PointerExit, eventData); }
+        public virtual void OnPointerDown(PointerEventData eventData) { Execute(EventTriggerType.PointerDown, eventData); }
+        public virtual void OnPointerUp(PointerEventData eventData) { Execute(EventTriggerType.PointerUp, eventData); }
     }
 }
