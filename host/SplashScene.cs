@@ -96,6 +96,11 @@ namespace Host
             audio.mainMusicCtrl = AudioCtrl(audio.transform, "MusicCtrl");
             audio.mainAmbienceCtrl = AudioCtrl(audio.transform, "AmbienceCtrl");
             audio.mainOneshotCtrl = AudioCtrl(audio.transform, "OneshotCtrl");
+            // The voice-over plays through an AudioCtrl on its own object, crossfading by its standard curve.
+            var voCtrl = AudioCtrl(audio.transform, "VoiceOver");
+            voCtrl.standardCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+            audio.VoiceOver = voCtrl.gameObject.AddComponent<VoiceOver>();
+            audio.VoiceOver.source = voCtrl.sourceA;
             var lipSynch = new GameObject("LipSynchCtrl");
             lipSynch.transform.SetParent(audio.transform, false);
             lipSynch.AddComponent<UnityEngine.Playables.PlayableDirector>();

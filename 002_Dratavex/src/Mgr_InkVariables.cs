@@ -161,6 +161,8 @@ public class Mgr_InkVariables : MonoBehaviour {
 				    }
 						PrettyPrint.pprint($"\"{key}\" changed by {delta}, is now {(int) value}", "Affinity", "#ff9e42", printToUnity:true, displayRepeats:true, logLevel:LogLevel.Debug);
 						InkVariableDictionary.StringObjectDictionary[key] = value;
+						// The progress bar drops a plus or minus marker for the character at the next advance.
+						if (delta != 0) AffinityChange?.Invoke(key.Replace("Points", ""), delta);
 				    
 				} else {
 						PrettyPrint.pprint($"\"{key}\" variable changed from {InkVariableDictionary.StringObjectDictionary[key]} to {value}", "Ink Variables", "#38b2a5", printToUnity:true, displayRepeats:true, logLevel:LogLevel.Debug);

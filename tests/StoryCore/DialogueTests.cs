@@ -1,6 +1,11 @@
 using Rewired;
+using TMPro;
 using UnityEngine;
+using UnityEngine.Playables;
+using UnityEngine.Timeline;
+using UnityEngine.UI;
 using Xunit;
+using static Tests.StoryUI.StoryUIRig;
 
 namespace Tests.StoryCore
 {
@@ -40,12 +45,25 @@ Reed: Fine. # X_e1_ignore
             Assert.True(EngineLoop.RunUntil(() => r.SubtitleText != "", 600));
             Assert.Equal("Morning, Fang.", r.SubtitleText);
             Assert.Equal("Reed", r.SpeakerText);
+            // Fang's line carries a voice clip on the story's timeline.
+            var director = r.Clips.GetComponent<PlayableDirector>();
+            var track = ((TimelineAsset)director.playableAsset).CreateTrack<Ink_StateTrack>(null, "Ink State");
+            var clip = track.CreateClip<Ink_StateClip>();
+            (clip.start, clip.duration) = (1, 1);
+            var state = ((Ink_StateClip)clip.asset).template;
+            (state.xTag, state.speaker, state.audioClip) = ("e1_02", "Fang", AudioClip.Create("vo_e1_02", 44100, 1, 44100, false));
+            director.SetGenericBinding(track, r.Ink.gameObject);
+            director.RebuildGraph();
 
+            EngineLoop.RunFrames(5);
             ReInput.players.GetPlayer(0).Tap("Advance");
             EngineLoop.RunFrames(2);
             Assert.Equal("Too early.", r.SubtitleText.Trim());
             Assert.Equal("Fang", r.SpeakerText);
             Assert.Equal(Helper_Ink.SpeechEffect.thinking, r.Ink.CurrentSpeechEffect);
+            // The voice clip fades in on the voice-over's own audio control.
+            var voice = Mgr_Audio.Instance.VoiceOver.GetComponent<AudioCtrl>();
+            Assert.True(EngineLoop.RunUntil(() => voice.CurrentSource?.clip == state.audioClip && voice.CurrentSource.isPlaying, 60));
             Assert.Empty(EngineLoop.CaughtExceptions);
         }
 
@@ -66,11 +84,21 @@ Reed: Fine. # X_e1_ignore
         {
             var r = StoryRig.Build(Story, Clips);
             Assert.False(r.Scene.AffinityIcon.activeSelf);
+            // The scene's progress bar, with its affinity marker prefab.
+            var bar = UI<ProgressBar>(r.Scene, "ProgressBar");
+            (bar.currentImg, bar.furthestImg, bar.affinityTransform) = (UI<Image>(bar, "Current"), UI<Image>(bar, "Furthest"), UI<RectTransform>(bar, "Markers"));
+            var marker = Prefab("AffinityMarker").AddComponent<AffinityMarker>();
+            (marker.imgDot, marker.imgAffinityPlus, marker.imgAffinityMinus) = (UI<Image>(marker, "Dot"), UI<Image>(marker, "Plus"), UI<Image>(marker, "Minus"));
+            (marker.affinityIndicatorRoot, marker.tmproName, marker.nameAppearCurve) = (UI<RectTransform>(marker, "Indicator"), UI<TextMeshProUGUI>(marker, "Name"), Linear);
+            bar.affintyMarkerPrefab = marker.gameObject;
             PickWave(r);
             // The flag set by the tag lights the icon as the story moves on to the next line.
             Assert.False(r.Scene.AffinityIcon.activeSelf);
             r.Ink.InputTrigger();
             Assert.True(r.Scene.AffinityIcon.activeSelf);
+            // Reed's rise puts a plus marker on the bar where the story went on.
+            var placed = Assert.Single(bar.affinityTransform.GetComponentsInChildren<AffinityMarker>());
+            Assert.Equal(("reed", true, false), (placed.tmproName.text, placed.imgAffinityPlus.gameObject.activeSelf, placed.imgAffinityMinus.gameObject.activeSelf));
             Assert.Equal(1, (int)Mgr_InkVariables.GetVariableValue("reedPoints"));
             Assert.Contains(Mgr_Progression.currentEpHistory, h => h.Speaker == "Reed" && h.Content == "Hi!");
             Assert.Empty(EngineLoop.CaughtExceptions);
