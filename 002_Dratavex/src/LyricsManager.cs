@@ -27,6 +27,8 @@ public class LyricsManager : MonoBehaviour
 
         LyricsData.InitializeLyricData();
         LyricsData.GenerateListOfValidChoices();
+        // Shuffled here, before any Start, so the roulettes built in BeginGameplay show the order the picks index.
+        LyricsData.GenerateRandomOrder();
         // One audio source is created per lyric line.
         LyricsAudioPlayer.Setup(LyricsData.LyricsLength);
     }
@@ -53,12 +55,6 @@ public class LyricsManager : MonoBehaviour
             InkMaster.ActiveInstance.InkStory.variablesState[inkVariablePrefix + $"lyricdata_{i}"] =
                 System.Array.IndexOf(LyricsData.LyricsGroups[i].Lyrics, LyricsData.ListOfLyrics[i][SelectedLyricsIndices[i + offset]]);
         }
-    }
-
-    [MethodImpl(MethodImplOptions.NoInlining)]
-    public void Start()
-    {
-        LyricsData.GenerateRandomOrder();
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]

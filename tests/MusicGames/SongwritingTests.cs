@@ -28,11 +28,13 @@ Reed: That's our song. # X_e3_02
 
         static Lyric Line(string text) => new Lyric { text = text, AudioClip = AudioClip.Create(text, 4410, 1, 44100, false) };
 
-        // The scene's LyricsManager (with its idle performance and clock) on an object of its own.
-        static LyricsManager Manager(Performance performance = null)
+        // The scene's LyricsManager (with its idle performance and clock) on an object of its own,
+        // under the minigame's root when given one (it then starts after the minigame's control).
+        static LyricsManager Manager(Performance performance = null, Transform parent = null)
         {
             var go = new GameObject("LyricsManager");
             go.SetActive(false);
+            go.transform.SetParent(parent);
             var manager = go.AddComponent<LyricsManager>();
             manager.LyricsData = new LyricsData { LyricsGroups = new[] {
                 new LyricsGroup { Lyrics = new[] { Line("I woke up late"), Line("The sky was grey"), Line("My phone went dead") } },
@@ -74,11 +76,12 @@ Reed: That's our song. # X_e3_02
                 Roulette(multi, "Line0");
                 Roulette(multi, "Line1");
                 var writing = e.LyricsWriting = root.AddComponent<LyricsWriting>();
-                writing.LyricsManager = Manager();
+                writing.LyricsManager = Manager(parent: e.transform);
                 writing.LyricMultiRoulette = multi.AddComponent<UiMultiRoulette>();
                 writing.lyricSource = root.AddComponent<AudioSource>();
                 writing.ConfirmButton = Part<Button>(root, "Confirm").gameObject.AddComponent<UiMultiRouletteButton>();
             });
+            Random.InitState(1); // a shuffle that moves the lyric at the picked position
             var r = Enter("E3_MG_Songwriting");
             var e307 = (E307Songwriting)Scr_MinigameControl.Instance;
             Scr_InputMaster.Instance.EnableMap("Default", false);
