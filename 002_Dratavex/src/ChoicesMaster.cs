@@ -115,6 +115,8 @@ public class ChoicesMaster : MonoBehaviour
 	{
 		inInteraction = true;
 		currentChoices = choiceList;
+		// An interaction picks through its own hotspots: the last wheel's bubbles are gone, so none are left to hide.
+		choices = new GameObject[0];
 		InkMaster.ActiveInstance.WipeSpeech(true);
 
 		Scr_Interaction interaction = Scr_InteractionList.Instance.GetInteraction(intName);
@@ -455,8 +457,8 @@ public class ChoicesMaster : MonoBehaviour
 
 		if (inInteraction)
 		{
-			// An interaction only gets its own finish coroutine started here. HideAllChoices below
-			// starts another, so FinishChoices runs twice in this case.
+			// An interaction gets its own finish coroutine here, so HideAllChoices below does not
+			// start a second one (which would pass the choice to the story twice).
 			StartCoroutine(FinishChoices(true));
 
 			foreach (GameObject g in choices)
@@ -468,7 +470,7 @@ public class ChoicesMaster : MonoBehaviour
 			}
 		}
 
-		HideAllChoices();
+		HideAllChoices(inInteraction);
 	}
 
 	public void HideAllChoices(bool doNotContinue = false)

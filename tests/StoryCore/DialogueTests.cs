@@ -33,6 +33,7 @@ Reed: Fine. # X_e1_ignore
         public static void PickWave(StoryRig r)
         {
             Assert.True(EngineLoop.RunUntil(() => r.Choices.ChoicesOn && r.Choices.choices.Length == 2 && r.Choices.choices[0].activeSelf, 2000));
+            EngineLoop.RunFrames(60); // the player reads the bubbles as they come in
             var wave = System.Array.Find(r.Choices.choices, c => c.GetComponent<Scr_ChoiceBox>().stack[0].text == "Wave");
             r.Choices.PassChoice(wave.GetComponent<Scr_ChoiceBox>().i, wave);
             Assert.True(EngineLoop.RunUntil(() => r.SubtitleText == "Hi!", 2000));
@@ -101,6 +102,34 @@ Reed: Fine. # X_e1_ignore
             Assert.Equal(("reed", true, false), (placed.tmproName.text, placed.imgAffinityPlus.gameObject.activeSelf, placed.imgAffinityMinus.gameObject.activeSelf));
             Assert.Equal(1, (int)Mgr_InkVariables.GetVariableValue("reedPoints"));
             Assert.Contains(Mgr_Progression.currentEpHistory, h => h.Speaker == "Reed" && h.Content == "Hi!");
+            Assert.Empty(EngineLoop.CaughtExceptions);
+        }
+
+        [Fact]
+        public void AnInteractionPickedAfterAWheelChoiceGoesAwayAndTheStoryGoesOn()
+        {
+            var story = Story.Replace("Fang: Hey. # X_e1_hey\n", "Fang: Hey. # X_e1_hey\n* [Mug] -> mug\n* [Phone] -> mug\n=== mug ===\nFang: Coffee. # X_e1_mug\n");
+            var r = StoryRig.Build(story, new[] { "e1_01", "e1_02", "e1_02_ch", "e1_wave", "e1_hey", "e1_hey_ch", "e1_mug", "e1_ignore" });
+            // The scene's interaction "Desk", its two hotspots and the list that names it.
+            var desk = new GameObject("Desk").AddComponent<Scr_Interaction>();
+            desk.gameObject.SetActive(false);
+            for (int i = 0; i < 2; i++)
+            {
+                desk.objects.Add(new GameObject("Spot" + i).AddComponent<Scr_InteractionObj>());
+                desk.objects[i].choiceInt = i;
+                desk.objects[i].transform.SetParent(desk.transform);
+            }
+            new GameObject("Interactions").AddComponent<Scr_InteractionList>().interactions.Add(desk);
+            PickWave(r);
+            // The scene's timeline makes the next choice point the desk interaction.
+            r.Ink.RegisterInteraction("Desk");
+            r.Ink.InputTrigger();
+            Assert.True(EngineLoop.RunUntil(() => desk.gameObject.activeSelf, 2000));
+
+            desk.objects[0].Select(); // as the hotspot's pointer release does
+            Assert.False(desk.gameObject.activeSelf);
+            Assert.DoesNotContain(desk.objects, o => o.gameObject.activeSelf);
+            Assert.True(EngineLoop.RunUntil(() => r.SubtitleText == "Coffee.", 2000));
             Assert.Empty(EngineLoop.CaughtExceptions);
         }
 
