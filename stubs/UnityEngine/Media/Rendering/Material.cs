@@ -54,6 +54,7 @@ namespace UnityEngine
         public void SetFloatArray(string name, float[] values) { props.Set(Shader.PropertyToID(name), (float[])values.Clone()); }
         public void SetVectorArray(string name, Vector4[] values) { props.Set(Shader.PropertyToID(name), (Vector4[])values.Clone()); }
         public Texture GetTexture(string name) { return props.Get<Texture>(Shader.PropertyToID(name)); }
+        public void SetTexture(string name, Texture value) { props.Set(Shader.PropertyToID(name), value); }
         public void SetTextureOffset(string name, Vector2 value) { props.Set(Shader.PropertyToID(name + "_ST.offset"), value); }
 
         public void EnableKeyword(string keyword) { _keywords.Add(keyword); }
