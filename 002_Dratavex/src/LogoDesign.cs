@@ -104,6 +104,12 @@ public class LogoDesign : Scr_MinigameControl
 
     public void ConfirmDone()
     {
+        // Each layer's pick goes to the story as its roulette's selected index, under that roulette's
+        // ink variable.
+        foreach (var rouletteEntry in roulettes)
+        {
+            Mgr_InkVariables.Instance.ChangeGlobalVar(rouletteEntry.inkSaveStr, rouletteEntry.rouletteInstance.selectedRouletteOption, true);
+        }
         FinishMinigame(-1);
     }
 

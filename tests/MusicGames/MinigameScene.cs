@@ -1,6 +1,7 @@
 using System;
 using Rewired;
 using TMPro;
+using Tests.StoryCore;
 using UnityEngine;
 
 namespace Tests.MusicGames
@@ -48,6 +49,17 @@ namespace Tests.MusicGames
             Helper_Ink.ContainsSpecialCall(storyLine, true);
             EngineLoop.RunUntil(() => Scr_MinigameControl.Instance is T t && t.LoadFinished, 120);
             return (T)Scr_MinigameControl.Instance;
+        }
+
+        /// <summary>The story scene with <paramref name="ink"/>, played from its first line into the minigame its next line starts.</summary>
+        public static StoryRig PlayIntoMinigame(string ink, string[] clipTags)
+        {
+            var r = StoryRig.Build(ink, clipTags);
+            Assets();
+            Xunit.Assert.True(EngineLoop.RunUntil(() => r.SubtitleText != "", 600));
+            Player.Tap("Advance");
+            Xunit.Assert.True(EngineLoop.RunUntil(() => Scr_MinigameControl.Instance != null && Scr_MinigameControl.Instance.LoadFinished, 600));
+            return r;
         }
 
         /// <summary>A performance's beat catcher with the wheel and faders it reads, under an offscreen parent.</summary>

@@ -54,15 +54,7 @@ Reed: That's our song. # X_e3_02
             return go;
         }
 
-        static StoryRig Enter(string minigame)
-        {
-            var r = StoryRig.Build(string.Format(Story, minigame), new[] { "e3_01", "e3_mg", "e3_02" });
-            Assets();
-            Assert.True(EngineLoop.RunUntil(() => r.SubtitleText == "Ready?", 600));
-            Player.Tap("Advance");
-            Assert.True(EngineLoop.RunUntil(() => Scr_MinigameControl.Instance != null && Scr_MinigameControl.Instance.LoadFinished, 600));
-            return r;
-        }
+        static StoryRig Enter(string minigame) => PlayIntoMinigame(string.Format(Story, minigame), new[] { "e3_01", "e3_mg", "e3_02" });
 
         [Fact]
         public void PickedVerseGoesToThePrefixedInkVariablesAndTheStoryGoesOn()
