@@ -28,11 +28,13 @@ Reed: That's our song. # X_e3_02
 
         static Lyric Line(string text) => new Lyric { text = text, AudioClip = AudioClip.Create(text, 4410, 1, 44100, false) };
 
-        // The scene's LyricsManager (with its idle performance and clock) on an object of its own.
-        static LyricsManager Manager(Performance performance = null)
+        // The scene's LyricsManager (with its idle performance and clock) on an object of its own,
+        // under the minigame's root when given one (it then starts after the minigame's control).
+        static LyricsManager Manager(Performance performance = null, Transform parent = null)
         {
             var go = new GameObject("LyricsManager");
             go.SetActive(false);
+            go.transform.SetParent(parent);
             var manager = go.AddComponent<LyricsManager>();
             manager.LyricsData = new LyricsData { LyricsGroups = new[] {
                 new LyricsGroup { Lyrics = new[] { Line("I woke up late"), Line("The sky was grey"), Line("My phone went dead") } },
@@ -52,15 +54,7 @@ Reed: That's our song. # X_e3_02
             return go;
         }
 
-        internal static StoryRig Enter(string minigame, string story = Story)
-        {
-            var r = StoryRig.Build(string.Format(story, minigame), new[] { "e3_01", "e3_mg", "e3_02" });
-            Assets();
-            Assert.True(EngineLoop.RunUntil(() => r.SubtitleText == "Ready?", 600));
-            Player.Tap("Advance");
-            Assert.True(EngineLoop.RunUntil(() => Scr_MinigameControl.Instance != null && Scr_MinigameControl.Instance.LoadFinished, 600));
-            return r;
-        }
+        internal static StoryRig Enter(string minigame) => PlayIntoMinigame(string.Format(Story, minigame), new[] { "e3_01", "e3_mg", "e3_02" });
 
         [Fact]
         public void PickedVerseGoesToThePrefixedInkVariablesAndTheStoryGoesOn()
@@ -74,11 +68,12 @@ Reed: That's our song. # X_e3_02
                 Roulette(multi, "Line0");
                 Roulette(multi, "Line1");
                 var writing = e.LyricsWriting = root.AddComponent<LyricsWriting>();
-                writing.LyricsManager = Manager();
+                writing.LyricsManager = Manager(parent: e.transform);
                 writing.LyricMultiRoulette = multi.AddComponent<UiMultiRoulette>();
                 writing.lyricSource = root.AddComponent<AudioSource>();
                 writing.ConfirmButton = Part<Button>(root, "Confirm").gameObject.AddComponent<UiMultiRouletteButton>();
             });
+            Random.InitState(1); // a shuffle that moves the lyric at the picked position
             var r = Enter("E3_MG_Songwriting");
             var e307 = (E307Songwriting)Scr_MinigameControl.Instance;
             EngineLoop.RunFrames(5);
