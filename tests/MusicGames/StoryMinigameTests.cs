@@ -150,7 +150,7 @@ namespace Tests.MusicGames
                 }
                 e.spices[0].GetComponent<UiSelectable4WayButton>().rightSelection = e.spices[1].GetComponent<UiSelectable4WayButton>();
             });
-            var r = PlayIntoMinigame("VAR spiceChoice = \"\"\nReed: Ready? # X_e2_01\nMINIGAME START:E2_MG_Spices # X_e2_mg\nReed: Which spice?\nReed: That's our song. # X_e2_02\n-> END", new[] { "e2_01", "e2_mg", "e2_02" });
+            var r = PlayIntoMinigame("VAR spiceChoice = \"\"\nReed: Ready? # X_e2_01\nMINIGAME START:E2_MG_Spices # X_e2_mg\nReed: Which spice? # X_e2_02\nReed: That's our song. # X_e2_03\n-> END", new[] { "e2_01", "e2_mg", "e2_02", "e2_03" });
             var spices = (SpicesMinigame)Scr_MinigameControl.Instance;
             EngineLoop.RunFrames(2);
 

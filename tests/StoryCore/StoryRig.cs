@@ -42,6 +42,7 @@ namespace Tests.StoryCore
             // A new start of the game: the statics a process starts with.
             Mgr_Saves.LoadState = Mgr_Saves.LoadStates.NotInitialised;
             Mgr_Saves.saveData = null;
+            Mgr_Progression.currentEpHistory = Mgr_Progression.previousEpHistory = null;
             Host.SplashScene.BuildRig();
             // As in the Splash scene, the story scene comes once the saves are loaded.
             Xunit.Assert.True(EngineLoop.RunUntil(() => Mgr_Saves.LoadState == Mgr_Saves.LoadStates.LoadDone, 60));
