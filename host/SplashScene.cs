@@ -22,11 +22,11 @@ namespace Host
             ReInput.Initialize(typeof(RewiredConsts.Action), typeof(RewiredConsts.Category), typeof(RewiredConsts.Player), typeof(RewiredConsts.CustomController),
                 "Default", "MenuUI", "AlwaysOn", "UIAlwaysOn");
             // What the maps carry besides their own category's actions, in the contexts that enable
-            // them alone: the pause menu and its tabs, the minigames' UI stick and buttons, tutorial
-            // pages, the settings menu ("Settings") and the phone's scroller ("PhoneForum").
+            // them alone: the pause menu and its tabs, the minigames' UI stick, right stick and buttons,
+            // tutorial pages, the settings menu ("Settings") and the phone's scroller ("PhoneForum").
             foreach (var category in new[] { "Dialogue", "Minigames" })
                 ReInput.Carry(category, "Pause", "Unpause", "TabLeft", "TabRight", "Select", "UIHorizontal", "UIVertical");
-            ReInput.Carry("Minigames", "Submit", "Cancel");
+            ReInput.Carry("Minigames", "Submit", "Cancel", "MoveCamVertical");
             ReInput.Carry("Settings", "Cancel", "TabLeft", "TabRight", "SettingsLeft", "SettingsRight");
             ReInput.Carry("PhoneForum", "UIVertical");
             // The bots' custom controller ("Testing") drives the dialogue and menus like a pad.

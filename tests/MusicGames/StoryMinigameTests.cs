@@ -110,6 +110,7 @@ namespace Tests.MusicGames
 
         // The spice drawer, played with the pad: the stick moves the focus to the next jar (its
         // trigger highlights it), MGPressCross opens its preview and again picks it for the story.
+        // The right stick reaches the minigames too, as E211Photoday's right slider reads it.
         [Fact]
         public void SpicePickedWithThePadReachesTheStory()
         {
@@ -153,6 +154,12 @@ namespace Tests.MusicGames
             var r = PlayIntoMinigame("VAR spiceChoice = \"\"\nReed: Ready? # X_e2_01\nMINIGAME START:E2_MG_Spices # X_e2_mg\nReed: Which spice? # X_e2_02\nReed: That's our song. # X_e2_03\n-> END", new[] { "e2_01", "e2_mg", "e2_02", "e2_03" });
             var spices = (SpicesMinigame)Scr_MinigameControl.Instance;
             EngineLoop.RunFrames(2);
+            var right = Part<TouchpadAndJoystickScroller>(spices.gameObject, "RightSlider");
+            (right.JoystickSide, right.scroller) = (TouchpadAndJoystickScroller.JoystickSides.Right, Part<RectTransform>(right.gameObject, "Icon"));
+            Player.SetAxis("MoveCamVertical", -1f);
+            EngineLoop.RunFrames(2);
+            Player.SetAxis("MoveCamVertical", 0f);
+            Assert.True(right.scroller.anchoredPosition.y > 0);
 
             Player.SetAxis("UIHorizontal", 1f);
             EngineLoop.RunFrames(2);
