@@ -19,6 +19,13 @@ public class ANIM_CharacterBehaviour : PlayableBehaviour
     /// </summary>
     public override void OnPlayableCreate (Playable playable)
 	{	
-		skeleton = CharacterController.characterDataSO.skeletonDataAsset;
+		if (CharacterController != null)
+			skeleton = CharacterController.characterDataSO.skeletonDataAsset;
+	}
+
+    public override void OnGraphStart (Playable playable)
+	{
+		if (CharacterController != null)
+			skeleton = CharacterController.characterDataSO.skeletonDataAsset;
 	}
 }
