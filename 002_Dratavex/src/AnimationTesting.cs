@@ -87,8 +87,13 @@ public class AnimationTesting : MonoBehaviour
     {
         string skeletonName = skeletonAnimation.skeletonDataAsset.name;
         string animationName = skeletonAnimation.AnimationName;
-        // GetCurrent(0) gives null when track 0 is empty, and this line would throw then.
-        float animTime = skeletonAnimation.AnimationState.GetCurrent(0).AnimationTime;
+        // GetCurrent(0) gives null when track 0 is empty, and there is nothing to show then.
+        TrackEntry currentEntry = skeletonAnimation.AnimationState.GetCurrent(0);
+        if (currentEntry == null)
+        {
+            return;
+        }
+        float animTime = currentEntry.AnimationTime;
         float animDuration = skeletonAnimation.skeletonDataAsset.GetAnimationStateData().SkeletonData.FindAnimation(animationName).Duration;
         animStateReadout.text = $"[{skeletonName}] {animationName} ({animTime:N1} / {animDuration:N1}s)";
     }
@@ -111,9 +116,9 @@ public class AnimationTesting : MonoBehaviour
     public void UiAnimNameDropdownSelection(int newVal)
     {
         string selectedAnimName_andDuration = animNameDropdown.options[animNameDropdown.value].text;
-        // Options are shaped as "name (1.23s)", so the name is the text before the first space; a
+        // Options are shaped as "name (1.23s)", so the name is the text before the last space; a
         // name with no space after it makes Substring throw.
-        string selectedAnimName = selectedAnimName_andDuration.Substring(0, selectedAnimName_andDuration.IndexOf(' '));
+        string selectedAnimName = selectedAnimName_andDuration.Substring(0, selectedAnimName_andDuration.LastIndexOf(' '));
         skeletonAnimation.AnimationState.SetAnimation(0, selectedAnimName, loopToggle.isOn);
     }
     public void UiFpsDropdownSelection(int newVal)
