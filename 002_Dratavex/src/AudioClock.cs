@@ -193,14 +193,15 @@ public class AudioClock : MonoBehaviour
             if (now >= loopAfterTime)
             {
                 StartTime = loopAfterTime;
+                _nextTick = -1;
+                BeatCount.Reset();
             }
         }
 
         // This is one sixteenth, not one beat; the clock ticks once per sixteenth.
         var beatLength = SixteenthLength;
-        // Integer division: 4 beats per measure gives 4 sixteenths per beat, but 3 gives 5 and 5
-        // gives 3, so beats no longer line up with the sixteenth length used for timing.
-        var sixteenthsPerBeat = 16 / beatsPerMeasure;
+        // Every beat holds 4 sixteenths, matching the sixteenth length used for timing.
+        var sixteenthsPerBeat = 4;
 
         var justStarted = false;
         if (_nextTick == -1)
@@ -352,9 +353,9 @@ public class AudioClock : MonoBehaviour
     {
         get
         {
-            // A measure is split into 16 sixteenths whatever the meter: 120 bpm with 4 beats gives
-            // 2 s, so 0.125 s per sixteenth.
-            return (MeasureLength / 16.0);
+            // A beat is split into 4 sixteenths whatever the meter: 120 bpm gives 0.5 s per beat,
+            // so 0.125 s per sixteenth.
+            return (BeatLength / 4.0);
         }
     }
 
@@ -565,7 +566,7 @@ public class AudioClock : MonoBehaviour
                     scheduledOneShot.time += quantizeInterval;
                     offsetCount++;
                 }
-                while (offsetCount < offsetLimit || offsetLimit == -1);
+                while (offsetCount <= offsetLimit || offsetLimit == -1);
 
                 return false;
 
