@@ -133,7 +133,7 @@ public class AudioCtrl : MonoBehaviour
 
         yield return new WaitForSeconds(waitBeforeStarting);
 
-        if (!source.isPlaying)
+        if (!source.isPlaying && endVol > 0)
         {
             source.Play();
         }
@@ -211,9 +211,13 @@ public class AudioCtrl : MonoBehaviour
     {
         AudioSource tempSource = sourceA;
 
-        // Picks A when it holds the clip, otherwise B, even if neither holds it.
+        // Picks A when it holds the clip, otherwise B; does nothing if neither holds it.
         if (sourceA.clip != clip)
         {
+            if (sourceB.clip != clip)
+            {
+                return;
+            }
             tempSource = sourceB;
         }
 
