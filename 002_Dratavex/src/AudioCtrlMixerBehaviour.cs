@@ -44,9 +44,12 @@ public class AudioCtrlMixerBehaviour : PlayableBehaviour
 
                 if (input.persistant)
                 {
-                    // Can be null when no persistent manager exists, because persistantCtrl is
-                    // only looked up while Mgr_AudioPersistant.Instance is set.
-                    target = persistantCtrl;
+                    // persistantCtrl is null when no persistent manager exists or when bound to the
+                    // persistent controller itself; the bound controller is used then.
+                    if (persistantCtrl != null)
+                    {
+                        target = persistantCtrl;
+                    }
                     if (input.loop)
                     {
                         Debug.LogError("persistant audio should not loop");
