@@ -59,6 +59,8 @@ public class AuroraVFX : MonoBehaviour
 
 	public Mesh _mesh;
 
+	private GameObject _meshQuad;
+
 	public AuroraShapeBase _shapeBase;
 
 	public int _totalParticles
@@ -146,6 +148,8 @@ public class AuroraVFX : MonoBehaviour
 
 	public void CreateMesh()
 	{
+		ReleaseObject(_meshQuad);
+		ReleaseObject(_mesh);
 		_mesh = new Mesh();
 		_vertexAttributes = new VertexAttributeDescriptor[3]
 		{
@@ -157,6 +161,7 @@ public class AuroraVFX : MonoBehaviour
 		// value changes.
 		_mesh.SetVertexBufferParams(_totalParticles, _vertexAttributes);
 		GameObject gameObject = new GameObject("Mesh Quad");
+		_meshQuad = gameObject;
 		gameObject.transform.parent = base.gameObject.transform;
 		gameObject.hideFlags = HideFlags.HideAndDontSave;
 		MeshFilter meshFilter = gameObject.AddComponent<MeshFilter>();
@@ -183,6 +188,22 @@ public class AuroraVFX : MonoBehaviour
 			Debug.LogError("AuroraVFX needs to have a material with a particle shader attached.");
 		}
 		GetComponent<MeshRenderer>().probeAnchor = gameObject.transform;
+	}
+
+	private static void ReleaseObject(Object obj)
+	{
+		if (obj == null)
+		{
+			return;
+		}
+		if (Application.isPlaying)
+		{
+			Destroy(obj);
+		}
+		else
+		{
+			DestroyImmediate(obj);
+		}
 	}
 
 	public void AddParticle(float t, float addedTime = 0f)
