@@ -168,6 +168,7 @@ public class BasicDialogueBox : MonoBehaviour
             inkMaster.onNewBubble += ShutSpeaker;
         }
 
+        ApplySpeechTypeFX(sEffect);
         ShowSpeech(speak, newBubble);
     }
 
