@@ -238,9 +238,10 @@ public class BasicDialogueBoxFX : MonoBehaviour
         img = GetComponent<Image>();
         //Pos
 
+        float moveOver = moveOverAmount;
         if(trans.localPosition.x < 0)
         {
-            moveOverAmount *= -1;
+            moveOver *= -1;
            
         }
 
@@ -248,7 +249,7 @@ public class BasicDialogueBoxFX : MonoBehaviour
         reject = true;
         thisPos = trans.localPosition;
 
-        goToPos = new Vector3(trans.localPosition.x + moveOverAmount, trans.localPosition.y, trans.localPosition.z);
+        goToPos = new Vector3(trans.localPosition.x + moveOver, trans.localPosition.y, trans.localPosition.z);
 
         //Color
         thisCol = img.color;
