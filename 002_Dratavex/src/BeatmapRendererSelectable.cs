@@ -348,7 +348,7 @@ public class BeatmapRendererSelectable : MonoBehaviour
             var iconColor = Color.Lerp(color, Color.white, 0.5f);
             tmp.color = iconColor;
 
-            RenderedBeats.Add($"{row}_{beat.BeatTiming}", beat);
+            RenderedBeats[$"{row}_{beat.BeatTiming}"] = beat;
         }
 
         if (Selected != null)
