@@ -197,8 +197,8 @@ public class CKnotCharacterManager : MonoBehaviour {
 		
 		RecalculateSpringloading(instant, charaHash);
 
-		// It leaves from its current target toward its original start plus the away offset.
-		TweenOrInstant(info, info.tweenTo, info.tweenFrom + GetDirectionOffset(cKnotTweenAwaySide), 0.5f, instant);
+		// It leaves from its current target toward its current slot plus the away offset.
+		TweenOrInstant(info, info.tweenTo, new Vector3(GetSlotX(info.effectiveSlot), 0, 0) + GetDirectionOffset(cKnotTweenAwaySide), 0.5f, instant);
 	}
 	
 	/// <summary>
