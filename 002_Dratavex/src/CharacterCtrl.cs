@@ -44,7 +44,7 @@ public class CharacterCtrl : MonoBehaviour {
 
         // A sorting order of -999 is the hidden marker that HideThisChar sets, so expressions are
         // refused while it is stuck.
-        if (this.GetComponent<MeshRenderer>().sortingOrder == -999)
+        if (this.GetComponent<MeshRenderer>() != null && this.GetComponent<MeshRenderer>().sortingOrder == -999)
         {
             Debug.LogError(this.name + " SORTING ORDER IS STUCK AT -999");
             return;
@@ -58,7 +58,14 @@ public class CharacterCtrl : MonoBehaviour {
 
         if(spriteOLD != null && (expressionName == null || expressionName == ""))
         {
-            img.sprite = (spriteOLD);
+            if (img != null)
+            {
+                img.sprite = (spriteOLD);
+            }
+            else if (sRend != null)
+            {
+                sRend.sprite = (spriteOLD);
+            }
         }
         else if(img != null)
         {
@@ -111,7 +118,11 @@ public class CharacterCtrl : MonoBehaviour {
 	    }
 	    
 	    // this fixes the timestep not doing the character state on the same instance that they are placed
-	    this.GetComponent<Spine.Unity.SkeletonAnimationFixedTimestep>().ForceUpdate();
+	    Spine.Unity.SkeletonAnimationFixedTimestep fixedTimestep = this.GetComponent<Spine.Unity.SkeletonAnimationFixedTimestep>();
+	    if (fixedTimestep != null)
+	    {
+		    fixedTimestep.ForceUpdate();
+	    }
     }
 
     /// <summary>
