@@ -72,12 +72,12 @@ public class CollectedPhotosViewer : NotifStatusReporter {
 		}
 		
 		thumbnails = allThumbnailsTemp.ToArray();
-		// The division is done in integers before rounding. Example: 10 photos give 2, so the Y
+		// The division is done in floats before rounding up. Example: 10 photos give 3, so the Y
 		// axis allows rows 0..2.
-		gridH = Mathf.CeilToInt(length / 4);
+		gridH = Mathf.CeilToInt(length / 4f);
 		
 		axisX = new AxisCheck("UIHorizontal", gridW-1, false);
-		axisY = new AxisCheck("UIVertical", gridH, true);
+		axisY = new AxisCheck("UIVertical", gridH - 1, true);
 	}
 
 	public void OnEnable () {
