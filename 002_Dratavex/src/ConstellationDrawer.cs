@@ -52,6 +52,11 @@ public class ConstellationDrawer : MonoBehaviour
             GameObject.Destroy(ringQTE.gameObject);
         }
         RingQTEs.Clear();
+        foreach (var connection in _connections)
+        {
+            connection.Despawn();
+        }
+        _connections.Clear();
 
         for (int i = 0; i < beatmap.Beats.Count; i++)
         {
@@ -83,8 +88,8 @@ public class ConstellationDrawer : MonoBehaviour
                 conData.ConnectDuration = QTETweaks.DefaultConnectDuration;
                 ringQTE.Connections.Add(conData);
                 nextRingQTE.Connections.Add(conData);
-                // _connections is never cleared here, so a rebuild keeps the links made by earlier
-                // builds.
+                // _connections is cleared at the start of each build, so it only holds the links
+                // made by this build.
                 _connections.Add(conData);
             }
         }
