@@ -75,7 +75,13 @@ public class CursorPanningCamera : MonoBehaviour
     public void MoveToTargetPosition(Vector2 position)
     {
         hasTargetPosition = true;
-        targetPosition = position;
+        targetPosition = new Vector2(
+            Mathf.Clamp(position.x,
+                sceneLimitL + 3840 / screenToSceneScale / marginCompensateFrac,
+                sceneLimitR - 3840 / screenToSceneScale / marginCompensateFrac),
+            Mathf.Clamp(position.y,
+                sceneLimitD + 2160 / screenToSceneScale / marginCompensateFrac,
+                sceneLimitU - 2160 / screenToSceneScale / marginCompensateFrac));
     }
 
     private void FixedUpdate()
