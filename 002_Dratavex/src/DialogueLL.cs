@@ -395,6 +395,11 @@ public class DialogueLL : DialogueBase
 			dialogueTween.startIn(0.0f);
 		}
 
+		if(fadeoutTween.active)
+		{
+			fadeoutTween = new SimpleTween(fadeoutTween.duration);
+		}
+
 		SetEverythingFade(1.0f);
 
 		// Applies the first tween frame now, so there is no one-frame flash of the previous state.
