@@ -72,7 +72,10 @@ namespace Dratavex
 
         public static void EditorSafeDestroy(GameObject go)
         {
-            UnityEngine.Object.Destroy(go);
+            if (Application.isPlaying)
+                UnityEngine.Object.Destroy(go);
+            else
+                UnityEngine.Object.DestroyImmediate(go);
         }
     }
 }
