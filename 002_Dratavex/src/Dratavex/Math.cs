@@ -138,9 +138,8 @@ namespace Dratavex
         public static float RemapClamped(float value, float lowA, float hiA, float lowB, float hiB)
         {
             float valueNormalized = ((value - lowA) / (hiA - lowA));
-            // The clamp is to -1 and 1, not 0 and 1, so values below lowA can extrapolate down to
-            // the mirrored range.
-            valueNormalized = Mathf.Clamp(valueNormalized, -1f, 1f);
+            // The clamp is to 0 and 1, so values outside lowA and hiA stay within lowB and hiB.
+            valueNormalized = Mathf.Clamp(valueNormalized, 0f, 1f);
             return lowB + (hiB - lowB) * valueNormalized;
         }
 
