@@ -109,7 +109,7 @@ public class DynamicInputGlyph : MonoBehaviour
                 (i == 1 && currentController == ControllerType.Joystick))
                 controllerBinding = i == 0 ? keyBinding : joystickBinding;
             else
-                controllerBinding = i == 0 ? joystickBinding : keyBinding;
+                controllerBinding = i == 0 ? keyBinding : joystickBinding;
 
             if (controllerBinding != null)
             {
