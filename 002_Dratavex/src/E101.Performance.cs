@@ -168,7 +168,7 @@ public class E101Performance : MonoBehaviour
     {
         // If StartAudioGameplay later turns BeatmappingEnabled off, OnDisable skips unsubscribing,
         // and the handler stays attached to the recorder.
-        if (BeatmappingEnabled)
+        if (BeatmappingEnabled && BeatmapRecorder != null)
         {
             this.BeatmapRecorder.OnBeatRecorded += HandleBeatRecorded;
         }
@@ -176,7 +176,7 @@ public class E101Performance : MonoBehaviour
 
     private void OnDisable()
     {
-        if (BeatmappingEnabled)
+        if (BeatmappingEnabled && BeatmapRecorder != null)
         {
             this.BeatmapRecorder.OnBeatRecorded -= HandleBeatRecorded;
         }
