@@ -255,11 +255,11 @@ public class ElementListPage : MenuPage
             // twice overscrollSpeed per second.
             this.scrollMomentum =
                 Mathf.MoveTowards(this.scrollMomentum, 0f, this.overscrollSpeed * Time.deltaTime);
-            float edge = this.scrollMomentum < 0f ? this.scrollMax : this.scrollMin;
+            float edge = scrollY < this.scrollMin ? this.scrollMin : this.scrollMax;
             var dist = Mathf.Abs(edge - scrollY);
             // Move faster depending on how far away we are
             this.scrollMomentum +=
-                Mathf.Min(dist * this.overscrollBounceback * Mathf.Sign(this.scrollMomentum - edge),
+                Mathf.Sign(edge - scrollY) * Mathf.Min(dist * this.overscrollBounceback,
                     this.overscrollSpeed * 2f * Time.deltaTime);
         }
         // If our content is NOT being overdragged, decelerate player momentum due to friction.
