@@ -114,7 +114,7 @@ public class FX_LoopingBG : MonoBehaviour
                 }
                 else
                 {
-                    if (lastChild.localPosition.x >= largestObjectWidth / parentScaleFactor)
+                    if (firstChild.localPosition.x >= 0)
                     {
                         lastChild.localPosition = new Vector3(firstChild.localPosition.x - largestObjectWidth / parentScaleFactor, 0, 0);
                         lastChild.SetAsFirstSibling();
