@@ -37,9 +37,9 @@ public class FlashbackMixerBehaviour : ClipAwareMixerBehaviourLerper<FlashbackBe
             intensity = lerpTypeByAmt(insideBehaviour.kind, frac);
         }
 
-        // Focus comes from the clip only in StartFlashback; any other phase starts from zero.
+        // Focus comes from the clip in StartFlashback and EndFlashback; any other phase starts from zero.
         Vector2 focus = new Vector2(0, 0);
-        if (insideBehaviour != null && insideBehaviour.kind == FlashbackBehaviour.FlashbackTransitionType.StartFlashback)
+        if (insideBehaviour != null && (insideBehaviour.kind == FlashbackBehaviour.FlashbackTransitionType.StartFlashback || insideBehaviour.kind == FlashbackBehaviour.FlashbackTransitionType.EndFlashback))
         {
             focus = insideBehaviour.focus;
         }
@@ -56,7 +56,7 @@ public class FlashbackMixerBehaviour : ClipAwareMixerBehaviourLerper<FlashbackBe
             insideBehaviour.kind == FlashbackBehaviour.FlashbackTransitionType.EndFlashback
         )
         {
-            // The EndFlashback branch starts from a zero focus, so it stays zero.
+            // The EndFlashback branch eases from the clip focus back to zero.
             focus = Dratavex.Math.SmoothLerp(focus, Vector2.zero, frac);
         }
 
