@@ -6,7 +6,7 @@ using UnityEngine.Rendering;
 public class FontColorMixerBehaviour : PlayableBehaviour
 {
     /// <summary>
-    /// Never assigned, so it stays Color.clear and the colour left after weights is transparent.
+    /// Captured from the text on the first frame, so the colour left after weights returns to it.
     /// </summary>
     private Color startColor;
     private bool m_FirstFrameHappened;
@@ -31,6 +31,12 @@ public class FontColorMixerBehaviour : PlayableBehaviour
             if (textReference == null)
             {
                 textReference = input.TextTarget;
+            }
+
+            if (!m_FirstFrameHappened)
+            {
+                startColor = textReference.color;
+                m_FirstFrameHappened = true;
             }
             
             finalMixedColor += input.GoToColor * inputWeight;
