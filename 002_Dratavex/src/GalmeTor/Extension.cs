@@ -50,7 +50,7 @@ namespace GalmeTor {
 
             string[] elementStrings = new string[list.Count];
             for (int i = 0; i < elementStrings.Length; i++) {
-                elementStrings[i] = list[i].ToString();
+                elementStrings[i] = list[i]?.ToString();
             }
             return namePrepend + "[" + string.Join(delimeter, elementStrings) + "]";
         }
