@@ -22,10 +22,10 @@ public class HardwareChangeListener : MonoBehaviour
     public UnityEvent onSetMouseMode;
 
     /// <summary>
-    /// Both properties call GetLastActiveController without a null check, unlike FireCurrentMode.
+    /// Both properties call GetLastActiveController with a null check, like FireCurrentMode.
     /// </summary>
-    public bool isKeyboardMouseMode => ReInput.controllers.GetLastActiveController().type == ControllerType.Keyboard || ReInput.controllers.GetLastActiveController().type == ControllerType.Mouse;
-    public bool isJoystickMode => ReInput.controllers.GetLastActiveController().type == ControllerType.Joystick;
+    public bool isKeyboardMouseMode => ReInput.controllers.GetLastActiveController()?.type == ControllerType.Keyboard || ReInput.controllers.GetLastActiveController()?.type == ControllerType.Mouse;
+    public bool isJoystickMode => ReInput.controllers.GetLastActiveController()?.type == ControllerType.Joystick;
 
     public void OnEnable()
     {

@@ -51,7 +51,7 @@ public class ScrollRectKeyboardNav : MonoBehaviour
         }
 
         // Mouse controls shouldn't move list around
-        if ((player == null) || (player.controllers.GetLastActiveController().type == ControllerType.Mouse))
+        if ((player == null) || (player.controllers.GetLastActiveController()?.type == ControllerType.Mouse))
         {
             // Skipping here also leaves lastSelected stale, so switching from mouse back to a pad
             // rechecks the current selection.
