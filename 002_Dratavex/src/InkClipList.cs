@@ -329,11 +329,11 @@ public class InkClipList : MonoBehaviour
     {
         viewsThatNeedToLoad = new HashSet<View>();
 
-        // Uses the dir field directly, so Start or the Dir property must have set it first.
-        PlayableGraph graph = dir.playableGraph;
+        // Uses the Dir property, which fetches the director if Start has not run yet.
+        PlayableGraph graph = Dir.playableGraph;
         if (!graph.IsValid())
         {
-            dir.RebuildGraph();
+            Dir.RebuildGraph();
         }
         TimelineAsset asset = GetComponent<PlayableDirector>().playableAsset as TimelineAsset;
         TrackAsset shotTrack = TLTracksUtil.GetShotTrack(asset, true);
