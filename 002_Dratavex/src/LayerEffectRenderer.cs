@@ -31,6 +31,7 @@ public class LayerEffectRenderer: MonoBehaviour {
 		setupIfNecessary();
 		checkForResolutionChange();
 		generateCommandbuffer(true, true);
+		displayList = null;
 	}
 
 	/// <summary>
@@ -791,7 +792,7 @@ public class LayerEffectRenderer: MonoBehaviour {
 
 		checkForResolutionChange();
 
-		generateCommandbuffer(regenerateDisplayList, false);
+		generateCommandbuffer(regenerateDisplayList || displayList == null, false);
 		// Camera depth follows processing order within the frame, so later shots draw over earlier
 		// ones. Any value other than -1 in depthOverride replaces it.
 		myCam.depth = shotsDrawnThisFrame;
