@@ -23,7 +23,7 @@ public class LoadingScreenSpinner : MonoBehaviour
         {
             // Each face sits one even step past the one before. With 5 sides the step is 360 / 4 =
             // 90 degrees, so sides 1..4 land at +90, +180, +270, +360 from side 0.
-            cardSides[i].localEulerAngles = new Vector3(cardSides[i - 1].localEulerAngles.x + 360f / (cardSides.Length - 1), 0, 0);
+            cardSides[i].localRotation = cardSides[i - 1].localRotation * Quaternion.Euler(360f / (cardSides.Length - 1), 0, 0);
 
             cardSides[i].gameObject.SetActive(true);
         }
@@ -36,9 +36,9 @@ public class LoadingScreenSpinner : MonoBehaviour
         {
             // Rotation speed is 1000 / spinTime degrees per second; with spinTime 5 that is 200
             // degrees a second. A spinTime of zero gives an infinite step.
-            cardSides[i].localEulerAngles = cardSides[i].localEulerAngles + new Vector3(1000 / spinTime * Time.deltaTime, 0, 0);
+            cardSides[i].Rotate(1000 / spinTime * Time.deltaTime, 0, 0);
             // Wraps the angle back into one turn so the value read back next frame stays bounded.
-            cardSides[i].localEulerAngles = new Vector3(cardSides[i].localEulerAngles.x % 360, 0, 0);
+            cardSides[i].localEulerAngles = new Vector3(cardSides[i].localEulerAngles.x % 360, cardSides[i].localEulerAngles.y, cardSides[i].localEulerAngles.z);
         }
     }
 }
