@@ -328,6 +328,7 @@ public class LocalisationManager
         if (database == null) database = "EP" + Mgr_Progression.CurrentEpNumber;
         string output = "no translation found for " + xTag;
         var op = LocalizationSettings.StringDatabase.GetLocalizedStringAsync(database, xTag.Trim());
+        op.WaitForCompletion();
         if (op.IsDone)
         {
             output = op.Result;
@@ -359,6 +360,7 @@ public class LocalisationManager
             }
             // This English lookup is what gets compared with choiceText.
             var op = LocalizationSettings.StringDatabase.GetLocalizedStringAsync(database, ch, LocalizationSettings.AvailableLocales.GetLocale("en"));
+            op.WaitForCompletion();
             if (op.IsDone)
             {
                 output = op.Result;
@@ -370,6 +372,7 @@ public class LocalisationManager
             if (output == choiceText)
             {
                 op = LocalizationSettings.StringDatabase.GetLocalizedStringAsync(database, ch);
+                op.WaitForCompletion();
                 if (op.IsDone)
                 {
                     output = op.Result;

@@ -18,6 +18,8 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
 
         public TObject Result => result;
 
+        public TObject WaitForCompletion() => result;
+
         /// <summary>The operation is already done, so a handler added here runs at once.</summary>
         public event Action<AsyncOperationHandle<TObject>> Completed
         {
