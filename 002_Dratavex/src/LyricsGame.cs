@@ -181,7 +181,7 @@ public class LyricsGame : MonoBehaviour
 		// when it would start.
 		if ( versePhaseComplete )
 		{
-			if ( now + prefetchTime > nextSectionTime )
+			if ( buildUp && now + prefetchTime > nextSectionTime )
 			{
 				// The previous source stops looping so it ends at its clip boundary as the new one
 				// begins.
@@ -190,6 +190,7 @@ public class LyricsGame : MonoBehaviour
 				stichSources[flip].PlayScheduled(nextSectionTime);
 				stichSources[flip].loop = true;
 				flip = 1 - flip;
+				buildUp = false;
 			}
 
 			if ( now > nextSectionTime )
