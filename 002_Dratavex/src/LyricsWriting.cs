@@ -144,9 +144,9 @@ public class LyricsWriting : MonoBehaviour
     [MethodImpl(MethodImplOptions.NoInlining)]
     public IEnumerator WaitForAudioClipToFinish()
     {
-        // Needs lyricSource.clip set, so at least one lyric must have been previewed before
-        // confirming.
-        _lyricAudioFinishedTimeFallback = Time.time + lyricSource.clip.length;
+        // Uses the clip length when a lyric has been previewed; with no clip the fallback is the
+        // current time.
+        _lyricAudioFinishedTimeFallback = Time.time + (lyricSource.clip != null ? lyricSource.clip.length : 0f);
         // Waits while the playback position is past sample 6000; reaching the end or stopping
         // resets it to 0, which ends the wait.
         while (lyricSource.timeSamples > 6000)
