@@ -25,7 +25,7 @@ public class ManualCameraRenderer : MonoBehaviour {
             elapsed = 0.0f;
             cam.Render();
             Debug.Log("render");
-            RTImage(GetComponent<Camera>());
+            Destroy(RTImage(GetComponent<Camera>()));
         }
     }
 
