@@ -33,9 +33,9 @@ public class Mgr_Audio : MonoBehaviour
 
     void Awake()
     {
-        // Destroys only the component, not the object, and then still overwrites instance with
-        // itself.
-        if ( instance != null ) { Destroy(this); }
+        // Destroys only the component, not the object, and leaves instance on the existing
+        // one.
+        if ( instance != null && instance != this ) { Destroy(this); return; }
         instance = this;
     }
 }
