@@ -109,9 +109,8 @@ public class Mgr_Collectables : MonoBehaviour {
     public void GetPhotoDataFromSpreadsheet() {
         if (photoSpreadsheet == null) return;
 
-        // Splits on the platform newline, so a file saved with other line endings reads as one
-        // long line.
-        var textLines = Regex.Split(photoSpreadsheet.text, System.Environment.NewLine);
+        // Splits on any common line ending, so files saved on any platform read line by line.
+        var textLines = Regex.Split(photoSpreadsheet.text, "\r\n|\r|\n");
         foreach (var line in textLines) {
             if (line.Trim() == "") {
                 continue;
@@ -215,8 +214,8 @@ public class Mgr_Collectables : MonoBehaviour {
     }
 
     private static List<string> UnpackCommaData(string data) {
-        // Null input throws here. An empty string gives a list holding one empty entry, not an
-        // empty list.
+        // Null or empty input gives an empty list.
+        if (string.IsNullOrEmpty(data)) return new List<string>();
         string[] dataArray = data.Split(',');
         List<string> processedData = new List<string>();
 

@@ -219,7 +219,7 @@ public class Mgr_Progression : MonoBehaviour {
     public void ReadSocialmediaSpreadsheet() {
         AllAvailablePosts = new Dictionary<string, List<SocialMediaPost.Data>>();
         // Throws if SocialMediaSheet is unassigned.
-        var textLines = Regex.Split(SocialMediaSheet.text, System.Environment.NewLine);
+        var textLines = Regex.Split(SocialMediaSheet.text, "\r\n|\r|\n");
         foreach (var line in textLines) {
             if (line.Trim() == "") {
                 continue;
