@@ -38,7 +38,7 @@ public class Mgr_InkVariables : MonoBehaviour {
 	
 	void Awake () {
 		// share with other instances of this component
-		if (instance != null) {
+		if (instance != null && instance != this) {
 			// Only the component is destroyed, not its GameObject, so the inkMaster object
 			// survives.
 			Destroy(this);
