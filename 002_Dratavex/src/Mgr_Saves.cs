@@ -397,7 +397,7 @@ public class Mgr_Saves : MonoBehaviour
                 return false;
 
             case "1":
-                return float.Parse(varString);
+                return float.Parse(varString, CultureInfo.InvariantCulture);
 
             case "2":
                 return int.Parse(varString);
@@ -460,7 +460,7 @@ public class Mgr_Saves : MonoBehaviour
 
         // #1-5: Gameplay
         string sdm = Mgr_Settings.SlowDialogueMode.ToString() + delim;
-        string adwt = Mgr_Settings.AdditionalDialogueWaitTime.ToString() + delim;
+        string adwt = Mgr_Settings.AdditionalDialogueWaitTime.ToString(CultureInfo.InvariantCulture) + delim;
         string paa = Mgr_Settings.Autoplay.ToString() + delim;
         string gl = Mgr_Settings.GridLines.ToString() + delim;
         string pvo = Mgr_Settings.PlayVO.ToString() + delim;
@@ -471,24 +471,24 @@ public class Mgr_Saves : MonoBehaviour
         string tfs = Mgr_Settings.ToggleFullscreen.ToString() + delim;
 
         // #9-12: Audio
-        string mv = Mgr_Settings.MasterVolume.ToString() + delim;
-        string sv = Mgr_Settings.SFXVolume.ToString() + delim;
-        string mcv = Mgr_Settings.MusicVolume.ToString() + delim;
-        string vov = Mgr_Settings.VOVolume.ToString() + delim;
+        string mv = Mgr_Settings.MasterVolume.ToString(CultureInfo.InvariantCulture) + delim;
+        string sv = Mgr_Settings.SFXVolume.ToString(CultureInfo.InvariantCulture) + delim;
+        string mcv = Mgr_Settings.MusicVolume.ToString(CultureInfo.InvariantCulture) + delim;
+        string vov = Mgr_Settings.VOVolume.ToString(CultureInfo.InvariantCulture) + delim;
 
         // #13-16: Controls
         string gt = Mgr_Settings.GenerousTimer.ToString() + delim;
-        string gtf = Mgr_Settings.GenerousTimerFactor.ToString() + delim;
-        string js = Mgr_Settings.JoystickSensitivity.ToString() + delim;
-        string rs = Mgr_Settings.ResistanceStrength.ToString() + delim;
+        string gtf = Mgr_Settings.GenerousTimerFactor.ToString(CultureInfo.InvariantCulture) + delim;
+        string js = Mgr_Settings.JoystickSensitivity.ToString(CultureInfo.InvariantCulture) + delim;
+        string rs = Mgr_Settings.ResistanceStrength.ToString(CultureInfo.InvariantCulture) + delim;
 
         // #17-22: more graphics variables
         string a = Mgr_Settings.Antialiasing.ToString() + delim;
         string r = Mgr_Settings.Resolution + delim;
         string th = Mgr_Settings.ToggleHaptics.ToString() + delim;
         string fsc = Mgr_Settings.FontSizeChange.ToString() + delim;
-        string us = Mgr_Settings.UIScale.ToString() + delim;
-        string ts = Mgr_Settings.TimeScale.ToString() + delim;
+        string us = Mgr_Settings.UIScale.ToString(CultureInfo.InvariantCulture) + delim;
+        string ts = Mgr_Settings.TimeScale.ToString(CultureInfo.InvariantCulture) + delim;
 
         string finalString = l + sdm + adwt + paa + gl + pvo + fr + tvs + tfs + mv + sv + mcv + vov + gt + gtf + js + rs + a + r + th + fsc + us + ts;
         return finalString;
@@ -501,7 +501,7 @@ public class Mgr_Saves : MonoBehaviour
         foreach (KeyValuePair<string, object> entry in Mgr_InkVariables.Instance.InkVariableDictionary.StringObjectDictionary)
         {
             string valueString = "";
-            valueString = entry.Value.ToString();
+            valueString = Convert.ToString(entry.Value, CultureInfo.InvariantCulture);
 
             switch (entry.Value.GetType().ToString())
             {
