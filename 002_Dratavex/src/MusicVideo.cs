@@ -78,6 +78,7 @@ public class MusicVideo : MonoBehaviour {
 				var viewWithSpine = ViewsWithSpines.FirstOrDefault(v => v.View.ViewID == viewBeat.ViewID);
 				if (viewWithSpine == null) {
 					Debug.LogWarning("View " + viewBeat.ViewID + " not found in ViewsWithSpines");
+					continue;
 				}
 				viewChange.View = viewWithSpine?.View;
 
@@ -94,11 +95,13 @@ public class MusicVideo : MonoBehaviour {
 				var viewWithSpine = ViewsWithSpines.FirstOrDefault(v => v.View.ViewID == animateBeat.ViewID);
 				if (viewWithSpine == null) {
 					Debug.LogWarning("View " + animateBeat.ViewID + " not found in ViewsWithSpines");
+					continue;
 				}
 
 				var skeletonSetting = SkeletonSettings.GetSkeletonSetting(animateBeat.SkeletonName);
 				if (skeletonSetting == null) {
 					Debug.LogWarning("SkeletonSetting " + animateBeat.SkeletonName + " not found in SkeletonSettings");
+					continue;
 				}
 
 				// Spine components are matched by their data asset name, which is the skeleton
@@ -203,11 +206,13 @@ public class MusicVideo : MonoBehaviour {
 					var viewWithSpine = ViewsWithSpines.FirstOrDefault(v => v.View.ViewID == animateBeat.ViewID);
 					if (viewWithSpine == null) {
 						Debug.LogWarning("View " + animateBeat.ViewID + " not found in ViewsWithSpines");
+						continue;
 					}
 
 					var skeletonSetting = SkeletonSettings.GetSkeletonSetting(animateBeat.SkeletonName);
 					if (skeletonSetting == null) {
 						Debug.LogWarning("SkeletonSetting " + animateBeat.SkeletonName + " not found in SkeletonSettings");
+						continue;
 					}
 
 					string skeletonAssetName = skeletonSetting.Name + "_SkeletonData";
