@@ -18,7 +18,7 @@ public class MusicVideoCameraPan : MusicVideoSyncedEvent
     /// <summary>
     /// The constructor always sets one of the two end fields.
     /// </summary>
-    public bool Instant => EndBeatTiming == null;
+    public bool Instant => EndBeatmapBeat == null;
 
     public double StartTimeDsp
     {
