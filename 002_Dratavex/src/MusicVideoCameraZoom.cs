@@ -15,7 +15,7 @@ public class MusicVideoCameraZoom : MusicVideoSyncedEvent
     public Easing.Function EasingFunction;
     public double _endTimeDsp;
     public bool Finished;
-    public bool Instant => EndBeatTiming == null;
+    public bool Instant => EndBeatmapBeat == null;
 
     public double StartTimeDsp
     {
