@@ -198,6 +198,7 @@ public abstract class QuickGradientSingleMultiBase2D3DSettings : MonoBehaviour
         verboselog("hello from onenable");
         // Syncs opacity first so LateUpdate doesn't call ApplyChanges again on the first frame.
         oldOpacity = Opacity;
+        myTexture = null;
         FullSetup();
     }
 
