@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 
@@ -97,18 +98,18 @@ public class ResolutionSetting : Setting<Resolution>
 
         var hzSpan = heightSpan[(atCharIndex + 1)..];
 
-        if (!int.TryParse(hzSpan, out var hz))
+        if (!double.TryParse(hzSpan, NumberStyles.Float, CultureInfo.InvariantCulture, out var hz))
             return false;
 
-        // The refresh rate is an integer over 1, so fractional rates such as 59.94 cannot
-        // round-trip.
-        var customResolution = new Resolution { width = width, height = height, refreshRateRatio = new RefreshRate { numerator = (uint)hz, denominator = 1 } };
+        // The refresh rate is matched by its value, so fractional rates such as 59.94 round-trip.
+        var supportedResolutions = MonitorConfigurationManager.GetSupportedResolutions();
+        int matchIndex = Array.FindIndex(supportedResolutions, r => r.width == width && r.height == height && r.refreshRateRatio.value == hz);
 
         // Only resolutions the monitor reports as supported are accepted, compared in full
         // including refresh rate.
-        if (Array.Exists(MonitorConfigurationManager.GetSupportedResolutions(), r => r.Equals(customResolution)))
+        if (matchIndex >= 0)
         {
-            resultResolution = customResolution;
+            resultResolution = supportedResolutions[matchIndex];
             return true;
         }
 
@@ -137,9 +138,9 @@ public class ResolutionSetting : Setting<Resolution>
 
     public static string ResolutionToString(Resolution resolution)
     {
-        // Formats the refresh rate with RefreshRate's own ToString, which may not be an integer
-        // that TryParseFromString can parse back.
-        return resolution.width + "x" + resolution.height + hertzSplitter + resolution.refreshRateRatio;
+        // Formats the refresh rate value in a round-trip invariant form that TryParseFromString
+        // can parse back.
+        return resolution.width + "x" + resolution.height + hertzSplitter + resolution.refreshRateRatio.value.ToString("R", CultureInfo.InvariantCulture);
     }
 
     public override int GetCurrentIndex()
