@@ -47,6 +47,8 @@ public class RewiredInputButton : MonoBehaviour, ISelectHandler, IPointerDownHan
     public float HoldDuration;
     private float holdProgress;
     bool holding;
+    bool lockedByPointer;
+    bool restorePending;
 
   
     public string RewiredActionName;
@@ -106,16 +108,23 @@ public class RewiredInputButton : MonoBehaviour, ISelectHandler, IPointerDownHan
     /// </summary>
     private void Update()
     {
+        if (restorePending)
+        {
+            restorePending = false;
+            lockedByPointer = false;
+            Button.interactable = true;
+        }
         GetInput();
         if (Action == Actions.HoldForX)
         {
             if (holding)
             {
                 holdProgress += Time.deltaTime;
-                // Once reached, this fires again every frame while the hold continues, because
-                // holdProgress is never reset.
+                // Once reached, this fires once and ends the hold, so a new press is needed to
+                // fire again.
                 if(holdProgress >= HoldDuration)
                 {
+                    holding = false;
                     Button.onClick.Invoke();
                     // Unlike the other sound calls this is not null-checked, so HoldForX buttons
                     // expect ButtonUpSound to be set.
@@ -271,13 +280,16 @@ public class RewiredInputButton : MonoBehaviour, ISelectHandler, IPointerDownHan
         {
             Button.onClick.Invoke();
             // This stays non-interactable while held so the Button's own click does not fire a
-            // second time on release; pointer up and pointer exit restore it.
+            // second time on release; pointer exit restores it, and pointer up restores it on the
+            // next Update, after the click event.
             Button.interactable = false;
+            lockedByPointer = true;
         }
         else if (Action == Actions.HoldForX)
         {
             holding = true;
             Button.interactable = false;
+            lockedByPointer = true;
         }
         if (ButtonDownSound)
             AudioSource.PlayOneShot(ButtonDownSound);
@@ -291,12 +303,12 @@ public class RewiredInputButton : MonoBehaviour, ISelectHandler, IPointerDownHan
         if (Action == Actions.Hold)
         {
             EventTrigger.OnPointerUp(null);
-            Button.interactable = true;
+            restorePending = lockedByPointer;
         }
         else if (Action == Actions.HoldForX)
         {
             holding = false;
-            Button.interactable = true;
+            restorePending = lockedByPointer;
         }
 
         if (ButtonUpSound)
@@ -304,13 +316,15 @@ public class RewiredInputButton : MonoBehaviour, ISelectHandler, IPointerDownHan
     }
 
     /// <summary>
-    /// Leaving the button cancels a hold and restores interactability, so a drag off the button
+    /// Leaving the button cancels a hold and restores interactability taken on pointer down, so a drag off the button
     /// cannot leave it locked.
     /// </summary>
     public void OnPointerExit(PointerEventData eventData)
     {
         if (!Button.enabled) return;
-        Button.interactable = true;
+        if (lockedByPointer) Button.interactable = true;
+        lockedByPointer = false;
+        restorePending = false;
         holding = false;
         if (selectableObject)
         {
