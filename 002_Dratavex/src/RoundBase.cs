@@ -152,6 +152,7 @@ public abstract class RoundBase : MonoBehaviour
     protected void OnEnable() {
         // Drops the cached references so that Refresh fetches them again and builds a fresh
         // material.
+        if (myMat) Destroy(myMat);
         myMat = null;
         myMarginImg = null;
         Refresh();
