@@ -235,6 +235,7 @@ public class Mgr_LevelFlow : MonoBehaviour {
 	private void SceneTransitionSteps_FinalSetup () {
 		debugDelay = -1f;
 		nextStep = null;
+		sceneSkeletonPreloader.ResumePreloading();
 		
 		// Episode 0 means the name didn't parse as "E<number>_...", which here is taken as the
 		// title screen.

@@ -56,6 +56,11 @@ public class SceneSkeletonPreloader : MonoBehaviour
     {
         loadingPaused = true;
     }
+
+    public void ResumePreloading()
+    {
+        loadingPaused = false;
+    }
     
     /// <summary>
     /// Each skeleton moves through three stages, at most one per frame: request, start async parse
