@@ -306,7 +306,7 @@ public class Scr_ChoiceBox : MonoBehaviour
             do
             {
                 newStackIndex = Random.Range(0, stack.Count);
-            } while (newStackIndex == stackIndex || newStackIndex == lastRandomChoice);
+            } while (stack.Count > 1 && (newStackIndex == stackIndex || (stack.Count > 2 && newStackIndex == lastRandomChoice)));
 
             stackIndex = newStackIndex;
             lastRandomChoice = newStackIndex;
