@@ -30,6 +30,7 @@ public class Scr_ContactsButton : MonoBehaviour
     public void StartAlertAnimation()
     {
         AlertActive = true;
+        alertIcon.SetActive(true);
         // Each call starts another loop, so repeated calls without silencing stack up flashes.
         StartCoroutine(LoopAlertFlash());
     }
