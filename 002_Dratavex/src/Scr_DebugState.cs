@@ -32,8 +32,19 @@ public class Scr_DebugState : MonoBehaviour
 
     [SerializeField]
     public string stringValue;
+
+    [NonSerialized]
+    private string valueType;
     public object GetValue()
     {
+      if (valueType == "System.String")
+      {
+        return stringValue;
+      }
+      if (valueType == "System.Boolean")
+      {
+        return boolValue;
+      }
       return intValue;
     }
 
@@ -47,14 +58,17 @@ public class Scr_DebugState : MonoBehaviour
       {
         case "System.String":
           stringValue = (string)tempVal;
+          valueType = type;
           return;
 
         case("System.Boolean"):
           boolValue = (bool)tempVal;
+          valueType = type;
           return;
 
         case "System.Int32":
           intValue = (int)tempVal;
+          valueType = type;
           return;
       }
     }
