@@ -88,9 +88,8 @@ public class Scr_EvaluateAnimationCurve : MonoBehaviour
         {
             if (tag == "choiceBox" && transform.Find("Image").GetComponent<Image>() != null)
             {
-                // The colour is read from this object's own Image, while EvaluateType writes to
-                // the child "Image"; both must exist for a choice box.
-                startCol = GetComponent<Image>().color;
+                // The colour is read from the child "Image", which EvaluateType also writes to.
+                startCol = transform.Find("Image").GetComponent<Image>().color;
             }
             else if (name == "NameTag")
             {
