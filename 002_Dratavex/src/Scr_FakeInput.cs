@@ -40,31 +40,31 @@ public class Scr_FakeInput : MonoBehaviour
         upMost = choiceTarget.choices.Length -1 ;
       }
 
-      if (Input.GetKeyDown(KeyCode.A))
+      if (leftMost >= 0 && Input.GetKeyDown(KeyCode.A))
       {
-        // When a key has no mapped choice its index stays -1, and indexing the array with it
-        // throws; a single choice leaves A and D unmapped, an even count leaves S unmapped.
+        // When a key has no mapped choice its index stays -1, and the key is then ignored;
+        // a single choice leaves A and D unmapped, an even count leaves S unmapped.
         choiceTarget.choices[leftMost].GetComponent<Scr_ChoiceBox>().IsDown(true, -1);
       }
-      else if (Input.GetKeyUp(KeyCode.A))
+      else if (leftMost >= 0 && Input.GetKeyUp(KeyCode.A))
       {
         choiceTarget.choices[leftMost].GetComponent<Scr_ChoiceBox>().IsDown(false, -1);
       }
 
-      if (Input.GetKeyDown(KeyCode.D))
+      if (rightMost >= 0 && Input.GetKeyDown(KeyCode.D))
       {
         choiceTarget.choices[rightMost].GetComponent<Scr_ChoiceBox>().IsDown(true, -1);
       }
-      else if (Input.GetKeyUp(KeyCode.D))
+      else if (rightMost >= 0 && Input.GetKeyUp(KeyCode.D))
       {
         choiceTarget.choices[rightMost].GetComponent<Scr_ChoiceBox>().IsDown(false, -1);
       }
 
-      if (Input.GetKeyDown(KeyCode.S))
+      if (upMost >= 0 && Input.GetKeyDown(KeyCode.S))
       {
         choiceTarget.choices[upMost].GetComponent<Scr_ChoiceBox>().IsDown(true, -1);
       }
-      else if (Input.GetKeyUp(KeyCode.S))
+      else if (upMost >= 0 && Input.GetKeyUp(KeyCode.S))
       {
         choiceTarget.choices[upMost].GetComponent<Scr_ChoiceBox>().IsDown(false, -1);
       }
