@@ -242,9 +242,9 @@ public class Scr_GamepadManager : MonoBehaviour
         }
 
         float startTime = Time.time;
-        // Duration is taken from the left curve's last key only; the right curve is sampled over
-        // the same span.
-        float totalTime = curveL[curveL.length - 1].time;
+        // Duration is taken from the left curve's last key, or the right curve's when the left has
+        // no keys; the other curve is sampled over the same span.
+        float totalTime = curveL.length > 0 ? curveL[curveL.length - 1].time : curveR[curveR.length - 1].time;
 
         var dualShockController = controller.GetExtension<IDualShock4Extension>();
 
