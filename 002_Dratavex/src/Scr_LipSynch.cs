@@ -92,7 +92,10 @@ public class Scr_LipSynch : MonoBehaviour
     audioSource.volume = 0f;
     // Stops any interrupt fade still running so it cannot pull the volume back down while the new
     // line fades in.
-    StopCoroutine(interruptCoroutine);
+    if (interruptCoroutine != null)
+    {
+      StopCoroutine(interruptCoroutine);
+    }
     // Fades from 0 to 1 over 0.2 seconds, shaped by fadeCurve.
     StartCoroutine(FadeAudio(0f, 0.2f, 1f));
 
