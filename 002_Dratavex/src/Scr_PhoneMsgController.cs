@@ -103,6 +103,7 @@ public class Scr_PhoneMsgController : MonoBehaviour
         // Height must be zeroed here. The old children are only destroyed at end of frame, so
         // childCount stays above zero and NewPhoneMessage would not reset it.
         Reset();
+        lastPhoneSpeaker = null;
 
         List<string> speakersAndDialog = new List<string>();
         List<Transform> targets = new List<Transform>();
@@ -249,6 +250,7 @@ public class Scr_PhoneMsgController : MonoBehaviour
     //Dot dot dot for human speakers (non PC)
     IEnumerator SpawnDotDotDotBubble(bool hesitation = false, float waitTime = 4f){
         inDotDotDot = true;
+        tabbedAwayInDotDotDot = false;
         hesitationBubble = hesitation;
         dotBubble = Instantiate(Resources.Load("DotDotDotBubble", typeof(GameObject))) as GameObject;
         dotBubble.transform.SetParent(msgContainer.transform);
