@@ -56,8 +56,6 @@ public class SelectableGroupController : MonoBehaviour {
 		selectedElementIndex = elements.IndexOf(selectable);
 
 		if (selectedElementIndex != prevElement) {
-			OnSelectionChanged(prevElement, selectedElementIndex);
-
 			SelectableElement lastElement = prevElement < 0 || prevElement >= elements.Count ? null : elements[prevElement];
 			if (lastElement != null) lastElement.Deselect();
 		}
