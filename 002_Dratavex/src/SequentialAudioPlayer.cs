@@ -86,7 +86,7 @@ public class SequentialAudioPlayer : MonoBehaviour
         {
             // Once the intro's precise end time is near, the sequence counts as looping and the
             // index moves on to the body clip.
-            if((AudioSettings.dspTime + 0.2f) >= _audioClipPreciseTimes[_currentAudioClipIndex])
+            if((AudioSettings.dspTime + 0.2f) >= _audioClipPreciseTimes[_currentAudioClipIndex] + _startTime)
             {
                 _currentAudioClipIndex++;
                 _currentSequenceState = SequentialType.Looping;
@@ -290,7 +290,7 @@ public class SequentialAudioPlayer : MonoBehaviour
                 // With two clips or fewer, the stop time is the loop time. Otherwise the
                 // expression simplifies to precise time 2 plus loop time minus now; for example 12
                 // + 4 - 10 gives 6.
-                _stopTime = AudioSettings.dspTime + (_audioClips.Length <= 2 ?  _loopTime - AudioSettings.dspTime : _audioClipPreciseTimes[2] - (((_audioClipPreciseTimes[2] + _startTime) - (_loopTime + _startTime)) - (AudioSettings.dspTime - (_loopTime + _startTime))) - AudioSettings.dspTime);
+                _stopTime = AudioSettings.dspTime + (_audioClips.Length <= 2 ?  _loopTime - AudioSettings.dspTime : _audioClipPreciseTimes[2] + _loopTime - AudioSettings.dspTime);
             }
         }
     }
