@@ -427,7 +427,7 @@ public class SettingController : MonoBehaviour {
                 break;
 
             case "1680 x 1024":
-                Screen.SetResolution(1600, 1024, Mgr_Settings.ToggleFullscreen);
+                Screen.SetResolution(1680, 1024, Mgr_Settings.ToggleFullscreen);
                 break;
 
             case "1280 x 768":
