@@ -10,6 +10,7 @@ public abstract class ShapeBase : MonoBehaviour
 {
     public MarginImage _myMarginImg;
     public Material _myMat;
+    private Material _ownMat;
 
     [SerializeField]
     public Color fillColor = new Color(0, 0, 0, 1);
@@ -48,8 +49,8 @@ public abstract class ShapeBase : MonoBehaviour
     }
 
     /// <summary>
-    /// Runs every time it is called, not only when refs are missing, and allocates a new material
-    /// on each call.
+    /// Runs every time it is called, not only when refs are missing, and reuses the material it
+    /// created on the first call.
     /// </summary>
     public void PrepareRefsIfNecessary()
     {
@@ -59,7 +60,11 @@ public abstract class ShapeBase : MonoBehaviour
         // margin.
         _myMarginImg.MarginPixels = margin + extraMargin;
 
-        _myMat = new Material(Resources.Load<Shader>(MaterialName));
+        if (_ownMat == null)
+        {
+            _ownMat = new Material(Resources.Load<Shader>(MaterialName));
+        }
+        _myMat = _ownMat;
 
         // When the material is missing the component disables itself and skips all property setup.
         if (_myMat == null)
@@ -108,5 +113,13 @@ public abstract class ShapeBase : MonoBehaviour
         // Rebuilds every frame, so inspector or script changes to the fields take effect without
         // an explicit call.
         RefreshInternal();
+    }
+
+    public void OnDestroy()
+    {
+        if (_ownMat != null)
+        {
+            Destroy(_ownMat);
+        }
     }
 }
