@@ -73,8 +73,9 @@ public class ShotSequence : MonoBehaviour
     /// Step is meant to run every frame; it moves forward at most one shot per call.
     /// </summary>
     public void Step() {
-        if (Finished) {
+        if (Finished && Running) {
             Running = false;
+            OnFinished?.Invoke(this);
         }
 
         if (!Running || OnLastView) {
@@ -97,6 +98,7 @@ public class ShotSequence : MonoBehaviour
         // This is checked right when the last shot is set, so OnFinished fires here only when that
         // shot's tweens are already done.
         if (Finished) {
+            Running = false;
             OnFinished?.Invoke(this);
         }
     }
