@@ -72,6 +72,7 @@ public abstract class SimpleTweenTransform : MonoBehaviour
         tween = new SimpleTweenAlt(duration);
         tween.limitFrameRate = limitFrameRate;
         tween.startIn(delay);
+        enabled = true;
         // Called right away so a delayed tween can hide its target before the delay ends.
         AutoActivate();
     }
