@@ -128,9 +128,9 @@ public class TLTracksUtil : MonoBehaviour
                 if (bind == null)
                 {
                     Debug.LogError("no trackbinding found");
-                    // The first unbound SpriteSwitchTrack ends the whole search with null, even if
-                    // a later track is bound to charName.
-                    return null;
+                    // An unbound SpriteSwitchTrack is skipped and the search goes on to later
+                    // tracks.
+                    continue;
                 }
                 if (bind.name != charName) { continue; }
                 return item;
@@ -229,9 +229,9 @@ public class TLTracksUtil : MonoBehaviour
         var clips = track.GetClips() as TimelineClip[];
         for (int i = clips.Length - 1; i >= 0; i--)
         {
-            // Only clips ending at or before startAt are moved; clips after that point stay where
+            // Only clips starting at or after startAt are moved; clips before that point stay where
             // they are.
-            if (clips[i].end <= startAt)
+            if (clips[i].start >= startAt)
             {
                 clips[i].start += moveBy;
             }
