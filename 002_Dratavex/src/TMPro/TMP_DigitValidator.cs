@@ -12,6 +12,7 @@ namespace TMPro
             // the validator owns the caret.
             if (ch >= '0' && ch <= '9')
             {
+                text = text.Insert(pos, ch.ToString());
                 pos += 1;
                 return ch;
             }
