@@ -31,6 +31,8 @@ public class Titlecard : MonoBehaviour
     public AnimationCurve FadeInCurve;
     public AnimationCurve FadeOutCurve;
 
+    private bool appearing;
+
     public void PromptSelected() {
         Disappear();
 
@@ -39,7 +41,8 @@ public class Titlecard : MonoBehaviour
 
     public void Awake() {
         // Starting inactive means Awake runs once, at the first activation done by Appear.
-        gameObject.SetActive(false); //Title cards always start off
+        if (!appearing)
+            gameObject.SetActive(false); //Title cards always start off
     }
 
     public void Appear() {
@@ -48,7 +51,9 @@ public class Titlecard : MonoBehaviour
         // Alpha is set to zero before activation so the card never flashes at full opacity.
         CoroutineAnimations.SetAllUIAlpha(GetComponent<RectTransform>(), 0f);
 
+        appearing = true;
         gameObject.SetActive(true);
+        appearing = false;
 
         if (Application.isPlaying)
             StartCoroutine(I_Appear());
