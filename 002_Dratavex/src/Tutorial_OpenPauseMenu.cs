@@ -15,9 +15,16 @@ public class Tutorial_OpenPauseMenu : MonoBehaviour
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void OnEnable()
     {
-        // Unsubscribing is never done, so each enable adds another pair of handlers.
+        // Handlers are removed again in OnDisable, so each enable adds exactly one pair.
         LevelManager.instance.onTutorialStarted += this.OnTutorialStarted;
         LevelManager.instance.onTutorialFinished += this.OnTutorialFinished;
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    private void OnDisable()
+    {
+        LevelManager.instance.onTutorialStarted -= this.OnTutorialStarted;
+        LevelManager.instance.onTutorialFinished -= this.OnTutorialFinished;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
