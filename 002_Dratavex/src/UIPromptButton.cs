@@ -108,7 +108,7 @@ public class UIPromptButton : MonoBehaviour
 		HoldProgress = Mathf.Clamp(HoldProgress, 0, HoldTime);
 
 		//Handle and print recheck
-		if (!Scr_InputMaster.Instance.Player.GetButton(RewiredString) && HoldProgress == 0)
+		if (HoldTime > 0f && !Scr_InputMaster.Instance.Player.GetButton(RewiredString) && HoldProgress == 0)
 		{
 			ResetHold();
 		}
