@@ -25,6 +25,6 @@ public class UIScaleHelper : MonoBehaviour
         var uiScale = Mgr_Settings.UIScale;
         // A defaultUIScale of zero divides by zero and yields an infinite or NaN scale.
         var d = uiScale / this.defaultUIScale;
-        this.GetComponent<RectTransform>().localScale = (this.scaleMultiplier + d) * Vector3.one;
+        this.GetComponent<RectTransform>().localScale = (this.scaleMultiplier * d) * Vector3.one;
     }
 }
