@@ -100,7 +100,8 @@ public class UiFaceButtons : MonoBehaviour {
 
 		// Use unity ui
 		if (ds.input.currentHardware is Joystick) {
-			KeyboardFace.sprite = KBBlank;
+			if (KeyboardFace != null)
+				KeyboardFace.sprite = KBBlank;
 		}
 		//Use keyboard UI
 		else {
