@@ -215,6 +215,8 @@ public class UiMultiRoulette : UiElement {	public enum RouletteBehaviours {
 					onSelect(uiElements[selectedElement]);
 				return;
 			}
+			if (onEndMulti != null)
+				onEndMulti();
 		} else {
 			if (this.RewiredPlayer.GetButtonDown(rewiredSubmitAction)) {
 				if (onSelect != null)
@@ -500,7 +502,8 @@ public class UiMultiRoulette : UiElement {	public enum RouletteBehaviours {
 		var roulette = uiElements[selectedElement].GetComponent<UiRoulette>();
 		// t runs from 0 to 1 over expandDuration. The same pass works for expanding and
 		// collapsing, depending on expanded.
-		var t = Mathf.Clamp((GameTime.time - startTime)/ expandDuration, 0, 1f);
+		var currTime = ignorePause ? Time.time : GameTime.time;
+		var t = Mathf.Clamp((currTime - startTime)/ expandDuration, 0, 1f);
 		var spaceCounter = 0f;
 		var newPos = 0f;
 		var closedPos = 0f;
@@ -530,7 +533,7 @@ public class UiMultiRoulette : UiElement {	public enum RouletteBehaviours {
 				}
 
 				if (animatingLabels && roulette != null) {
-					var t2 = Mathf.Clamp((GameTime.time - startTime)/ labelDuration, 0, 1f);
+					var t2 = Mathf.Clamp((currTime - startTime)/ labelDuration, 0, 1f);
 					for (var j = 0; j < roulette.labelTransforms.Length; j++) {
 						if (j != roulette.selectedRouletteOption) {
 							var dstPos = roulette.GetPos(j, roulette.selectedRouletteOption);
@@ -565,9 +568,7 @@ public class UiMultiRoulette : UiElement {	public enum RouletteBehaviours {
 				spaceCounter += transforms[i].Find("Bubble").GetComponent<RectTransform>().sizeDelta.y;
 			}
 		}
-		// Only the end test uses Time.time when ignorePause is set. The t values above always come
-		// from GameTime.time.
-		var currTime = ignorePause ? Time.time : GameTime.time;
+		// The end test uses the same clock as the t values above.
 		if (currTime > startTime + labelDuration) {
 			animatingLabels = false;
 		}
@@ -591,7 +592,7 @@ public class UiMultiRoulette : UiElement {	public enum RouletteBehaviours {
 			previousExpansionSelection = roulette.selectedRouletteOption;
 			roulette.UpdateLabelVisibilities();
 		}
-		startTime = GameTime.time;
+		startTime = ignorePause ? Time.time : GameTime.time;
 		animatingExpand = true;
 		animatingLabels = true;
 		// Called immediately so positions update on this frame rather than the next one.
@@ -606,7 +607,7 @@ public class UiMultiRoulette : UiElement {	public enum RouletteBehaviours {
 		if (roulette != null) {
 			roulette.UpdateLabelVisibilities();
 		}
-		startTime = GameTime.time;
+		startTime = ignorePause ? Time.time : GameTime.time;
 		// In hope mode, Collapse only snaps to the animation's first frame, because
 		// animatingExpand is never set here.
 		if (!PLACEHOLDER_hope_mode) {
