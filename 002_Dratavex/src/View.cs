@@ -78,6 +78,8 @@ public class View : MonoBehaviour
         ViewID = myID;
         viewName = n.Replace(myID + "_", ""); // remove the S1 etc
         myID = Regex.Replace(myID, "[A-Za-z ]", "");
+        if (int.TryParse(myID, out int parsedID))
+            ID = parsedID;
 
         CheckForExistingBG();
     }
