@@ -228,14 +228,15 @@ public class DialogueSubtitles : DialogueBase
 		fadeComponent.alpha = 1;
 		HideImmediately(switchingSpeaker);
 
+		// Cancels any hide in progress so it cannot fade out the new line.
+		departureTween.active = false;
+
 		if(instant)
 		{
 			ProcessTweenEffect( 1 );
 		}
 		else
 		{
-			// Cancels any hide in progress so it cannot fade out the new line.
-			departureTween.active = false;
 			arrivalTween.startIn(betweenLineGapSecs);
 		}
 
