@@ -96,5 +96,6 @@ public class TimedSetActive : MonoBehaviour
     public void Run()
     {
         this.startTime = GameTime.time;
+        this.enabled = true;
     }
 }
