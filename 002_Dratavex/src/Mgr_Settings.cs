@@ -134,7 +134,7 @@ public class Mgr_Settings : MonoBehaviour
     #region UNITY EVENT FUNCS
     private void Awake()
     {
-        if (instance == null)
+        if (instance == null || instance == this)
         {
             instance = this;
 			if (Application.isPlaying)

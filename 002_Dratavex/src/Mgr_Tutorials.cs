@@ -36,7 +36,7 @@ public class Mgr_Tutorials : MonoBehaviour
 	#region UNITY EVENT FUNCS
 	private void Awake()
 	{
-		if (instance == null)
+		if (instance == null || instance == this)
 		{
 			instance = this;
 			if (Application.isPlaying) 
