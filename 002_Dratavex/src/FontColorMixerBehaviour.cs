@@ -55,7 +55,7 @@ public class FontColorMixerBehaviour : PlayableBehaviour
             if (input.OnlyAffectOpacity)
             {
                 // Built from startColor's channels, keeping only the blended alpha.
-                finalMixedColor = new Color(startColor.r, startColor.g, startColor.a, finalMixedColor.a);
+                finalMixedColor = new Color(startColor.r, startColor.g, startColor.b, finalMixedColor.a);
             }
 
             // Written inside the loop, so the last input's pass sets the final colour.
