@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -25,6 +26,9 @@ namespace Tests.StoryCore
             Assert.Equal(1, (int)again.Ink.InkStory.variablesState["reedPoints"]);
             Assert.True(Mgr_Saves.saveData.loadedIn);
             Assert.Empty(EngineLoop.CaughtExceptions);
+            // Nothing was collected, so nothing comes back.
+            Assert.Empty(Mgr_Collectables.Instance.CollectedPhotos);
+            Assert.Empty(Mgr_Collectables.Instance.CollectedFlashbacks);
 
             // The rewind history came back with it.
             Mgr_PlayState.Instance.CallLastChoice();
@@ -57,7 +61,10 @@ namespace Tests.StoryCore
             Mgr_Settings.FrameRate = 30;
             Mgr_Settings.GenerousTimer = true;
             Mgr_Settings.Resolution = "1280x720";
+            // A player whose culture writes decimals with a comma, the settings' field separator.
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
             string packed = Mgr_Saves.PackageSettingsIntoString();
+            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 
             Mgr_Settings.MasterVolume = 1f;
             Mgr_Settings.FrameRate = 60;
