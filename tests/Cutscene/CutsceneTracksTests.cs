@@ -122,7 +122,8 @@ namespace Tests.Cutscene
         public void SpriteSwitchClipSetsTheCharactersExpressionSprite()
         {
             var smile = Sprite("Ana_smile");
-            var ana = Character("Ana");
+            // A sprite character: its SpriteRenderer is its only renderer, and it has no Spine parts.
+            var ana = new GameObject("Ana");
             var sprite = ana.AddComponent<SpriteRenderer>();
             ana.AddComponent<CharacterCtrl>().characterDataSO = CharacterData(("smile", smile, null));
             var track = timeline.CreateTrack<SpriteSwitchTrack>(null, "Ana");
