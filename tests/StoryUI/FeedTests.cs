@@ -113,7 +113,10 @@ namespace Tests.StoryUI
             Assert.True(EngineLoop.RunUntil(() => r.SubtitleText == "Morning.", 600));
 
             // The card in the scene, and the Ink_State clip over the titlecard line's time on the story's timeline.
-            var card = UI<Titlecard>((GameObject)null, "Titlecard");
+            // The card is saved inactive in the scene, so its Awake waits for the first Appear.
+            var cardObject = new GameObject("Titlecard", typeof(RectTransform));
+            cardObject.SetActive(false);
+            var card = cardObject.AddComponent<Titlecard>();
             card.Prompt = UI<RectTransform>(card, "Prompt").gameObject;
             card.Text = UI<TextMeshProUGUI>(card, "Text");
             card.FadeInCurve = card.FadeOutCurve = Linear;
