@@ -56,9 +56,7 @@ Reed: That's our song. # X_e3_02
 
         internal static StoryRig Enter(string minigame) => PlayIntoMinigame(string.Format(Story, minigame), new[] { "e3_01", "e3_mg", "e3_02" });
 
-        [Fact]
-        public void PickedVerseGoesToThePrefixedInkVariablesAndTheStoryGoesOn()
-        {
+        static void RegisterSongwriting() =>
             Register<E307Songwriting>("E3_MG_Songwriting", e =>
             {
                 e._inkVariablePrefix = "e3_";
@@ -73,6 +71,11 @@ Reed: That's our song. # X_e3_02
                 writing.lyricSource = root.AddComponent<AudioSource>();
                 writing.ConfirmButton = Part<Button>(root, "Confirm").gameObject.AddComponent<UiMultiRouletteButton>();
             });
+
+        [Fact]
+        public void PickedVerseGoesToThePrefixedInkVariablesAndTheStoryGoesOn()
+        {
+            RegisterSongwriting();
             Random.InitState(1); // a shuffle that moves the lyric at the picked position
             var r = Enter("E3_MG_Songwriting");
             var e307 = (E307Songwriting)Scr_MinigameControl.Instance;
@@ -89,6 +92,20 @@ Reed: That's our song. # X_e3_02
             Assert.Equal(1, (int)r.Ink.InkStory.variablesState["e3_lyricdata_1"]);
             EngineLoop.RunFrames(5);
             Assert.False(SceneManager.GetSceneByName("E3_MG_Songwriting").isLoaded);
+            Assert.Empty(EngineLoop.CaughtExceptions);
+        }
+
+        [Fact]
+        public void AVerseConfirmedBeforeAnyLyricIsHeardStillFinishesTheWriting()
+        {
+            RegisterSongwriting();
+            var r = Enter("E3_MG_Songwriting");
+            var e307 = (E307Songwriting)Scr_MinigameControl.Instance;
+            EngineLoop.RunFrames(5);
+
+            e307.LyricsWriting.HandleLyricsConfirmed();
+
+            Assert.True(EngineLoop.RunUntil(() => r.SubtitleText == "That's our song.", 600));
             Assert.Empty(EngineLoop.CaughtExceptions);
         }
 
