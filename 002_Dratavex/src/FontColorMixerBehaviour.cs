@@ -6,7 +6,7 @@ using UnityEngine.Rendering;
 public class FontColorMixerBehaviour : PlayableBehaviour
 {
     /// <summary>
-    /// Never assigned, so it stays Color.clear and the colour left after weights is transparent.
+    /// Captured from the text on the first frame, so the colour left after weights returns to it.
     /// </summary>
     private Color startColor;
     private bool m_FirstFrameHappened;
@@ -32,6 +32,12 @@ public class FontColorMixerBehaviour : PlayableBehaviour
             {
                 textReference = input.TextTarget;
             }
+
+            if (!m_FirstFrameHappened)
+            {
+                startColor = textReference.color;
+                m_FirstFrameHappened = true;
+            }
             
             finalMixedColor += input.GoToColor * inputWeight;
             totalWeight += inputWeight;
@@ -49,7 +55,7 @@ public class FontColorMixerBehaviour : PlayableBehaviour
             if (input.OnlyAffectOpacity)
             {
                 // Built from startColor's channels, keeping only the blended alpha.
-                finalMixedColor = new Color(startColor.r, startColor.g, startColor.a, finalMixedColor.a);
+                finalMixedColor = new Color(startColor.r, startColor.g, startColor.b, finalMixedColor.a);
             }
 
             // Written inside the loop, so the last input's pass sets the final colour.
