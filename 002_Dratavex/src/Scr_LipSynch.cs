@@ -1,4 +1,4 @@
-using SelroNia.RhubarbTimeline;
+using FriendlyMonster.RhubarbTimeline;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -153,7 +153,7 @@ public class SpriteSwitchMixerBehaviour : ClipAwareMixerBehaviourLerper<SpriteSw
                         charSet.CallCharacterExpression(container.spriteOLD, container.expressionName, container.loopAnim, container.trackID, container.hide);
 
                         if (container.changeMouthType) {
-                            container.LinkedTransform.GetComponent<SelroNia.RhubarbTimeline.RhubarbSprite>().mouthType = container.chosenMouthString;
+                            container.LinkedTransform.GetComponent<FriendlyMonster.RhubarbTimeline.RhubarbSprite>().mouthType = container.chosenMouthString;
                         }
                     }
                 }

@@ -104,7 +104,7 @@ public class View : MonoBehaviour
             }
 
             // lastly check for rhubarb sprite (old system)
-            foreach (SelroNia.RhubarbTimeline.RhubarbSprite curSprite in fc.GetComponentsInChildren<SelroNia.RhubarbTimeline.RhubarbSprite>()) {
+            foreach (FriendlyMonster.RhubarbTimeline.RhubarbSprite curSprite in fc.GetComponentsInChildren<FriendlyMonster.RhubarbTimeline.RhubarbSprite>()) {
                 if(curSprite.gameObject.name.Contains(charName)) {
                     return curSprite.transform;
                 }

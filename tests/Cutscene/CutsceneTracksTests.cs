@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using SelroNia.RhubarbTimeline;
+using FriendlyMonster.RhubarbTimeline;
 using Spine.Unity;
 using UnityEngine;
 using UnityEngine.Playables;

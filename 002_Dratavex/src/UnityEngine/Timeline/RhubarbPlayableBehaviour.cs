@@ -6,7 +6,7 @@ namespace UnityEngine.Timeline
 	[Serializable]
 	public class RhubarbPlayableBehaviour : PlayableBehaviour
 	{
-		public SelroNia.RhubarbTimeline.MouthShape MouthShape;
+		public FriendlyMonster.RhubarbTimeline.MouthShape MouthShape;
 		/// <summary>
 		/// Letter name of MouthShape. Any enum value other than A to H and X falls back to "A".
 		/// </summary>
@@ -15,23 +15,23 @@ namespace UnityEngine.Timeline
 			get
 			{
 				switch (this.MouthShape) {
-				case SelroNia.RhubarbTimeline.MouthShape.A:
+				case FriendlyMonster.RhubarbTimeline.MouthShape.A:
 					return "A";
-				case SelroNia.RhubarbTimeline.MouthShape.B:
+				case FriendlyMonster.RhubarbTimeline.MouthShape.B:
 					return "B";
-				case SelroNia.RhubarbTimeline.MouthShape.C:
+				case FriendlyMonster.RhubarbTimeline.MouthShape.C:
 					return "C";
-				case SelroNia.RhubarbTimeline.MouthShape.D:
+				case FriendlyMonster.RhubarbTimeline.MouthShape.D:
 					return "D";
-				case SelroNia.RhubarbTimeline.MouthShape.E:
+				case FriendlyMonster.RhubarbTimeline.MouthShape.E:
 					return "E";
-				case SelroNia.RhubarbTimeline.MouthShape.F:
+				case FriendlyMonster.RhubarbTimeline.MouthShape.F:
 					return "F";
-				case SelroNia.RhubarbTimeline.MouthShape.G:
+				case FriendlyMonster.RhubarbTimeline.MouthShape.G:
 					return "G";
-				case SelroNia.RhubarbTimeline.MouthShape.H:
+				case FriendlyMonster.RhubarbTimeline.MouthShape.H:
 					return "H";
-				case SelroNia.RhubarbTimeline.MouthShape.X:
+				case FriendlyMonster.RhubarbTimeline.MouthShape.X:
 					return "X";
 				}
 				return "A";

@@ -1,4 +1,4 @@
-using SelroNia.RhubarbTimeline;
+using FriendlyMonster.RhubarbTimeline;
 using UnityEngine.Playables;
 
 namespace UnityEngine.Timeline

@@ -1,4 +1,4 @@
-namespace SelroNia.RhubarbTimeline
+namespace FriendlyMonster.RhubarbTimeline
 {
     public class RhubarbKeyframe
     {

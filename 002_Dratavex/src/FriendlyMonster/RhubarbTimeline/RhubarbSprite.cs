@@ -4,7 +4,7 @@ using Spine;
 using System;
 
 
-namespace SelroNia.RhubarbTimeline
+namespace FriendlyMonster.RhubarbTimeline
 {
 
     public class RhubarbSprite : MonoBehaviour

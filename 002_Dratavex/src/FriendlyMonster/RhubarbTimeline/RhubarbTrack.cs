@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Playables;
 
-namespace SelroNia.RhubarbTimeline
+namespace FriendlyMonster.RhubarbTimeline
 {
     public class RhubarbTrack : ScriptableObject
     {

@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 using UnityEngine;
 
-namespace SelroNia.RhubarbTimeline
+namespace FriendlyMonster.RhubarbTimeline
 {
     /// <summary>
     /// Conversions for Rhubarb lip sync text: a time in seconds ("1.25") is a frame of a hundredth

@@ -1,6 +1,6 @@
 using System;
 
-namespace SelroNia.RhubarbTimeline
+namespace FriendlyMonster.RhubarbTimeline
 {
     /// <summary>
     /// Values are implicit, A through X as 0 to 8, so the default is A and reordering changes
