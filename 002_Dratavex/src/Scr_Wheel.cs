@@ -148,13 +148,13 @@ public class Scr_Wheel : MonoBehaviour {
             // then fade-out (0.6s). The fade-out starts once 6.4s have passed since grow. -1 marks
             // a phase that has not started, so every check is > 0 or < 0.
             if (toBigStartTime > 0) {
-                float darn = (GameTime.time - toBigStartTime)/toBigLength;
+                float growProgress = (GameTime.time - toBigStartTime)/toBigLength;
                 // Over the grow phase the dice scales from 1 to 2.5 and its joystick offset slides
                 // to zero. Bloom blur follows the scale, from 15 to 37.5.
-                shrink = 1 - Mathf.Cos( Mathf.Clamp01(darn) * Mathf.PI/2 );
-                moveToCenter = Mathf.Sin( Mathf.Clamp01(darn) * Mathf.PI/2 );
+                shrink = 1 - Mathf.Cos( Mathf.Clamp01(growProgress) * Mathf.PI/2 );
+                moveToCenter = Mathf.Sin( Mathf.Clamp01(growProgress) * Mathf.PI/2 );
 
-                if( darn > 1f ) {
+                if( growProgress > 1f ) {
                     // The start time is set only once, so later frames keep the first roll start
                     // time.
                     if (rollStartTime < 0) {
@@ -177,12 +177,12 @@ public class Scr_Wheel : MonoBehaviour {
 
                 // Both the wobble amplitude and the spin speed decay as (1-t)^4, so the dice comes
                 // to rest at t = 1. The cosine of t^4*100 makes the swings quicken toward the end.
-                float arstarst = (GameTime.time - rollStartTime) / rollLength;
-                float darn = Mathf.Clamp01(arstarst);
+                float rollElapsedFrac = (GameTime.time - rollStartTime) / rollLength;
+                float rollProgress = Mathf.Clamp01(rollElapsedFrac);
 
                 // crazy flop stuff go
-                float amt = Mathf.Cos( Mathf.PI + Mathf.Pow(darn,4)*100 ) * Mathf.Pow(1-darn,4);
-                float spinSpeed = Mathf.Pow(1-darn,4);
+                float amt = Mathf.Cos( Mathf.PI + Mathf.Pow(rollProgress,4)*100 ) * Mathf.Pow(1-rollProgress,4);
+                float spinSpeed = Mathf.Pow(1-rollProgress,4);
 
                 float distAngle = 1000f * spinSpeed * amt;
                 // Wrapping the Y rotation between Inverse(spinAxis) and spinAxis tilts the spin
@@ -191,7 +191,7 @@ public class Scr_Wheel : MonoBehaviour {
                 spin = spin * Quaternion.Euler(0, distAngle, 0);
                 spin = spin * spinAxis;
 
-                if (arstarst > 1f) {
+                if (rollElapsedFrac > 1f) {
                     if (numberStartTime < 0) {
                         numberStartTime = GameTime.time;
                     }
@@ -219,15 +219,14 @@ public class Scr_Wheel : MonoBehaviour {
 
             if ( fadeOutStartTime > 0 ) {
 
-                float winda = (GameTime.time - fadeOutStartTime) / fadeOutLength;
-                float fadeAmt = winda;
+                float fadeOutProgress = (GameTime.time - fadeOutStartTime) / fadeOutLength;
 
-                textColor.a = 1-fadeAmt;
-                totalFaderFade = 1-fadeAmt;
+                textColor.a = 1-fadeOutProgress;
+                totalFaderFade = 1-fadeOutProgress;
 
                 // After the fade passes 1, every phase time returns to -1 and the dice layer is
                 // switched off, so the next RollDie starts again from grow.
-                if ( winda > 1f ) {
+                if ( fadeOutProgress > 1f ) {
                     toBigStartTime = -1;
                     rollStartTime = -1;
                     numberStartTime = -1;
