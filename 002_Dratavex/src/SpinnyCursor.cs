@@ -51,10 +51,10 @@ public class SpinnyCursor : MonoBehaviour
 
     private void OnEnable()
     {
-        for (int i = 0; i < 8; i++)
+        for (int i = 0; i < numDots; i++)
         {
             // Dot array sizes must be at least 8; positions are in pixels, times 0.01 for units.
-            dots[i].localPosition = shadows[i].localPosition = position * 0.01f;
+            dots[i].localPosition = shadows[i].localPosition = position * unitsToPixels;
         }
     }
 
@@ -65,51 +65,50 @@ public class SpinnyCursor : MonoBehaviour
 
     private void FixedUpdate()
     {
-        float num = Mathf.Atan2(inputVector.y, inputVector.x);
+        float inputAngle = Mathf.Atan2(inputVector.y, inputVector.x);
         float magnitude = inputVector.magnitude;
         // Moves 20 pixels per fixed step at full stick deflection.
-        position += inputVector * 20f;
+        position += inputVector * cursorSpeed;
         if (CurrentHitZone != null)
         {
             // Snapping is weaker while input is held, so the player can still leave the hotspot.
             float t = inputVector.magnitude > 0f ? cursorMovingStrength : cursorRestStrength;
             // Hotspot position converted from units back to pixels.
-            Vector2 target = CurrentHitZone.transform.localPosition / 0.01f;
+            Vector2 target = CurrentHitZone.transform.localPosition / unitsToPixels;
             position = Vector2.Lerp(position, target, t);
         }
         // Keeps the whole ring, radius 70 plus margin, inside the scene limits.
-        position.x = Mathf.Clamp(position.x, sceneLimitL + 70f + cursorMargin, sceneLimitR - 70f - cursorMargin);
-        position.y = Mathf.Clamp(position.y, sceneLimitD + 70f + cursorMargin, sceneLimitU - 70f - cursorMargin);
-        float num2 = -GameTime.time;
-        for (int i = 0; i < 8; i++)
+        position.x = Mathf.Clamp(position.x, sceneLimitL + cursorRad + cursorMargin, sceneLimitR - cursorRad - cursorMargin);
+        position.y = Mathf.Clamp(position.y, sceneLimitD + cursorRad + cursorMargin, sceneLimitU - cursorRad - cursorMargin);
+        float ringRotation = -GameTime.time;
+        for (int i = 0; i < numDots; i++)
         {
             // Dots are spaced 45° apart and rotate clockwise with time.
-            float num3 = num2 + (float)i / 8f * 3.1415927f * 2f;
-            Vector3 vector = new Vector3(position.x + Mathf.Cos(num3) * 70f, position.y + Mathf.Sin(num3) * 70f, 0f) * 0.01f;
-            Transform transform = dots[i];
-            Transform transform2 = shadows[i];
+            float dotAngle = ringRotation + (float)i / numDots * Mathf.PI * 2f;
+            Vector3 dotTarget = new Vector3(position.x + Mathf.Cos(dotAngle) * cursorRad, position.y + Mathf.Sin(dotAngle) * cursorRad, 0f) * unitsToPixels;
+            Transform dot = dots[i];
+            Transform shadow = shadows[i];
             // Dots facing the input direction get a lerp rate near 0.5 and trail less; opposite
             // dots use 0.1 and lag behind.
-            float num4 = Mathf.Abs(Dratavex.Math.RadianGap(num, num3) / 3.1415927f);
-            float from = Dratavex.Math.curve(1f - num4, 1.75f, false) * magnitude;
-            float t2 = Mathf.Lerp(0.1f, 0.5f, from);
-            transform.localPosition = Vector3.Lerp(transform.localPosition, vector, t2);
-            transform2.localPosition = transform.localPosition;
+            float angleGapFrac = Mathf.Abs(Dratavex.Math.RadianGap(inputAngle, dotAngle) / Mathf.PI);
+            float facingWeight = Dratavex.Math.curve(1f - angleGapFrac, 1.75f, false) * magnitude;
+            float lerpRate = Mathf.Lerp(lerpFar, lerpNear, facingWeight);
+            dot.localPosition = Vector3.Lerp(dot.localPosition, dotTarget, lerpRate);
+            shadow.localPosition = dot.localPosition;
         }
     }
 
     public void Update()
     {
-        inputVector = new Vector2(Scr_InputMaster.Instance.Player.GetAxis("UIHorizontal"), Scr_InputMaster.Instance.Player.GetAxis("UIVertical"));
+        inputVector = new Vector2(Scr_InputMaster.Instance.Player.GetAxis(inputXString), Scr_InputMaster.Instance.Player.GetAxis(inputYString));
         if (hitZones != null && hitZones.Length != 0)
         {
-            Vector2 vector = position * 0.01f;
+            Vector2 cursorUnits = position * unitsToPixels;
             CurrentHitZone = null;
-            CursorHitzone[] array = hitZones;
-            foreach (CursorHitzone cursorHitzone in array)
+            foreach (CursorHitzone cursorHitzone in hitZones)
             {
                 // Later zones in the array win when several overlap the cursor.
-                if (cursorHitzone.enabled && Mathf.Abs(vector.x - cursorHitzone.transform.localPosition.x) <= cursorHitzone.transform.localScale.x / 2f && (!(Mathf.Abs(vector.y - cursorHitzone.transform.localPosition.y) > cursorHitzone.transform.localScale.y / 2f)))
+                if (cursorHitzone.enabled && Mathf.Abs(cursorUnits.x - cursorHitzone.transform.localPosition.x) <= cursorHitzone.transform.localScale.x / 2f && (!(Mathf.Abs(cursorUnits.y - cursorHitzone.transform.localPosition.y) > cursorHitzone.transform.localScale.y / 2f)))
                 {
                     CurrentHitZone = cursorHitzone;
                 }
