@@ -138,10 +138,10 @@ public class AuroraVFX : MonoBehaviour
 				// Spawn positions come from a base-17 Halton sequence, spreading t evenly over
 				// 0..1. The leftover timer reduces the new particle's lifetime so particles
 				// spawned late in a long frame are already aged.
-				AddParticle(HaltonSequence(17, _particleNum), Mathf.Max(_spawnTimer - _particleSpawnTime, 0f));
+				AddParticle(HaltonSequence(_haltonBase, _particleNum), Mathf.Max(_spawnTimer - _particleSpawnTime, 0f));
 				// The index steps by 7 and wraps at 7793. This keeps it bounded while walking
 				// through the sequence out of order.
-				_particleNum = (_particleNum + 7) % 7793;
+				_particleNum = (_particleNum + _haltonInterval) % _particleWrapNum;
 			}
 		}
 	}
@@ -151,7 +151,7 @@ public class AuroraVFX : MonoBehaviour
 		ReleaseObject(_meshQuad);
 		ReleaseObject(_mesh);
 		_mesh = new Mesh();
-		_vertexAttributes = new VertexAttributeDescriptor[3]
+		_vertexAttributes = new VertexAttributeDescriptor[VertexAttributeCount]
 		{
 			new VertexAttributeDescriptor(VertexAttribute.Position, VertexAttributeFormat.Float32, 3, 0),
 			new VertexAttributeDescriptor(VertexAttribute.Color, VertexAttributeFormat.Float32, 4, 0),
@@ -160,26 +160,26 @@ public class AuroraVFX : MonoBehaviour
 		// The vertex count is sized from _maxParticles, so the mesh must be rebuilt whenever that
 		// value changes.
 		_mesh.SetVertexBufferParams(_totalParticles, _vertexAttributes);
-		GameObject gameObject = new GameObject("Mesh Quad");
-		_meshQuad = gameObject;
-		gameObject.transform.parent = base.gameObject.transform;
-		gameObject.hideFlags = HideFlags.HideAndDontSave;
-		MeshFilter meshFilter = gameObject.AddComponent<MeshFilter>();
+		GameObject meshQuad = new GameObject("Mesh Quad");
+		_meshQuad = meshQuad;
+		meshQuad.transform.parent = base.gameObject.transform;
+		meshQuad.hideFlags = HideFlags.HideAndDontSave;
+		MeshFilter meshFilter = meshQuad.AddComponent<MeshFilter>();
 		meshFilter.mesh = _mesh;
 		// Six indices per particle: two triangles (0,1,2) and (0,2,3) sharing the quad's diagonal.
-		int[] array = new int[_maxParticles * 6];
+		int[] indices = new int[_maxParticles * 6];
 		for (int i = 0; i < _maxParticles; i++)
 		{
-			int num = i * 6;
-			int num2 = i * 4;
-			array[num] = num2;
-			array[num + 1] = num2 + 1;
-			array[num + 2] = num2 + 2;
-			array[num + 3] = num2;
-			array[num + 4] = num2 + 2;
-			array[num + 5] = num2 + 3;
+			int firstIndex = i * 6;
+			int firstVertex = i * 4;
+			indices[firstIndex] = firstVertex;
+			indices[firstIndex + 1] = firstVertex + 1;
+			indices[firstIndex + 2] = firstVertex + 2;
+			indices[firstIndex + 3] = firstVertex;
+			indices[firstIndex + 4] = firstVertex + 2;
+			indices[firstIndex + 5] = firstVertex + 3;
 		}
-		_mesh.SetIndices(array, MeshTopology.Triangles, 0);
+		_mesh.SetIndices(indices, MeshTopology.Triangles, 0);
 		_mesh.SetIndexBufferParams(_maxParticles * 6, IndexFormat.UInt32);
 		_mesh.MarkDynamic();
 		GetComponent<MeshFilter>().mesh = _mesh;
@@ -187,7 +187,7 @@ public class AuroraVFX : MonoBehaviour
 		{
 			Debug.LogError("AuroraVFX needs to have a material with a particle shader attached.");
 		}
-		GetComponent<MeshRenderer>().probeAnchor = gameObject.transform;
+		GetComponent<MeshRenderer>().probeAnchor = meshQuad.transform;
 	}
 
 	private static void ReleaseObject(Object obj)
@@ -235,16 +235,16 @@ public class AuroraVFX : MonoBehaviour
 	/// </summary>
 	public float HaltonSequence(int sequenceBase, int index)
 	{
-		float num = 0f;
-		float num2 = 1f / (float)sequenceBase;
-		int num3 = index + 1;
-		while (num3 > 0)
+		float result = 0f;
+		float fraction = 1f / sequenceBase;
+		int remaining = index + 1;
+		while (remaining > 0)
 		{
-			num += num2 * (float)(num3 % sequenceBase);
-			num3 /= sequenceBase;
-			num2 /= (float)sequenceBase;
+			result += fraction * (remaining % sequenceBase);
+			remaining /= sequenceBase;
+			fraction /= sequenceBase;
 		}
-		return num;
+		return result;
 	}
 
 	public struct AuroraParticle
