@@ -24,22 +24,22 @@ public class AuroraShapeHalo : AuroraShapeBase
 		AuroraVFX.AuroraParticle result = default(AuroraVFX.AuroraParticle);
 		// t in 0..1 maps to an angle of -π..π, or -π/2..π/2 when arcOnly is set. Angle 0 (t = 0.5)
 		// sits at the top of the ring.
-		float num4 = (t * 2f - 1f) * (arcOnly ? 0.5f : 1f) * Mathf.PI;
+		float angle = (t * 2f - 1f) * (arcOnly ? 0.5f : 1f) * Mathf.PI;
 		// Dividing the vertical by squish + 1 flattens the ring. A squish of 1 halves its height,
 		// and 0 leaves it circular.
-		float num5 = haloSquish + 1f;
+		float squishDivisor = haloSquish + 1f;
 		// cos is 1 at the top and -1 at the bottom, so the top particles get size 1 and the bottom
 		// ones 1 - perspectiveAmount.
-		float num6 = math.lerp(1f - perspectiveAmount, 1f, (Mathf.Cos(num4) + 1f) * 0.5f);
-		result.position = new Vector3(Mathf.Sin(num4), Mathf.Cos(num4) / num5);
+		float size = math.lerp(1f - perspectiveAmount, 1f, (Mathf.Cos(angle) + 1f) * 0.5f);
+		result.position = new Vector3(Mathf.Sin(angle), Mathf.Cos(angle) / squishDivisor);
 		result.position *= haloSize;
 		// Noise is added after scaling, so its size is in game units and does not grow with
 		// haloSize.
 		result.position += (Vector3)(UnityEngine.Random.insideUnitCircle * positionNoise);
 		result.color = new float3(1f, 1f, 1f);
 		result.lifetime = lifeTime;
-		result.size = num6;
-		result.verticalStretch = 3.14159274f;
+		result.size = size;
+		result.verticalStretch = Mathf.PI;
 		return result;
 	}
 }

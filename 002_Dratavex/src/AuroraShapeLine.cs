@@ -18,7 +18,7 @@ public class AuroraShapeLine : AuroraShapeBase
 		AuroraVFX.AuroraParticle result = default(AuroraVFX.AuroraParticle);
 		// (t - 0.5) centres the line on the origin. With lineLength 4, t = 0 lands at -2 and t = 1
 		// at +2 along the angle.
-		result.position = new Vector3(Mathf.Cos(lineAngle * ((float)Mathf.PI / 180f)), Mathf.Sin(lineAngle * ((float)Mathf.PI / 180f))) * ((t - 0.5f) * lineLength);
+		result.position = new Vector3(Mathf.Cos(lineAngle * (Mathf.PI / 180f)), Mathf.Sin(lineAngle * (Mathf.PI / 180f))) * ((t - 0.5f) * lineLength);
 		// Noise is applied after the angle, so it scatters in world X/Y rather than along the
 		// line.
 		result.position += (Vector3)(UnityEngine.Random.insideUnitCircle * positionNoise);

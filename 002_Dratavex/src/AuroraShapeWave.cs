@@ -31,24 +31,24 @@ public class AuroraShapeWave : AuroraShapeBase
 	{
 		AuroraVFX.AuroraParticle result = default(AuroraVFX.AuroraParticle);
 		// Horizontal scale runs from 1 at widthPerspective 0 down to 0 at widthPerspective 1.
-		float num4 = 1f - widthPerspective;
+		float widthScale = 1f - widthPerspective;
 		// Ranges from 0.75 at heightPerspective 0 to 1 at heightPerspective 1. The fourth power
 		// makes it rise quickly near 0, e.g. 0.5 gives about 0.98.
-		float num5 = (3f + (1f - Mathf.Pow(1f - heightPerspective, 4f))) / 4f;
+		float heightScale = (3f + (1f - Mathf.Pow(1f - heightPerspective, 4f))) / 4f;
 		Vector2 noise = UnityEngine.Random.insideUnitCircle * positionNoise;
 		// The x position is centred like the line shape, and the wave completes waveFrequency full
 		// cycles across t.
-		result.position = new Vector3(waveWidth * (t - 0.5f) * num4 + noise.x, Mathf.Sin(t * waveFrequency * ((float)Mathf.PI * 2f)) * waveHeight * num5 + noise.y);
-		float num6 = 1f - particlePerspective;
+		result.position = new Vector3(waveWidth * (t - 0.5f) * widthScale + noise.x, Mathf.Sin(t * waveFrequency * (Mathf.PI * 2f)) * waveHeight * heightScale + noise.y);
+		float stretch = 1f - particlePerspective;
 		// Starts at 1 - particlePerspective at t = 0 and climbs steeply toward 1. With
 		// particlePerspective 0.5, t = 0.01 already gives about 0.9.
-		num6 += Mathf.Pow(t, 0.2f) * (1f - num6);
+		stretch += Mathf.Pow(t, 0.2f) * (1f - stretch);
 		// The result feeds verticalStretch, not size, which stays 0.
-		num6 = Mathf.Pow(num6, num5);
+		stretch = Mathf.Pow(stretch, heightScale);
 		result.color = new float3(1f, 1f, 1f);
 		result.lifetime = lifeTime;
 		result.size = 0f;
-		result.verticalStretch = num6 * 4f;
+		result.verticalStretch = stretch * 4f;
 		return result;
 	}
 }
