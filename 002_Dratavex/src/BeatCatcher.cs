@@ -144,9 +144,8 @@ public class BeatCatcher : MonoBehaviour {
             wheel.yOff = p * -120f;
             WhiteArrivalFader.FillColor = new Color(1f, 1f, 1f, p);
 
-            // Despite its name, this is true while at least one ring is still waiting for its
-            // time.
-            bool allRingsShowing = false;
+            // True while at least one ring is still waiting for its time.
+            bool ringStillPending = false;
             for (int i = 0; i < 3; i++) {
                 if (elapsed >= (26 + i * 10) / 60f) {
                     BeatTrack track = BeatTracks[i];
@@ -155,12 +154,12 @@ public class BeatCatcher : MonoBehaviour {
                     }
                 }
                 else {
-                    allRingsShowing = true;
+                    ringStillPending = true;
                 }
             }
             // Arrival ends only after all three rings are shown, at about 0.77 s; the wheel fade
             // finished long before.
-            if (!allRingsShowing) {
+            if (!ringStillPending) {
                 arriving = false;
             }
         }
