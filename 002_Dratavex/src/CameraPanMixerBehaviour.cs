@@ -21,29 +21,29 @@ public class CameraPanMixerBehaviour : ClipAwareMixerBehaviour
 
         int inputCount = playable.GetInputCount();
 
-        foreach (inputInfo<CameraPanBehaviour> xx in getClipBehavioursList<CameraPanBehaviour>(playable))
+        foreach (inputInfo<CameraPanBehaviour> clipInfo in getClipBehavioursList<CameraPanBehaviour>(playable))
         {
             // The frame that enters a clip only marks it played; the pan starts on the next frame.
-            if (xx.weight > 0 && !xx.behaviour.played)
+            if (clipInfo.weight > 0 && !clipInfo.behaviour.played)
             {
-                xx.behaviour.played = true;
+                clipInfo.behaviour.played = true;
             }
-            else if (xx.weight > 0 && xx.behaviour.played)
+            else if (clipInfo.weight > 0 && clipInfo.behaviour.played)
             {
-                EvaluateCameraPan(xx.behaviour, tP);
+                EvaluateCameraPan(clipInfo.behaviour, tP);
             }
-            else if (xx.weight == 0 && xx.behaviour.played)
+            else if (clipInfo.weight == 0 && clipInfo.behaviour.played)
             {
-                xx.behaviour.played = false;
+                clipInfo.behaviour.played = false;
                 // When the playhead leaves, it is placed at the end it passed, so jumps over a
                 // clip still leave the final pan.
-                if (tP > xx.behaviour.endTime)
+                if (tP > clipInfo.behaviour.endTime)
                 {
-                    SetToEnd(xx.behaviour);
+                    SetToEnd(clipInfo.behaviour);
                 }
-                else if (tP < xx.behaviour.startTime)
+                else if (tP < clipInfo.behaviour.startTime)
                 {
-                    SetToStart(xx.behaviour);
+                    SetToStart(clipInfo.behaviour);
                 }
             }
         }

@@ -17,28 +17,28 @@ public class CameraShakeMixerBehaviour : ClipAwareMixerBehaviour
 
         int inputCount = playable.GetInputCount();
 
-        foreach (inputInfo<CameraShakeBehaviour> xx in getClipBehavioursList<CameraShakeBehaviour>(playable))
+        foreach (inputInfo<CameraShakeBehaviour> clipInfo in getClipBehavioursList<CameraShakeBehaviour>(playable))
         {
             // The entry frame only marks the clip played; shaking starts on the next frame.
-            if (xx.weight > 0 && !xx.behaviour.played)
+            if (clipInfo.weight > 0 && !clipInfo.behaviour.played)
             {
-                xx.behaviour.played = true;
+                clipInfo.behaviour.played = true;
             }
-            else if (xx.weight > 0 && xx.behaviour.played)
+            else if (clipInfo.weight > 0 && clipInfo.behaviour.played)
             {
-                EvaluateCameraShake(xx.behaviour, tP);
+                EvaluateCameraShake(clipInfo.behaviour, tP);
             }
-            else if (xx.weight == 0 && xx.behaviour.played)
+            else if (clipInfo.weight == 0 && clipInfo.behaviour.played)
             {
-                xx.behaviour.played = false;
+                clipInfo.behaviour.played = false;
                 // Either exit direction resets the rotation to zero.
-                if (tP > xx.behaviour.endTime)
+                if (tP > clipInfo.behaviour.endTime)
                 {
-                    SetToEnd(xx.behaviour);
+                    SetToEnd(clipInfo.behaviour);
                 }
-                else if (tP < xx.behaviour.startTime)
+                else if (tP < clipInfo.behaviour.startTime)
                 {
-                    SetToStart(xx.behaviour);
+                    SetToStart(clipInfo.behaviour);
                 }
             }
         }

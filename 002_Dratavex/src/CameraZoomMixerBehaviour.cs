@@ -19,28 +19,28 @@ public class CameraZoomMixerBehaviour : ClipAwareMixerBehaviour
 
         int inputCount = playable.GetInputCount();
 
-        foreach (inputInfo<CameraZoomBehaviour> xx in getClipBehavioursList<CameraZoomBehaviour>(playable))
+        foreach (inputInfo<CameraZoomBehaviour> clipInfo in getClipBehavioursList<CameraZoomBehaviour>(playable))
         {
             // The entry frame only marks the clip played; the zoom starts on the next frame.
-            if (xx.weight > 0 && !xx.behaviour.played)
+            if (clipInfo.weight > 0 && !clipInfo.behaviour.played)
             {
-                xx.behaviour.played = true;
+                clipInfo.behaviour.played = true;
             }
-            else if (xx.weight > 0 && xx.behaviour.played)
+            else if (clipInfo.weight > 0 && clipInfo.behaviour.played)
             {
-                EvaluateCameraZoom(xx.behaviour, tP);
+                EvaluateCameraZoom(clipInfo.behaviour, tP);
             }
-            else if (xx.weight == 0 && xx.behaviour.played)
+            else if (clipInfo.weight == 0 && clipInfo.behaviour.played)
             {
-                xx.behaviour.played = false;
+                clipInfo.behaviour.played = false;
                 // The final or initial size is kept after a jump past the clip.
-                if (tP > xx.behaviour.endTime)
+                if (tP > clipInfo.behaviour.endTime)
                 {
-                    SetToEnd(xx.behaviour);
+                    SetToEnd(clipInfo.behaviour);
                 }
-                else if (tP < xx.behaviour.startTime)
+                else if (tP < clipInfo.behaviour.startTime)
                 {
-                    SetToStart(xx.behaviour);
+                    SetToStart(clipInfo.behaviour);
                 }
             }
         }
