@@ -147,9 +147,9 @@ public class CharacterCtrl : MonoBehaviour {
             return newID;
         }
 
-        int idgnore;
+        int ignored;
         // When the name starts with a digit, the second underscore part is the one checked.
-        bool numericStart = System.Int32.TryParse(prefix.Substring(0, 1), out idgnore);
+        bool numericStart = System.Int32.TryParse(prefix.Substring(0, 1), out ignored);
 
         string partToCheck = substrings[0];
         if (numericStart)

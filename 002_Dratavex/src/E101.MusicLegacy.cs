@@ -200,9 +200,9 @@ public class E101MusicLegacy : Scr_MinigameControl
             stitchSources[i] = go.AddComponent<AudioSource>();
         }
         
-        var go2 = new GameObject("Metronome");
-        go2.transform.SetParent(this.gameObject.transform);
-        metronome = go2.AddComponent<Metronome>();
+        var metronomeGo = new GameObject("Metronome");
+        metronomeGo.transform.SetParent(this.gameObject.transform);
+        metronome = metronomeGo.AddComponent<Metronome>();
 
         titlecardText.color = new Color(1, 1, 1, 0);
 

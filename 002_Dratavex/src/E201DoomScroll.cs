@@ -250,11 +250,11 @@ public class E201DoomScroll : Scr_MinigameControl
             // The upper bound of Next is exclusive, so the last message is never picked. Name and
             // text are chosen separately, which can pair one author's name with another's message.
             // An empty message list makes this throw.
-            int index = r.Next(0, messages.Length - 1);
-            string name = messages[index].DisplayName;
-            string handle = messages[index].Handle;
-            int index2 = r.Next(0, messages.Length - 1);
-            string message = messages[index2].Message;
+            int authorIndex = r.Next(0, messages.Length - 1);
+            string name = messages[authorIndex].DisplayName;
+            string handle = messages[authorIndex].Handle;
+            int messageIndex = r.Next(0, messages.Length - 1);
+            string message = messages[messageIndex].Message;
             int replies = -1;
             int likes = -1;
             int retweets = -1;

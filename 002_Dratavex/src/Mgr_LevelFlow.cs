@@ -337,10 +337,10 @@ public class Mgr_LevelFlow : MonoBehaviour {
 	}
 
 	public int GetEpisodeNumber (string sceneName) {
-		int _int = 0;
+		int episodeNumber = 0;
 		// Only the part before the first '_' is used, with every 'E' removed: "E12_03" gives 12.
-		if(Int32.TryParse(sceneName.Split('_')[0].Replace("E", ""), out _int)) {
-			return _int;
+		if(Int32.TryParse(sceneName.Split('_')[0].Replace("E", ""), out episodeNumber)) {
+			return episodeNumber;
 		} else {
 			Debug.LogWarning("could not parse episode name form " + sceneName);
 			return 0;

@@ -283,7 +283,7 @@ public class Scr_PhoneSystem : MonoBehaviour
     public void UnpackPhoneData(string phoneData)
     {
         var splitPhone = phoneData.Split('{');
-        Scr_ContactPanel pty = null;
+        Scr_ContactPanel contactPanel = null;
         for (var i = 0; i < splitPhone.Length; i++)
         {
             string b = splitPhone[i];
@@ -294,7 +294,7 @@ public class Scr_PhoneSystem : MonoBehaviour
                 {
                     break;
                 }
-                pty = GetContactPanel(b);
+                contactPanel = GetContactPanel(b);
                 //you select the contact if the index is on the name rather than the contact data
             }
             else
@@ -315,7 +315,7 @@ public class Scr_PhoneSystem : MonoBehaviour
                     string charName = data[1];
                     string msgContent = data[2];
 
-                    pty.messageController.NewPhoneMessage(charName, msgContent, true, xTag);
+                    contactPanel.messageController.NewPhoneMessage(charName, msgContent, true, xTag);
                 }
 
                 

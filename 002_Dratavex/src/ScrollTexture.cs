@@ -18,16 +18,16 @@ public class ScrollTexture : MonoBehaviour
         // Time is floored to whole 1/24 steps, so the offset jumps 24 times a second. At time 1.05
         // and speed 0.5 this gives 1.0 * 0.5 = 0.5.
         float offset = (Mathf.Floor(GameTime.time * 24) / 24 * scrollSpeed) % 1;
-		Vector2 vector2 = new Vector2(0, 0);
+		Vector2 textureOffset = new Vector2(0, 0);
 		if (scrollHorizontally)
 		{
-			vector2.x = offset;
+			textureOffset.x = offset;
 		}
 		else
 		{
-			vector2.y = offset;
+			textureOffset.y = offset;
 		}
-		myMat.SetTextureOffset("_MainTex", vector2);
+		myMat.SetTextureOffset("_MainTex", textureOffset);
         
     }
 }

@@ -12,12 +12,12 @@ namespace Dratavex
         public static GameObject[] GetChildrenAsList(GameObject parent)
         {
             int numChildren = parent.transform.childCount;
-            GameObject[] chrenChildren = new GameObject[numChildren];
+            GameObject[] children = new GameObject[numChildren];
             for (int i = 0; i < numChildren; i++)
             {
-                chrenChildren[i] = parent.transform.GetChild(i).gameObject;
+                children[i] = parent.transform.GetChild(i).gameObject;
             }
-            return chrenChildren;
+            return children;
         }
 
         public static void CrawlParentAndChildren(GameObject parent, Action<GameObject> perGameObjectFunc)
