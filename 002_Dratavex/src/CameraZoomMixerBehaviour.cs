@@ -61,19 +61,17 @@ public class CameraZoomMixerBehaviour : ClipAwareMixerBehaviour
             frac = input.curve.Evaluate(frac);
         }
 
-        float size = 0;
-
-        size = Mathf.Lerp(input.startScale, input.endScale, frac);
+        float size = Mathf.Lerp(input.startScale, input.endScale, frac);
 
         // A larger scale gives a smaller orthographic size, which shows a closer view.
-        cam.orthographicSize = 300 / size;
+        cam.orthographicSize = Dratavex.RectLeague.FinalHeight / size;
     }
 
     private void SetToEnd(CameraZoomBehaviour input)
     {
         if (input.target != null)
         {
-            input.target.orthographicSize = 300 / input.endScale;
+            input.target.orthographicSize = Dratavex.RectLeague.FinalHeight / input.endScale;
         }
     }
 
@@ -81,7 +79,7 @@ public class CameraZoomMixerBehaviour : ClipAwareMixerBehaviour
     {
         if (input.target != null)
         {
-            input.target.orthographicSize = 300 / input.startScale;
+            input.target.orthographicSize = Dratavex.RectLeague.FinalHeight / input.startScale;
         }
     }
 }

@@ -43,7 +43,7 @@ public class PerformanceEffects : MonoBehaviour
             {
                 // Zoom is inverse: scale 1 gives size 300 and scale 1.04 gives about 288.5, which
                 // zooms in.
-                view.Cam.orthographicSize = 300f / s;
+                view.Cam.orthographicSize = Dratavex.RectLeague.FinalHeight / s;
             }
             t += Time.deltaTime;
             yield return null;
@@ -52,7 +52,7 @@ public class PerformanceEffects : MonoBehaviour
         {
             // The end scale is applied after the loop, so the final zoom is exact however the
             // frame times add up.
-            view.Cam.orthographicSize = 300f / endScale;
+            view.Cam.orthographicSize = Dratavex.RectLeague.FinalHeight / endScale;
         }
     }
 
@@ -65,7 +65,7 @@ public class PerformanceEffects : MonoBehaviour
             {
                 foreach (View view in ViewController.Views)
                 {
-                    view.Cam.orthographicSize = 300f;
+                    view.Cam.orthographicSize = Dratavex.RectLeague.FinalHeight;
                 }
             }
             if(CameraPulseCoroutine != null)

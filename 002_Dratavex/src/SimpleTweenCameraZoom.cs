@@ -12,7 +12,7 @@ public class SimpleTweenCameraZoom : SimpleTweenTransform
         cam = target.GetComponent<Camera>();
         // Orthographic size is 300 divided by the zoom scale, so a scale of 2 gives a size of 150
         // and doubles the apparent zoom.
-        cam.orthographicSize = 300 / startScale;
+        cam.orthographicSize = Dratavex.RectLeague.FinalHeight / startScale;
     }
 
     void Update()
@@ -29,7 +29,7 @@ public class SimpleTweenCameraZoom : SimpleTweenTransform
             float t = tween.getFrac();
             float currentScale = EasingMethod(startScale, endScale, t);
 
-            cam.orthographicSize = 300 / currentScale;
+            cam.orthographicSize = Dratavex.RectLeague.FinalHeight / currentScale;
 
             AutoActivate();
         }
