@@ -56,8 +56,8 @@ public class BeatCatcherInput : MonoBehaviour {
         if (player == null) {
             player = ReInput.players.GetPlayer(0);
         }
-        rawChoiceMovement.x = (float)player.GetAxis("UIHorizontal");
-        rawChoiceMovement.y = (float)player.GetAxis("UIVertical");
+        rawChoiceMovement.x = player.GetAxis("UIHorizontal");
+        rawChoiceMovement.y = player.GetAxis("UIVertical");
 
         // The angle and distance come from the smoothed value, so a quick flick selects a lane
         // only after a few physics steps.

@@ -693,7 +693,7 @@ public class BeatmapRendererSelectable : MonoBehaviour
                 break;
 
             case Quantize.ClosestBeat:
-                multiplier = (float)beatSize.x;
+                multiplier = beatSize.x;
                 totalSixteenths = 1 + Mathf.RoundToInt(localPosition.x / multiplier) * 4;
                 break;
 
@@ -708,7 +708,7 @@ public class BeatmapRendererSelectable : MonoBehaviour
                 break;
 
             case Quantize.NextBeat:
-                multiplier = (float)beatSize.x;
+                multiplier = beatSize.x;
                 totalSixteenths = 1 + Mathf.CeilToInt(localPosition.x / multiplier) * 4;
                 break;
             case Quantize.NextMeasure:

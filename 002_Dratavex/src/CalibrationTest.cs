@@ -84,7 +84,7 @@ public class CalibrationTest : MonoBehaviour
         double realtime = audioClock.LooseTimer();
 
         // run on measures
-        if(realtime >= targetHitTime + audioClock.BeatLength * (double)2 )
+        if(realtime >= targetHitTime + audioClock.BeatLength * 2 )
         {
             // Clearing this allows one graded press per measure.
             executedTime = null;

@@ -537,7 +537,7 @@ public class ChoicesMaster : MonoBehaviour
 		{
 			Debug.Log("right before coroutine");
 			// The wait covers one hide step per stack, plus one more step and the after time.
-			yield return new PausableWaitForSeconds((choiceHideTime * (float)stacksCount) + choiceHideTime + choiceAfterTime);
+			yield return new PausableWaitForSeconds((choiceHideTime * stacksCount) + choiceHideTime + choiceAfterTime);
 
 			Debug.Log("right after coroutine");
 		}

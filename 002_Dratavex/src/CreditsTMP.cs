@@ -375,6 +375,6 @@ public class CreditsTMP : MonoBehaviour
                 adv += character.glyph.metrics.width;
             }
         }
-        return -(adv / (float)100);
+        return -(adv / 100f);
     }
 };

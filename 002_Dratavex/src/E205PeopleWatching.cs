@@ -310,14 +310,14 @@ public class E205PeopleWatching : Scr_MinigameControl
                 // Substring(1) drops the first character of the handle, so the handle must not be
                 // empty.
                 var avatarSprite = SocialMediaMsgController.AvatarImageFromHandle(data.Handle.Substring(1));
-                SocialMediaMsgController.ResizeNewBubble(((Component)textPost).gameObject, data.Message, textPost, 0f, true);
+                SocialMediaMsgController.ResizeNewBubble(textPost.gameObject, data.Message, textPost, 0f, true);
                 textPost.PassNames(data.DisplayName, data.Handle);
                 textPost.PassStats(data.Replies, data.Retweets, data.Likes);
 
                 textPostAvatarSlot.sprite = avatarSprite;
 
                 photoPost.nameField.text = photoData.DisplayName + "  " + photoData.Handle;
-                photoPost.photoField.texture = (Texture)Resources.Load<Texture2D>("AuditoriumPhoto" + activeHitzone.dataIndex);
+                photoPost.photoField.texture = Resources.Load<Texture2D>("AuditoriumPhoto" + activeHitzone.dataIndex);
                 photoPost.AvatarContainer.sprite = avatarSprite;
 
                 // Dialogue keys for these thoughts are the hitzone index plus 35.

@@ -277,7 +277,7 @@ public class ElementListPage : MenuPage
         // Reset scroll momentum when it bottoms out
         var framesSinceInput = Time.frameCount - this.lastInput;
         // With requireRelease off the threshold is 0, so this branch always runs.
-        if ((float)framesSinceInput >= (this.requireRelease ? this.requireReleaseAfter : 0f))
+        if (framesSinceInput >= (this.requireRelease ? this.requireReleaseAfter : 0f))
         {
             this.cumulativeScroll -= this.scrollMomentum * (float)deltaTime;
             if (this.waitingForRelease)
@@ -380,7 +380,7 @@ public class ElementListPage : MenuPage
 
         // Averages only when more than nine scroll elements are active; up to nine the sum is
         // kept.
-        return Mathf.RoundToInt(totalTicks / (Mathf.Max(9f, (float)activeCount) / 9f));
+        return Mathf.RoundToInt(totalTicks / (Mathf.Max(9f, activeCount) / 9f));
     }
 
     /// <summary>

@@ -55,7 +55,7 @@ public class FrameTimeLogger : MonoBehaviour
         {
             times.Sort();
             // For an even count this picks the upper middle, for example index 2 of 4 samples.
-            var median = times[(int)Mathf.RoundToInt(times.Count * 0.50f)];
+            var median = times[Mathf.RoundToInt(times.Count * 0.50f)];
             // Clamped because rounding 0.9 × count can reach count itself for small lists.
             var low = times[Mathf.Min(Mathf.RoundToInt(times.Count * 0.90f), times.Count - 1)];
 

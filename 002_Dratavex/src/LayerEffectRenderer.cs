@@ -215,8 +215,8 @@ public class LayerEffectRenderer: MonoBehaviour {
 
 	List<DisplayListEntry> displayList;
 	public const int margin4k = 180; //shifting during rack focus looked jankier than two times this value.
-	const float marginMultW = ((float)margin4k/3840f);
-	const float marginMultH = ((float)margin4k/2160f);
+	const float marginMultW = (margin4k/3840f);
+	const float marginMultH = (margin4k/2160f);
 	int lastKnownResolutionW;
 	int lastKnownResolutionH;
 	int croppedResolutionW;
@@ -746,11 +746,11 @@ public class LayerEffectRenderer: MonoBehaviour {
 			// aspectFracW 2560/1920 ≈ 1.333.
 			if(fullAspect > targetAspect){
 				croppedResolutionH = fullH;
-				croppedResolutionW = (int)((float)fullH/9f*16f);
+				croppedResolutionW = (int)(fullH/9f*16f);
 				fittingVertically = true;
 			} else {
 				croppedResolutionW = fullW;
-				croppedResolutionH = (int)((float)fullW/16f*9f);
+				croppedResolutionH = (int)(fullW/16f*9f);
 				fittingVertically = false;
 			}
 			curMarginW = Mathf.CeilToInt(croppedResolutionW*marginMultW);

@@ -244,14 +244,14 @@ public class LocalisationManager
         // On the first call no locale is chosen yet, so it starts from the system language.
         if (LocalizationSettings.SelectedLocale == null)
         {
-            LocalizationSettings.SelectedLocale = (Locale)LocalizationSettings.AvailableLocales.GetLocale(GetSystemLanguage().ToString());
+            LocalizationSettings.SelectedLocale = LocalizationSettings.AvailableLocales.GetLocale(GetSystemLanguage().ToString());
         }
 
         // Runs when either the setting or the active locale differs, which brings the two back in
         // sync.
         if (newLang != Mgr_Settings.Language || newLang.ToString() != LocalizationSettings.SelectedLocale.Identifier)
         {
-            LocalizationSettings.SelectedLocale = (Locale)LocalizationSettings.AvailableLocales.GetLocale(newLang.ToString());
+            LocalizationSettings.SelectedLocale = LocalizationSettings.AvailableLocales.GetLocale(newLang.ToString());
             Mgr_Settings.Language = newLang;
             // The font must be set after Mgr_Settings.Language, because GetCurrentDialogueFont
             // reads that value.

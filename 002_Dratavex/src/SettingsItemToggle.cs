@@ -122,12 +122,12 @@ public class SettingsItemToggle : SettingsItem
             if (dtNorm < 1f)
             {
                 float curveVal = animCurve.Evaluate(dtNorm);
-                slider.value = animStartVal + (curveVal * ((float)targetValue - animStartVal));
+                slider.value = animStartVal + (curveVal * (targetValue - animStartVal));
             }
             else
             {
                 isAnimating = false;
-                slider.value = (float)targetValue;
+                slider.value = targetValue;
             }
         }
     }

@@ -120,7 +120,7 @@ public class SpicesMinigame : Scr_MinigameControl
 			}
 		}
 		this.PreviewPane.gameObject.SetActive(true);
-		Image img = (Image)this.PreviewPane.Find("CondimentImage").GetComponent<Image>();
+		Image img = this.PreviewPane.Find("CondimentImage").GetComponent<Image>();
 		img.sprite = condiment.BigImage;
 		this.previewing = true;
 		this.currentSelection = condiment;
@@ -139,7 +139,7 @@ public class SpicesMinigame : Scr_MinigameControl
 
 	public void AnimatePreview()
 	{
-		RectTransform condimentRect = (RectTransform)this.PreviewPane.Find("CondimentImage").GetComponent<RectTransform>();
+		RectTransform condimentRect = this.PreviewPane.Find("CondimentImage").GetComponent<RectTransform>();
 		// The image starts 750 units below centre at 1000x1000 and grows to 1400x1400 while rising
 		// to the centre over 0.25 s.
 		condimentRect.localPosition = new Vector2(0, -750);
@@ -198,7 +198,7 @@ public class SpicesMinigame : Scr_MinigameControl
 	private Vector3 SelectionPosition(Transform t)
 	{
 		Vector3 pos = t.localPosition;
-		Bounds bounds = ((Image)t.GetComponent<Image>()).sprite.bounds;
+		Bounds bounds = t.GetComponent<Image>().sprite.bounds;
 		float yPos = pos.y - bounds.size.y/4 + 1;
 		return new Vector3(pos.x, yPos, pos.z);
 	}

@@ -74,7 +74,7 @@ namespace Dratavex
 
                     // Frames are divided by fps. Each higher field is worth 60 to the power of its
                     // index minus one, so seconds are 1 and minutes are 60.
-                    float divider = time_i == 0 ? (1f / (float)i) : Mathf.Pow(60f, time_i - 1);
+                    float divider = time_i == 0 ? (1f / i) : Mathf.Pow(60f, time_i - 1);
 
                     result += timeInt * divider;
                 }

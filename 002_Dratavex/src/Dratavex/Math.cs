@@ -34,7 +34,7 @@ namespace Dratavex
             {
                 // Candidates are tried one wrap below, at, and above. For to 10 and from 350 with
                 // wrapPoint 360, the result is +20 rather than -340.
-                float possibleGap = t + ((float)(i)*wrapPoint) - f;
+                float possibleGap = t + (i*wrapPoint) - f;
                 if (Mathf.Abs(possibleGap) < gap)
                 {
                     gap = Mathf.Abs(possibleGap);

@@ -135,7 +135,7 @@ namespace UnityEngine.Timeline
             foreach (var found in GetType().GetCustomAttributes<TrackClipTypeAttribute>(true)) { attribute = found; break; }
             if (attribute == null || attribute.inspectedType == null)
                 throw new InvalidOperationException("Track " + GetType().Name + " has no [TrackClipType] to make a default clip of.");
-            var asset = (ScriptableObject)ScriptableObject.CreateInstance(attribute.inspectedType);
+            var asset = ScriptableObject.CreateInstance(attribute.inspectedType);
             return AddClip(asset, attribute.inspectedType.Name);
         }
 
