@@ -64,10 +64,9 @@ public class AffinityMarker : MonoBehaviour
     private IEnumerator I_Animate(bool isAppearing)
     {
         // intial state
-        Vector3 v3one = Vector3.one;
-        imgDot.rectTransform.localScale = isAppearing ? v3one : Vector3.zero;
+        imgDot.rectTransform.localScale = isAppearing ? Vector3.one : Vector3.zero;
         tmproName.gameObject.SetActive(!isAppearing);
-        affinityIndicatorRoot.localScale = isAppearing ? Vector3.zero : v3one;
+        affinityIndicatorRoot.localScale = isAppearing ? Vector3.zero : Vector3.one;
 
         AnimationCurve nameCurve = isAppearing ? nameAppearCurve : nameDisappearCurve;
 
@@ -80,8 +79,8 @@ public class AffinityMarker : MonoBehaviour
             // here. The final frame can overshoot 1, which the final-state block snaps back.
             along = (GameTime.time - startTime) / appearTime;
 
-            imgDot.rectTransform.localScale = isAppearing ? (1 - along) * v3one : along * v3one;
-            affinityIndicatorRoot.localScale = isAppearing ? (along * v3one) : (1 - along) * v3one;
+            imgDot.rectTransform.localScale = isAppearing ? (1 - along) * Vector3.one : along * Vector3.one;
+            affinityIndicatorRoot.localScale = isAppearing ? (along * Vector3.one) : (1 - along) * Vector3.one;
 
             float YOffset = nameCurve.Evaluate(along);
             tmproName.rectTransform.localPosition = tmproNameBasePos + YOffset * Vector3.up;
@@ -92,10 +91,10 @@ public class AffinityMarker : MonoBehaviour
         }
 
         // final state
-        imgDot.rectTransform.localScale = isAppearing ? Vector3.zero : v3one;
+        imgDot.rectTransform.localScale = isAppearing ? Vector3.zero : Vector3.one;
         tmproName.rectTransform.localPosition = tmproNameBasePos;
         tmproName.gameObject.SetActive(isAppearing);
-        affinityIndicatorRoot.localScale = isAppearing ? v3one : Vector3.zero;
+        affinityIndicatorRoot.localScale = isAppearing ? Vector3.one : Vector3.zero;
     }
 
 

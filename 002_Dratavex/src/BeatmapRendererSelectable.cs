@@ -670,8 +670,7 @@ public class BeatmapRendererSelectable : MonoBehaviour
     {
         var mouse = Input.mousePosition;
         var worldPoint = Cam.ScreenToWorldPoint(mouse);
-        var mouseB = transform.InverseTransformPoint(worldPoint);
-        return mouseB;
+        return transform.InverseTransformPoint(worldPoint);
     }
 
     /// <summary>

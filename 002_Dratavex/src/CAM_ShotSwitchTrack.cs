@@ -18,8 +18,6 @@ public class CAM_ShotSwitchTrack : TrackAsset
             castClip.template.shotId = clip.displayName;
         }
 
-        var mixer = ScriptPlayable<CAM_ShotSwitchMixerBehaviour>.Create(graph, inputCount);
-        
-        return mixer;
+        return ScriptPlayable<CAM_ShotSwitchMixerBehaviour>.Create(graph, inputCount);
     }
 }

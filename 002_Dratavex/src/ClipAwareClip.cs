@@ -15,7 +15,6 @@ public abstract class ClipAwareClip<T> : PlayableAsset, ITimelineClipAsset
 
     public override Playable CreatePlayable (PlayableGraph graph, GameObject owner)
     {
-        var playable = ScriptPlayable<T>.Create (graph, template);
-        return playable;
+        return ScriptPlayable<T>.Create (graph, template);
     }
 }

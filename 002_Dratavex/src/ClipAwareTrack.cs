@@ -12,9 +12,7 @@ public abstract class ClipAwareTrack<TMixerBehaviour, TBehaviour, TClip> : Track
         // Writes clip timing into the templates before the mixer is built, so playables created
         // afterwards carry current timing.
         GetDurationOfClips();
-        var mixer = ScriptPlayable<TMixerBehaviour>.Create(graph, inputCount);
-
-        return mixer;
+        return ScriptPlayable<TMixerBehaviour>.Create(graph, inputCount);
     }
 
     void GetDurationOfClips()

@@ -12,7 +12,6 @@ public class FlareBrightnessFadeTrack : TrackAsset
     /// </summary>
     public override Playable CreateTrackMixer(PlayableGraph graph, GameObject go, int inputCount)
     {
-        var mixer = ScriptPlayable<FlareBrightnessFadeMixerBehaviour>.Create (graph, inputCount);
-        return mixer;
+        return ScriptPlayable<FlareBrightnessFadeMixerBehaviour>.Create (graph, inputCount);
     }
 }

@@ -12,7 +12,6 @@ public class FontColorTrack : TrackAsset
     /// </summary>
     public override Playable CreateTrackMixer(PlayableGraph graph, GameObject go, int inputCount)
     {
-        var mixer = ScriptPlayable<FontColorMixerBehaviour>.Create (graph, inputCount);
-        return mixer;
+        return ScriptPlayable<FontColorMixerBehaviour>.Create (graph, inputCount);
     }
 }

@@ -30,11 +30,10 @@ public class Metronome : MonoBehaviour {
 
 		// Starting at signatureHi makes the first tick at startTime the accented downbeat.
 		accent = signatureHi;
-		double d = startTime;
 		sampleRate = AudioSettings.outputSampleRate;
 		// Ticks are tracked in absolute samples so they line up with AudioSettings.dspTime rather
 		// than with buffer boundaries.
-		nextTick = d * sampleRate;
+		nextTick = startTime * sampleRate;
 		Running = true;
 	}
 

@@ -232,8 +232,7 @@ public class Mgr_InkVariables : MonoBehaviour {
 		if (!instance.InkVariableDictionary.StringObjectDictionary.ContainsKey(varName)) {
 			PrettyPrint.pprint($"Tried to access variable that doesnt currently exist: {varName}", "Ink Variables", "#38b2a5", printToUnity:true, displayRepeats:true, logLevel:LogLevel.Debug);
 		}
-		object val = instance.InkVariableDictionary.StringObjectDictionary[varName];
-		return val;
+		return instance.InkVariableDictionary.StringObjectDictionary[varName];
     }
 	
 	public static void PrintVars () {

@@ -490,8 +490,7 @@ public class Mgr_Saves : MonoBehaviour
         string us = Mgr_Settings.UIScale.ToString(CultureInfo.InvariantCulture) + delim;
         string ts = Mgr_Settings.TimeScale.ToString(CultureInfo.InvariantCulture) + delim;
 
-        string finalString = l + sdm + adwt + paa + gl + pvo + fr + tvs + tfs + mv + sv + mcv + vov + gt + gtf + js + rs + a + r + th + fsc + us + ts;
-        return finalString;
+        return l + sdm + adwt + paa + gl + pvo + fr + tvs + tfs + mv + sv + mcv + vov + gt + gtf + js + rs + a + r + th + fsc + us + ts;
     }
 
     public static string PackGlobalVariables()

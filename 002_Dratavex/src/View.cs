@@ -219,9 +219,7 @@ public class View : MonoBehaviour
     }
 
     public static bool IsTextureLoaded(Texture2D curTex) {
-        bool simpleResult = curTex.IsRequestedMipmapLevelLoaded();
-
-        return simpleResult;
+        return curTex.IsRequestedMipmapLevelLoaded();
     }
 
     #endregion

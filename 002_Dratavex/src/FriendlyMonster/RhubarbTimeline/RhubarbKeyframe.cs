@@ -20,8 +20,7 @@ namespace FriendlyMonster.RhubarbTimeline
 
         public string Serialize() {
             // Same layout that Deserialize reads: frame text, a tab, then the shape name.
-            var cols = Rhubarb.FrameToString(frame) + "\t" + Rhubarb.GetPhonemeName(phoneme);
-            return cols;
+            return Rhubarb.FrameToString(frame) + "\t" + Rhubarb.GetPhonemeName(phoneme);
         }
     }
 }
