@@ -16,7 +16,6 @@ public class ANIM_SpineAnimationTrack : TrackAsset
         TimelineAsset t = fallBackDirect.playableAsset as TimelineAsset;
         TLTracksUtil.GetShotTrack(t, true);
 
-        string trackName = this.name;
         // The mixer is created with one input per clip on this track.
         return ScriptPlayable<ANIM_SpineAnimationMixerBehaviour>.Create(graph, inputCount);
     }

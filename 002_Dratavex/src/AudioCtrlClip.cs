@@ -57,8 +57,6 @@ public class AudioCtrlClip : PlayableAsset, ITimelineClipAsset
     {
         var playable = ScriptPlayable<AudioCtrlBehaviour>.Create(graph, template);
 
-        AudioCtrlBehaviour behaviour = playable.GetBehaviour();
-
         return playable;
     }
 }

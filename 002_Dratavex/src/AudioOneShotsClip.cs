@@ -37,8 +37,6 @@ public class AudioOneShotsClip : PlayableAsset, ITimelineClipAsset
     {
         var playable = ScriptPlayable<AudioOneShotsBehaviour>.Create(graph, template);
 
-        AudioOneShotsBehaviour behaviour = playable.GetBehaviour();
-
         return playable;
     }
 }

@@ -70,7 +70,6 @@ public class CameraPanClip : PlayableAsset, ITimelineClipAsset
     public override Playable CreatePlayable(PlayableGraph graph, GameObject owner)
     {
         var playable = ScriptPlayable<CameraPanBehaviour>.Create(graph, template);
-        CameraPanBehaviour behaviour = playable.GetBehaviour();
         return playable;
     }
 }

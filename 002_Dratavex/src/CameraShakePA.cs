@@ -58,7 +58,6 @@ public class CameraShakeClip : PlayableAsset, ITimelineClipAsset
     public override Playable CreatePlayable(PlayableGraph graph, GameObject owner)
     {
         var playable = ScriptPlayable<CameraShakeBehaviour>.Create(graph, template);
-        CameraShakeBehaviour behaviour = playable.GetBehaviour();
         return playable;
     }
 }

@@ -52,7 +52,6 @@ public class CameraZoomClip : PlayableAsset, ITimelineClipAsset
     public override Playable CreatePlayable(PlayableGraph graph, GameObject owner)
     {
         var playable = ScriptPlayable<CameraZoomBehaviour>.Create(graph, template);
-        CameraZoomBehaviour behaviour = playable.GetBehaviour();
         return playable;
     }
 }

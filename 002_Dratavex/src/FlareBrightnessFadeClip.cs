@@ -20,7 +20,6 @@ public class FlareBrightnessFadeClip : PlayableAsset, ITimelineClipAsset
     public override Playable CreatePlayable(PlayableGraph graph, GameObject owner)
     {
         var playable = ScriptPlayable<FlareBrightnessFadeBehaviour>.Create(graph, template);
-        FlareBrightnessFadeBehaviour clone = playable.GetBehaviour();
         return playable;
     }
 }

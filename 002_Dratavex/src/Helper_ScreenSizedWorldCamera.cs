@@ -26,7 +26,6 @@ public class Helper_ScreenSizedWorldCamera : MonoBehaviour
     /// </summary>
     void MatchImgToScreen() {
         RectTransform rt = GetComponent<RectTransform>();
-        RectTransform parentRt = rt.parent.GetComponent<RectTransform>();
 
         float screenRatio = mainCam.aspect;
         float screenHeight = mainCam.orthographicSize * 2.0f;

@@ -17,7 +17,6 @@ public class INK_KnotsClip : PlayableAsset, ITimelineClipAsset
     public override Playable CreatePlayable(PlayableGraph graph, GameObject owner)
     {
         var playable = ScriptPlayable<INK_KnotsBehaviour>.Create(graph, template);
-        INK_KnotsBehaviour clone = playable.GetBehaviour();
 
         return playable;
     }

@@ -38,7 +38,6 @@ public class InterstitialClip : PlayableAsset, ITimelineClipAsset
     public override Playable CreatePlayable(PlayableGraph graph, GameObject owner)
     {
         var playable = ScriptPlayable<InterstitialBehaviour>.Create (graph, template);
-        InterstitialBehaviour clone = playable.GetBehaviour ();
 
         return playable;
     }

@@ -142,7 +142,6 @@ public class Scr_RewindSystem : MonoBehaviour
   /// <returns>formatted string, managable</returns>
   public string GetRewindHistoryAsString()
   {
-    Scr_RewindSystem rSys = ActiveInstance;
     string saveString = "";
 
     // Format: historyIndex, then each entry prefixed with "||" and its fields joined by "|", e.g.

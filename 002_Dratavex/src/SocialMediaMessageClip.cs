@@ -32,7 +32,6 @@ public class SocialMediaMessageClip : PlayableAsset, ITimelineClipAsset
     public override Playable CreatePlayable(PlayableGraph graph, GameObject owner)
     {
         var playable = ScriptPlayable<SocialMediaMessageBehaviour>.Create(graph, template);
-        SocialMediaMessageBehaviour clone = playable.GetBehaviour();
 
         return playable;
     }
