@@ -35,7 +35,7 @@ public class AffinityFlipperAnim : MonoBehaviour
             float arrivalFrac = Dratavex.Math.curve(arrivalTween.getFrac(), 3f, true);
             // The angle runs 0.5π to 3π, so the width passes through zero twice, flipping the
             // card.
-            float scaleVal = Mathf.Cos((0.5f + 2.5f * arrivalFrac) * 3.1415927f );
+            float scaleVal = Mathf.Cos((0.5f + 2.5f * arrivalFrac) * Mathf.PI );
             transform.localScale = new Vector3(Mathf.Abs(scaleVal), 1f, 1f);
             // White overlay shows only while the cosine is positive, one side of each flip.
             if(scaleVal > 0f) {
@@ -48,7 +48,7 @@ public class AffinityFlipperAnim : MonoBehaviour
         else if(departureTween.active)
         {
             float departureFrac = Dratavex.Math.curve(departureTween.getFrac(), 2f, false);
-            transform.localScale = new Vector3(Mathf.Cos(departureFrac * 3.1415927f / 2f), 1f, 1f);
+            transform.localScale = new Vector3(Mathf.Cos(departureFrac * Mathf.PI / 2f), 1f, 1f);
             cardwhite.opacity = departureFrac;
             
         }

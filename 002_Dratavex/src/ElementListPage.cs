@@ -190,7 +190,7 @@ public class ElementListPage : MenuPage
         var mouseTicks = this.GetMouseWheelDelta() * this.mouseScrollSpeed / this.tickGap;
 
         // Check for joystick and DS4 touchpad input
-        var rightStickY = -this.player.GetAxis("ScrollRightStick");
+        var rightStickY = -this.player.GetAxis(JoystickScrollAxisRight);
 
         // only consider Dualshock touch when it's being used
         // one time it went from active to inactive for unknown reasons which required this change
@@ -362,7 +362,7 @@ public class ElementListPage : MenuPage
         for (var i = 0; i < elementCount; i++)
         {
             var controllerElement = ReInput.players.GetPlayer(0).controllers.Mouse.Elements[i];
-            if (controllerElement.name == "MouseScroll")
+            if (controllerElement.name == MouseScroll)
             {
                 var value = controllerElement.value;
                 if (value != 0f)
