@@ -25,7 +25,7 @@ public class AuroraShapeLine : AuroraShapeBase
 		result.color = new float3(1f, 1f, 1f);
 		result.lifetime = lifeTime;
 		result.size = 0f;
-		result.verticalStretch = 3.14159274f;
+		result.verticalStretch = Mathf.PI;
 		return result;
 	}
 }

@@ -74,7 +74,7 @@ public class CollectedPhotosViewer : NotifStatusReporter {
 		thumbnails = allThumbnailsTemp.ToArray();
 		// The division is done in floats before rounding up. Example: 10 photos give 3, so the Y
 		// axis allows rows 0..2.
-		gridH = Mathf.CeilToInt(length / 4f);
+		gridH = Mathf.CeilToInt(length / (float)gridW);
 		
 		axisX = new AxisCheck("UIHorizontal", gridW-1, false);
 		axisY = new AxisCheck("UIVertical", gridH - 1, true);
