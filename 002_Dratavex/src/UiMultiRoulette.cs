@@ -533,16 +533,16 @@ public class UiMultiRoulette : UiElement {	public enum RouletteBehaviours {
 				}
 
 				if (animatingLabels && roulette != null) {
-					var t2 = Mathf.Clamp((currTime - startTime)/ labelDuration, 0, 1f);
+					var labelT = Mathf.Clamp((currTime - startTime)/ labelDuration, 0, 1f);
 					for (var j = 0; j < roulette.labelTransforms.Length; j++) {
 						if (j != roulette.selectedRouletteOption) {
 							var dstPos = roulette.GetPos(j, roulette.selectedRouletteOption);
-							var distance2 = 31f;
-							var closedPos2 = dstPos - distance2 * (j < roulette.selectedRouletteOption ? 1 : -1);
+							var labelDistance = 31f;
+							var labelClosedPos = dstPos - labelDistance * (j < roulette.selectedRouletteOption ? 1 : -1);
 							// Labels ease outward from their closed spot to GetPos while
 							// expanding, and back while collapsing.
-							var newPos2 = expanded ? Easing.EaseOutSine(closedPos2, dstPos, t2) : Easing.EaseOutSine(dstPos, closedPos2, t2);
-							roulette.labelTransforms[j].anchoredPosition = new Vector2(0, newPos2);
+							var labelPos = expanded ? Easing.EaseOutSine(labelClosedPos, dstPos, labelT) : Easing.EaseOutSine(dstPos, labelClosedPos, labelT);
+							roulette.labelTransforms[j].anchoredPosition = new Vector2(0, labelPos);
 						}
 					}
 				}

@@ -97,17 +97,17 @@ namespace Dratavex
             float rhsW;
             // The tangents are taken from the fixed control points (0.14, 1) and (0.34, 1), giving
             // a fast start that flattens toward 1.
-            lh(p0, new Vector2(0.14f, 1), out rhsTan, out rhsW);
+            HandleTangentAndWeight(p0, new Vector2(0.14f, 1), out rhsTan, out rhsW);
             float lhsTan;
             float lhsW;
-            lh(new Vector2(0.34f, 1), p1, out lhsTan, out lhsW);
+            HandleTangentAndWeight(new Vector2(0.34f, 1), p1, out lhsTan, out lhsW);
 
             Keyframe kf0 = new Keyframe(p0.x, p0.y, 0, rhsTan, 0, rhsW);
             Keyframe kf1 = new Keyframe(p1.x, p1.y, lhsTan, 0, lhsW, 0);
             return new AnimationCurve(kf0, kf1);
         }
 
-        internal static void lh(Vector2 p0, Vector2 p1, out float tan, out float weight)
+        internal static void HandleTangentAndWeight(Vector2 p0, Vector2 p1, out float tan, out float weight)
         {
             Vector2 v = p1 - p0;
             float sign = Mathf.Sign(v.x);
