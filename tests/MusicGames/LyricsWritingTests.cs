@@ -6,7 +6,7 @@ using static Tests.MusicGames.MinigameScene;
 
 namespace Tests.MusicGames
 {
-    // Job 21: the lyric-writing roulettes pick one lyric per line, LyricsManager builds the verse
+    // The lyric-writing roulettes pick one lyric per line, LyricsManager builds the verse
     // from the picks, and the confirm button ends the writing.
     public class LyricsWritingTests : EngineTest
     {

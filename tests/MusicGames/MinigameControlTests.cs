@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests.MusicGames
 {
-    // Job 18: a "MINIGAME START:<id>" story line loads the minigame's scene, its control begins
+    // A "MINIGAME START:<id>" story line loads the minigame's scene, its control begins
     // gameplay once the views are ready, and finishing, pausing or skipping hands back to the story.
     public class MinigameControlTests : EngineTest
     {

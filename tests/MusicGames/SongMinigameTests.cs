@@ -6,7 +6,7 @@ using static Tests.MusicGames.MinigameScene;
 
 namespace Tests.MusicGames
 {
-    // Job 20: in E101's song minigame the lyric picked on the first roulette shows its paired line
+    // In E101's song minigame the lyric picked on the first roulette shows its paired line
     // on the second, and confirming plays the track of that lyric; the song's end finishes the minigame.
     public class SongMinigameTests : EngineTest
     {

@@ -8,7 +8,7 @@ using static Tests.MusicGames.MinigameScene;
 
 namespace Tests.MusicGames
 {
-    // Jobs 20 and 21, the newer song games: E307's lyric writing saves the picked verse to the
+    // The newer song games: E307's lyric writing saves the picked verse to the
     // story's prefixed lyric variables and finishes; E815 performs the verse written earlier and
     // finishes when the song has played out.
     public class SongwritingTests : EngineTest

@@ -13,7 +13,7 @@ using static Tests.MusicGames.MinigameScene;
 
 namespace Tests.MusicGames
 {
-    // Job 22: story minigames hand their result to the story. (InterviewMinigame's pause and resume
+    // Story minigames hand their result to the story. (InterviewMinigame's pause and resume
     // are in MinigameControlTests.)
     public class StoryMinigameTests : EngineTest
     {

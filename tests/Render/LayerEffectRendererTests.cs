@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests.Render
 {
-    // Job 28: each shot's camera carries a LayerEffectRenderer that composites the shot's layers
+    // Each shot's camera carries a LayerEffectRenderer that composites the shot's layers
     // into a command buffer, in sort order.
     public class LayerEffectRendererTests : EngineTest
     {

@@ -9,7 +9,7 @@ using static Tests.StoryUI.StoryUIRig;
 
 namespace Tests.StoryCore
 {
-    /// <summary>Jobs 8, 9, 10 and 13: Ink dialogue, choices, variables and affinity, rewind.</summary>
+    /// <summary>Ink dialogue, choices, variables and affinity, rewind.</summary>
     public class DialogueTests : EngineTest
     {
         public const string Story = @"

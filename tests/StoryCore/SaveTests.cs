@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Tests.StoryCore
 {
-    /// <summary>Job 4: the autosave after a choice, loading it at the next start, and the settings file.</summary>
+    /// <summary>The autosave after a choice, loading it at the next start, and the settings file.</summary>
     public class SaveTests : EngineTest
     {
         string SaveFile => Path.Combine(Application.dataPath, "saves", "data.txt");

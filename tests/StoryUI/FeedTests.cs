@@ -13,7 +13,7 @@ using static Host.SplashScene;
 
 namespace Tests.StoryUI
 {
-    /// <summary>Jobs 11, 12 and 17: phone, social media, titlecards.</summary>
+    /// <summary>Phone, social media, titlecards.</summary>
     public class FeedTests : EngineTest
     {
         static void BlankAvatar() => UI<TextMeshProUGUI>(Prefab("Blank", "PhoneAvatars/Blank"), "Initial");

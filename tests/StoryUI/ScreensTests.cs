@@ -9,7 +9,7 @@ using static Host.SplashScene;
 
 namespace Tests.StoryUI
 {
-    /// <summary>Jobs 7, 14, 15 and 16: pause menu, post-episode report, credits, tutorials.</summary>
+    /// <summary>Pause menu, post-episode report, credits, tutorials.</summary>
     public class ScreensTests : EngineTest
     {
         class QuietTab : NotifStatusReporter { }

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests.Tools
 {
-    /// <summary>Job 32: the autopilot bots play the story through Rewired's custom controller; the result ends the run.</summary>
+    /// <summary>The autopilot bots play the story through Rewired's custom controller; the result ends the run.</summary>
     public class AutopilotTests : EngineTest
     {
         public AutopilotTests()

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Tests.Tools
 {
-    /// <summary>Job 33: beats recorded live in the beatmap editor.</summary>
+    /// <summary>Beats recorded live in the beatmap editor.</summary>
     public class BeatmapAuthoringTests : Tests.MusicRhythm.RhythmScene
     {
         /// <summary>

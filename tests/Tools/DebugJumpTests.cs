@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests.Tools
 {
-    /// <summary>Job 31: the debug jumps: to a knot (Scr_DebugState lists them, Helper_JumpKnot jumps), to a scene (Helper_JumpTo).</summary>
+    /// <summary>The debug jumps: to a knot (Scr_DebugState lists them, Helper_JumpKnot jumps), to a scene (Helper_JumpTo).</summary>
     public class DebugJumpTests : EngineTest
     {
         const string Story = @"

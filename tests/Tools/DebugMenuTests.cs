@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Tests.Tools
 {
-    /// <summary>Jobs 31 and 32: the debug menu (Ctrl/Cmd+Shift+D), the debug-build gate, the version line.</summary>
+    /// <summary>The debug menu (Ctrl/Cmd+Shift+D), the debug-build gate, the version line.</summary>
     public class DebugMenuTests : EngineTest
     {
         static void PressCtrlShiftD(KeyCode ctrl)

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests.Tools
 {
-    /// <summary>Job 31: the debug panel's Ink variable editor (Mgr_DebugTools, Helper_VarChanger).</summary>
+    /// <summary>The debug panel's Ink variable editor (Mgr_DebugTools, Helper_VarChanger).</summary>
     public class DebugVariablesTests : EngineTest
     {
         /// <summary>A variable field prefab as Resources holds it: the changer, its label and its control.</summary>
