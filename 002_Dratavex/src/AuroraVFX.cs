@@ -148,8 +148,8 @@ public class AuroraVFX : MonoBehaviour
 
 	public void CreateMesh()
 	{
-		ReleaseObject(_meshQuad);
-		ReleaseObject(_mesh);
+		if (_meshQuad != null) Dratavex.Gobs.EditorSafeDestroy(_meshQuad);
+		if (_mesh != null) Dratavex.Gobs.EditorSafeDestroy(_mesh);
 		_mesh = new Mesh();
 		_vertexAttributes = new VertexAttributeDescriptor[VertexAttributeCount]
 		{
@@ -188,22 +188,6 @@ public class AuroraVFX : MonoBehaviour
 			Debug.LogError("AuroraVFX needs to have a material with a particle shader attached.");
 		}
 		GetComponent<MeshRenderer>().probeAnchor = meshQuad.transform;
-	}
-
-	private static void ReleaseObject(Object obj)
-	{
-		if (obj == null)
-		{
-			return;
-		}
-		if (Application.isPlaying)
-		{
-			Destroy(obj);
-		}
-		else
-		{
-			DestroyImmediate(obj);
-		}
 	}
 
 	public void AddParticle(float t, float addedTime = 0f)

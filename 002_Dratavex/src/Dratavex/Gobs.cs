@@ -70,12 +70,12 @@ namespace Dratavex
             Debug.Log(wholeHierarchyStr);
         }
 
-        public static void EditorSafeDestroy(GameObject go)
+        public static void EditorSafeDestroy(UnityEngine.Object obj)
         {
             if (Application.isPlaying)
-                UnityEngine.Object.Destroy(go);
+                UnityEngine.Object.Destroy(obj);
             else
-                UnityEngine.Object.DestroyImmediate(go);
+                UnityEngine.Object.DestroyImmediate(obj);
         }
     }
 }
