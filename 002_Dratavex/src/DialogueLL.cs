@@ -395,10 +395,8 @@ public class DialogueLL : DialogueBase
 			dialogueTween.startIn(0.0f);
 		}
 
-		if(fadeoutTween.active)
-		{
-			fadeoutTween = new SimpleTween(fadeoutTween.duration);
-		}
+		// Cancels any hide in progress so it cannot fade out the new line.
+		fadeoutTween.active = false;
 
 		SetEverythingFade(1.0f);
 
