@@ -75,13 +75,9 @@ public class CursorPanningCamera : MonoBehaviour
     public void MoveToTargetPosition(Vector2 position)
     {
         hasTargetPosition = true;
-        targetPosition = new Vector2(
-            Mathf.Clamp(position.x,
-                sceneLimitL + 3840 / screenToSceneScale / marginCompensateFrac,
-                sceneLimitR - 3840 / screenToSceneScale / marginCompensateFrac),
-            Mathf.Clamp(position.y,
-                sceneLimitD + 2160 / screenToSceneScale / marginCompensateFrac,
-                sceneLimitU - 2160 / screenToSceneScale / marginCompensateFrac));
+        // Clamped as DoStuff clamps the camera, so the target can always be reached.
+        targetPosition = new Vector2(ClampToEdges(position.x, 3840, sceneLimitL, sceneLimitR),
+            ClampToEdges(position.y, 2160, sceneLimitD, sceneLimitU));
     }
 
     private void FixedUpdate()
@@ -134,11 +130,16 @@ public class CursorPanningCamera : MonoBehaviour
         float ideal = camPos + dirFromCamUncapped;
 
         // clamp to edges (making sure they don't invert at least)
-        ideal = Mathf.Clamp(ideal,
-            edgeLo + screenSize / screenToSceneScale / marginCompensateFrac,
-            edgeHi - screenSize / screenToSceneScale / marginCompensateFrac);
+        ideal = ClampToEdges(ideal, screenSize, edgeLo, edgeHi);
 
         // Moves 3% of the way per physics step, so the motion eases out.
         camPos = Mathf.Lerp(camPos, ideal, camLerp);
+    }
+
+    static float ClampToEdges(float pos, float screenSize, float edgeLo, float edgeHi)
+    {
+        return Mathf.Clamp(pos,
+            edgeLo + screenSize / screenToSceneScale / marginCompensateFrac,
+            edgeHi - screenSize / screenToSceneScale / marginCompensateFrac);
     }
 }
