@@ -44,7 +44,8 @@ public class CharacterCtrl : MonoBehaviour {
 
         // A sorting order of -999 is the hidden marker that HideThisChar sets, so expressions are
         // refused while it is stuck.
-        if (this.GetComponent<MeshRenderer>() != null && this.GetComponent<MeshRenderer>().sortingOrder == -999)
+        MeshRenderer meshRenderer = this.GetComponent<MeshRenderer>();
+        if (meshRenderer != null && meshRenderer.sortingOrder == -999)
         {
             Debug.LogError(this.name + " SORTING ORDER IS STUCK AT -999");
             return;
