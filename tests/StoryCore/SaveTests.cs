@@ -62,9 +62,10 @@ namespace Tests.StoryCore
             Mgr_Settings.GenerousTimer = true;
             Mgr_Settings.Resolution = "1280x720";
             // A player whose culture writes decimals with a comma, the settings' field separator.
+            var culture = CultureInfo.CurrentCulture;
             CultureInfo.CurrentCulture = new CultureInfo("de-DE");
             string packed = Mgr_Saves.PackageSettingsIntoString();
-            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+            CultureInfo.CurrentCulture = culture;
 
             Mgr_Settings.MasterVolume = 1f;
             Mgr_Settings.FrameRate = 60;
