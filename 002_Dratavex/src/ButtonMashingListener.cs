@@ -44,10 +44,6 @@ public class ButtonMashingListener : MonoBehaviour
             }
         }
 
-        // The press time is updated before the checks below, so they measure from this frame's
-        // press.
-        if (pressed) lastButtonTime = GameTime.time;
-
         if (isListeningForHold)
         {
             if (IsMashing)
@@ -83,7 +79,10 @@ public class ButtonMashingListener : MonoBehaviour
                 }
             }
         }
-        
+
+        // The press time is updated after the checks above, so they measure from the previous
+        // press.
+        if (pressed) lastButtonTime = GameTime.time;
     }
 
     private void StartMashing()

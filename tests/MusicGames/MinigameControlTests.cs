@@ -77,5 +77,23 @@ Reed: Next time. # X_e1_lose
             Assert.False(SceneManager.GetSceneByName("E2_MG_Interview").isLoaded);
             Assert.Empty(EngineLoop.CaughtExceptions);
         }
+
+        [Fact]
+        public void RapidPressesStartMashingButASinglePressDoesNot()
+        {
+            MinigameScene.BuildRig();
+            var listener = new GameObject("Mashing").AddComponent<ButtonMashingListener>();
+            listener.listenedButtons.Add("Submit");
+            EngineLoop.RunFrames(60);
+
+            MinigameScene.Player.Tap("Submit");
+            EngineLoop.RunFrames(2);
+            Assert.False(listener.IsMashing);
+            MinigameScene.Player.Tap("Submit");
+            EngineLoop.RunFrames(2);
+            Assert.True(listener.IsMashing);
+            EngineLoop.RunFrames(60);
+            Assert.False(listener.IsMashing);
+        }
     }
 }
