@@ -165,10 +165,9 @@ public class CreditsTMP : MonoBehaviour
     /// Start Credits.
     /// </summary>
     public void StartCredits(Action back, Action end) {
-        // Handlers are added on every call and never removed, so calling this repeatedly invokes
-        // them more than once.
-        backEvent += back;
-        endEvent += end;
+        // The handlers replace any from an earlier call, so a restart does not invoke them twice.
+        backEvent = back;
+        endEvent = end;
         // A positive remaining delay means the credits are already pending, and the call returns
         // without reactivating them.
         if (delayTimeRemaining > 0){

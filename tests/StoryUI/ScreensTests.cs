@@ -143,6 +143,14 @@ namespace Tests.StoryUI
             EngineLoop.RunFrames(20);
             Assert.True(credits.activated);
 
+            // A back press fades the logo and restarts the credits; the next one skips the fade.
+            (screen.logoFadeTime, screen.logoFadeSpeed) = (0.1f, 1f);
+            credits.PressedBack();
+            EngineLoop.RunFrames(20);
+            Assert.False(screen.logo.gameObject.activeSelf);
+            credits.PressedBack();
+            Assert.False(screen.fadeLogo);
+
             player.SetAxis("UIVertical", 1f);
             Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "Title", 600));
             Assert.True(credits.currentPosition >= 4000f);
