@@ -326,7 +326,7 @@ public class Mgr_DebugTools : MonoBehaviour
     #region MonoBehaviour
     void Awake() {
         //Singleton
-        if (instance != null && instance != this) { Destroy(this); }
+        if (instance != null && instance != this) { Destroy(this); return; }
         instance = this;
         
         

@@ -39,11 +39,11 @@ public class PostEpReport : MonoBehaviour
 
     public void Awake()
     {
-        // A second copy removes only this component, then still overwrites Instance on the next
-        // line.
+        // A second copy removes only this component and leaves Instance on the first.
         if (Instance != null)
         {
             Destroy(this);
+            return;
         }
         Instance = this;
     }

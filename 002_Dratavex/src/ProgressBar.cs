@@ -37,10 +37,10 @@ public class ProgressBar : MonoBehaviour {
 	private InkClipList clipList;
 	
     void Awake() {
-        // A second copy removes only this component, then still overwrites Instance on the next
-        // line.
+        // A second copy removes only this component and leaves Instance on the first.
         if (Instance != null) {
             Destroy (this);
+            return;
         }
         Instance = this;
     }
