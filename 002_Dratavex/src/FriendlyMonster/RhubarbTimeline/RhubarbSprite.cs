@@ -23,6 +23,15 @@ namespace FriendlyMonster.RhubarbTimeline
         {
             set
             {
+				if (_spineSkeleton == null) _spineSkeleton = GetComponent<SkeletonAnimation>();
+				if (_spineSkeleton == null) {
+					return;
+				}
+
+				if (_spineSkeleton.Skeleton == null) {
+					return;
+				}
+
                 // The angle is read again on each set. When it changes, the image in the current
                 // slot is cleared before a new slot is picked.
                 SO_Character.Angle tempAngle = GetAngle();
@@ -35,14 +44,6 @@ namespace FriendlyMonster.RhubarbTimeline
                         _spineSkeleton.Skeleton.SetAttachment(mouthSlot, null);
                     }
                     angle = tempAngle;
-				}
-				if (_spineSkeleton == null) _spineSkeleton = GetComponent<SkeletonAnimation>();
-				if (_spineSkeleton == null) {
-					return;
-				}
-
-				if (_spineSkeleton.Skeleton == null) {
-					return;
 				}
 
                 // set different slot layers based on the angle
