@@ -201,9 +201,9 @@ public partial class SimpleLayoutGroup : LayoutGroup
 				
 				if(GetTotalFlexibleSize(axis) > 0)
 				{
-					// With flexible children the gap grows with the surplus as well: surplus 60,
-					// total flexible 3 and spacing 5 give a gap of 100.
-					spaceBetweenElements = (surplusSpace / GetTotalFlexibleSize(axis)) * spacing;
+					// Flexible children already take the whole surplus, so the gap stays the
+					// spacing.
+					spaceBetweenElements = spacing;
 				}
 				else
 				{
@@ -217,7 +217,7 @@ public partial class SimpleLayoutGroup : LayoutGroup
 				}
 				else
 				{
-					float offsetInCell = (pos - child.sizeDelta[axis]) * alignmentOnAxis;
+					float offsetInCell = (childSize - child.sizeDelta[axis]) * alignmentOnAxis;
 					SetChildAlongAxis(child, axis, pos + offsetInCell,childSize);
 				}
 
