@@ -203,7 +203,7 @@ public class ElementListPage : MenuPage
         // That might be weird if someone has two controllers on the Pause Menu,
         // but we don't want lots of variables in player save data and this seems like a rather unlikely setup.
 
-        var joystickSpeed = this.touchStartDeadzone * this.joystickSpeedRelativeToTouchpadSpeed;
+        var joystickSpeed = this.scrollPixelsMult * this.joystickSpeedRelativeToTouchpadSpeed;
         float joystickDelta = rightStickY * joystickSpeed * Time.deltaTime;
         var mouseDelta = mouseTicks * this.tickGap;
         // Sum the movement from the scroll wheel, the joystick, and the touch pad
