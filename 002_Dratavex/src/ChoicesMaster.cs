@@ -223,8 +223,8 @@ public class ChoicesMaster : MonoBehaviour
 				if (stacksCount > 4)
 				{
 					Debug.LogError("more than 4 stacks in a compass choice");
-					// The clamp only limits how many bubbles are built; the choices array keeps
-					// its original length, so its slots past 4 stay null.
+					// The clamp limits how many bubbles are built; the choices array is cut to
+					// them once they are built.
 					stacksCount = 4;
 				}
 			}
@@ -328,8 +328,12 @@ public class ChoicesMaster : MonoBehaviour
 					} else
 					{
 						Debug.LogError("a compass choice is missing property cardinal point! note we do not (surrently) support nw sw etc just norht south east west");
+						// The stack gets no bubble, so the next bubble takes the next stack.
+						stacksByOrder.RemoveAt(i--);
+						stacksCount--;
 					}
 				}
+				System.Array.Resize(ref choices, stacksCount);
 			}
 		}
 

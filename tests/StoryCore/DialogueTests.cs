@@ -106,6 +106,19 @@ Reed: Fine. # X_e1_ignore
         }
 
         [Fact]
+        public void ACompassChoiceGivesEachCardinalStackItsBubbleAndNoMoreThanFour()
+        {
+            var story = Story.Replace("* [Wave] -> wave\n", "CHOICE COMPASS\n* [(cardinal:north)Wave] -> wave\n* [Shrug] -> ignore\n* [(cardinal:east)Nod] -> ignore\n* [(cardinal:west)Smile] -> wave\n* [(cardinal:south)Run] -> ignore\n");
+            var r = StoryRig.Build(story, Clips);
+            Assert.True(EngineLoop.RunUntil(() => r.Choices.ChoicesOn && r.Choices.choices[0].activeSelf, 2000));
+            EngineLoop.RunFrames(60);
+            var bubbles = System.Array.ConvertAll(r.Choices.choices, c => c.GetComponent<Scr_ChoiceBox>());
+            Assert.Equal(new[] { (Scr_ChoiceBox.ChoiceSide.up, "Wave"), (Scr_ChoiceBox.ChoiceSide.right, "Nod"), (Scr_ChoiceBox.ChoiceSide.left, "Smile") },
+                System.Array.ConvertAll(bubbles, b => (b.side, b.stack[0].text.Substring(b.stack[0].text.IndexOf(')') + 1))));
+            Assert.Empty(EngineLoop.CaughtExceptions);
+        }
+
+        [Fact]
         public void AnInteractionPickedAfterAWheelChoiceGoesAwayAndTheStoryGoesOn()
         {
             var story = Story.Replace("Fang: Hey. # X_e1_hey\n", "Fang: Hey. # X_e1_hey\n* [Mug] -> mug\n* [Phone] -> mug\n=== mug ===\nFang: Coffee. # X_e1_mug\n");
