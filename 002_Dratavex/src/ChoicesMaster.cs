@@ -684,10 +684,14 @@ public class ChoicesMaster : MonoBehaviour
 		ChoiceUIHideImmediate();
 		ChoicesOn = false;
 		
-		// This throws when choices is null, which is the case after an earlier scrub hide.
-		foreach (GameObject g in choices)
+		// choices is null after an earlier scrub hide. Tarot boxes are fixed scene objects that
+		// are reused, so only instantiated bubbles are destroyed.
+		if (choices != null && !lastChoicesWereTarot)
 		{
-			DestroyImmediate(g);
+			foreach (GameObject g in choices)
+			{
+				DestroyImmediate(g);
+			}
 		}
 
 		currentChoices = null;
