@@ -175,8 +175,8 @@ public abstract class SelravexPlayerBot : AutopilotAgentBase
                 joystickDir.Set(0, -1);
                 break;
             case Scr_ChoiceBox.ChoiceSide.left:
-                // Left choices mirror the angle so the stick points into the left half-plane.
-                joystickDir.Set(Mathf.Cos(-choice.angle), Mathf.Sin(-choice.angle));
+                // A left choice's angle already lies in the left half-plane.
+                joystickDir.Set(Mathf.Cos(choice.angle), Mathf.Sin(choice.angle));
                 break;
             case Scr_ChoiceBox.ChoiceSide.right:
                 joystickDir.Set(Mathf.Cos(choice.angle), Mathf.Sin(choice.angle));

@@ -24,8 +24,10 @@ namespace Tests.Tools
             base.Dispose();
         }
 
-        [Fact]
-        public void TheWalkthroughBotPicksChoicesUntilTheStoryEnds()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void TheWalkthroughBotPicksChoicesUntilTheStoryEnds(bool onlyTopLeftSelectable)
         {
             SelravexPlayerBot bot = null;
             System.Action<Scene, LoadSceneMode> start = (scene, mode) =>
@@ -34,12 +36,14 @@ namespace Tests.Tools
                 bot = new GameObject("Autopilot").AddComponent<AutopilotController>().StartPlayerBot<RandomWalkthroughBot>(shutDownOnFinish: false);
             };
             SceneManager.sceneLoaded += start;
-            var r = StoryRig.Build(DialogueTests.Story, DialogueTests.Clips);
+            // Four choices in two rows, where only the top-left one can be picked.
+            string unselectable = "* [(property:unselectable)Ignore] -> ignore\n";
+            var r = StoryRig.Build(onlyTopLeftSelectable ? DialogueTests.Story.Replace(unselectable.Replace("(property:unselectable)", ""), unselectable + unselectable + unselectable) : DialogueTests.Story, DialogueTests.Clips);
             Assert.NotNull(bot);
             // The wheel's boil meter, which a hovered choice drives (StoryRig's canvas leaves it out).
             r.Choices.wheelBoiler = r.Choices.wheel.gameObject.AddComponent<CircleMeter>();
             Assert.True(EngineLoop.RunUntil(() => r.Ink.atEnd, 3000));
-            Assert.Contains(r.SubtitleText.Trim(), new[] { "Hey.", "Fine." });
+            Assert.Contains(r.SubtitleText.Trim(), onlyTopLeftSelectable ? new[] { "Hey." } : new[] { "Hey.", "Fine." });
             Assert.Empty(EngineLoop.CaughtExceptions);
         }
 
