@@ -353,6 +353,7 @@ public abstract class SelravexPlayerBot : AutopilotAgentBase
             // Advances only after a new subtitle appears, waiting a second so the line can play.
             while (inkStory.canContinue) {
                 while (!newDialogue) {
+                    if (!inkMain.PlayingInterstitial && Time.time - lastProgression > MAX_INK_WAIT_TIME) CheckForInkFailure(lastProgression);
                     yield return null;
                 }
                 newDialogue = false;

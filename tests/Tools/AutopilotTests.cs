@@ -69,6 +69,16 @@ namespace Tests.Tools
         }
 
         [Fact]
+        public void AStorySceneWithoutSubtitlesFailsTheRunAfterTheWait()
+        {
+            var r = StoryRig.Build(DialogueTests.Story, DialogueTests.Clips);
+            Object.DestroyImmediate(r.Subtitles);
+            new GameObject("Autopilot").AddComponent<AutopilotController>().StartPlayerBot<RandomWalkthroughBot>(shutDownOnFinish: true);
+            Assert.True(EngineLoop.RunUntil(() => EngineLoop.QuitRequested, 1200));
+            Assert.StartsWith("Autopilot failure: 'Walkthrough agent timed out at", File.ReadAllText(Autopilot.OutputFile).Trim());
+        }
+
+        [Fact]
         public void AStorySceneWithoutInkFailsTheRunAfterTheWait()
         {
             SceneManager.LoadScene("E1_99_Empty");
