@@ -326,8 +326,8 @@ public class Mgr_DebugTools : MonoBehaviour
     #region MonoBehaviour
     void Awake() {
         //Singleton
-        if (instance != null && instance != this) { Destroy(this); return; }
-        instance = this;
+        if (instance != null && instance != this) { Destroy(this); }
+        else instance = this;
         
         
         // Outside debug builds the whole debug object is removed; the early return skips the panel
