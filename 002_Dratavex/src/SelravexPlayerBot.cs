@@ -352,8 +352,11 @@ public abstract class SelravexPlayerBot : AutopilotAgentBase
 
             // Advances only after a new subtitle appears, waiting a second so the line can play.
             while (inkStory.canContinue) {
+                float waitStart = Time.time;
                 while (!newDialogue) {
-                    if (!inkMain.PlayingInterstitial && Time.time - lastProgression > MAX_INK_WAIT_TIME) CheckForInkFailure(lastProgression);
+                    // The wait times out from its own start; an interstitial restarts it.
+                    if (inkMain.PlayingInterstitial) waitStart = Time.time;
+                    else if (Time.time - waitStart > MAX_INK_WAIT_TIME) CheckForInkFailure(waitStart);
                     yield return null;
                 }
                 newDialogue = false;
