@@ -106,7 +106,7 @@ Reed: Fine. # X_e1_ignore
         }
 
         [Fact]
-        public void ACompassChoiceGivesEachCardinalStackItsBubbleAndNoMoreThanFour()
+        public void ACompassChoiceSkipsAStackWithoutACardinalAndStopsAtFourStacks()
         {
             var story = Story.Replace("* [Wave] -> wave\n", "CHOICE COMPASS\n* [(cardinal:north)Wave] -> wave\n* [Shrug] -> ignore\n* [(cardinal:east)Nod] -> ignore\n* [(cardinal:west)Smile] -> wave\n* [(cardinal:south)Run] -> ignore\n");
             var r = StoryRig.Build(story, Clips);
