@@ -197,18 +197,8 @@ public partial class SimpleLayoutGroup : LayoutGroup
 				float childSize = Mathf.Lerp(min, preferred, minMaxLerp);
 				childSize += flexible * itemFlexibleMultiplier;
 
-				float spaceBetweenElements = 0;
-				
-				if(GetTotalFlexibleSize(axis) > 0)
-				{
-					// Flexible children already take the whole surplus, so the gap stays the
-					// spacing.
-					spaceBetweenElements = spacing;
-				}
-				else
-				{
-					spaceBetweenElements = spacing;
-				}
+				// Flexible children already take the whole surplus, so the gap stays the spacing.
+				float spaceBetweenElements = spacing;
 
 
 				if (controlSize)
