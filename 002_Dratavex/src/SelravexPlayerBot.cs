@@ -174,10 +174,8 @@ public abstract class SelravexPlayerBot : AutopilotAgentBase
             case Scr_ChoiceBox.ChoiceSide.down:
                 joystickDir.Set(0, -1);
                 break;
+            // A left choice's angle already lies in the left half-plane.
             case Scr_ChoiceBox.ChoiceSide.left:
-                // A left choice's angle already lies in the left half-plane.
-                joystickDir.Set(Mathf.Cos(choice.angle), Mathf.Sin(choice.angle));
-                break;
             case Scr_ChoiceBox.ChoiceSide.right:
                 joystickDir.Set(Mathf.Cos(choice.angle), Mathf.Sin(choice.angle));
                 break;
