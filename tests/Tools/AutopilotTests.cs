@@ -38,7 +38,7 @@ namespace Tests.Tools
             SceneManager.sceneLoaded += start;
             // Four choices in two rows, where only the top-left one can be picked.
             string unselectable = "* [(property:unselectable)Ignore] -> ignore\n";
-            var r = StoryRig.Build(onlyTopLeftSelectable ? DialogueTests.Story.Replace(unselectable.Replace("(property:unselectable)", ""), unselectable + unselectable + unselectable) : DialogueTests.Story, DialogueTests.Clips);
+            var r = StoryRig.Build(onlyTopLeftSelectable ? DialogueTests.Story.Replace("* [Ignore] -> ignore\n", unselectable + unselectable + unselectable) : DialogueTests.Story, DialogueTests.Clips);
             Assert.NotNull(bot);
             // The wheel's boil meter, which a hovered choice drives (StoryRig's canvas leaves it out).
             r.Choices.wheelBoiler = r.Choices.wheel.gameObject.AddComponent<CircleMeter>();
